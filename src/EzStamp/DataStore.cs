@@ -4,6 +4,7 @@ using System.Text;
 using System.IO;
 using System.Threading;
 using System.Drawing;
+using EzSP;
 
 namespace EzStamp {
 	public class DataStore {

@@ -786,7 +786,7 @@ namespace EzStamp
 				Xceed.Zip.Licenser.LicenseKey = app.XCZip;
 				Xceed.FileSystem.Licenser.LicenseKey = app.XCFile;
 				Xceed.Compression.Licenser.LicenseKey = app.XCComp;
-				Xceed.Ftp.Licenser.LicenseKey = app.XCComp;
+				Xceed.Ftp.Licenser.LicenseKey = app.XCFTP;
 				//
 				//	Get package size
 				//

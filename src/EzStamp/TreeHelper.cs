@@ -4,7 +4,7 @@ namespace EzStamp
 	using System.Collections.Generic;
 	using System.Text;
 	using System.IO;
-	using EzStamp.Structures;
+	using static EzStamp.Structures;
 	using Xceed.Zip;
 	using Xceed.FileSystem;
 
