@@ -1058,12 +1058,12 @@ namespace EzStamp
 
                 WinAPI.WIN32_FIND_DATA findData = new WinAPI.WIN32_FIND_DATA();
                 findHandle = WinAPI.FindFirstFile("*.*", ref findData);
-                // An empty folder or a failed FindFirstFile returns true with empty results. This
-                // early return skips the restore at the bottom, so the current directory is left
-                // at pathName.
+                // An empty folder or a failed FindFirstFile returns true with empty results, with
+                // the current directory put back as at the bottom.
                 if(findHandle == INVALID_HANDLE_VALUE)
                 {
                     // nothing found, do not treat as an error
+                    Directory.SetCurrentDirectory(saveDir);
                     return (true);
                 }
                 int error;

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Windows.Forms;
+using EzStamp;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EzStamp.Tests
+{
+    /// <summary>
+    /// Runs Setup1 as Program.Main does, from a given setup folder, and plays a script: each step
+    /// waits until it can act. Every EzMessage box is recorded as "caption: text" and answered by
+    /// Answer (true is Yes/OK).
+    /// </summary>
+    public class Wizard
+    {
+        public readonly Setup1 Form = new Setup1();
+        public readonly List<string> Messages = new List<string>();
+        public Func<string, bool> Answer = m => true;
+        private readonly Queue<Func<bool>> steps = new Queue<Func<bool>>();
+
+        public Wizard(string setupDir)
+        {
+            Get<AppSettings>("app").DirApplication = setupDir;
+        }
+
+        public T Get<T>(string field)
+        {
+            return (T)typeof(Setup1).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form);
+        }
+
+        public string Step
+        {
+            get { return Get<object>("currentStep").ToString(); }
+        }
+
+        /// <summary>Queues a step that acts once the wizard is on the named page.</summary>
+        public Wizard On(string step, Action act)
+        {
+            steps.Enqueue(() => { if (Step != step) return false; act(); return true; });
+            return this;
+        }
+
+        public Wizard When(Func<bool> ready, Action act)
+        {
+            steps.Enqueue(() => { if (!ready()) return false; act(); return true; });
+            return this;
+        }
+
+        public void Click(string button)
+        {
+            Get<Button>(button).PerformClick();
+        }
+
+        /// <summary>Licence accepted, Welcome passed, the path typed and Next pressed.</summary>
+        public Wizard ToPath(string installPath)
+        {
+            On("License", () => { Get<RadioButton>("rbAccept").Checked = true; Click("btnNext"); });
+            On("Welcome", () => Click("btnNext"));
+            return On("SelectPath", () => { Get<TextBox>("txtPath").Text = installPath; Click("btnNext"); });
+        }
+
+        /// <summary>Runs until the form closes; fails after two minutes.</summary>
+        public Wizard Run()
+        {
+            DateTime end = DateTime.Now.AddMinutes(2);
+            Timer timer = new Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                if (DateTime.Now > end)
+                {
+                    timer.Stop();
+                    Messages.Add("TIMEOUT on " + Step);
+                    typeof(Setup1).GetField("installing", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Form, false);
+                    Form.Close();
+                    return;
+                }
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (f is EzMessage && f.Visible && f.DialogResult == DialogResult.None)
+                    {
+                        string text = f.Text + ": " + f.Controls[1].Text;
+                        Messages.Add(text);
+                        f.DialogResult = Answer(text) ? DialogResult.OK : DialogResult.Cancel;
+                        return;
+                    }
+                }
+                if (steps.Count > 0 && steps.Peek()())
+                    steps.Dequeue();
+            };
+            timer.Start();
+            Application.Run(Form);
+            timer.Dispose();
+            Assert.DoesNotContain(Messages, m => m.StartsWith("TIMEOUT"));
+            return this;
+        }
+    }
+}
