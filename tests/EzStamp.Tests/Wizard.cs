@@ -19,7 +19,7 @@ namespace EzStamp.Tests
         public readonly Setup1 Form = new Setup1();
         public readonly List<string> Messages = new List<string>();
         public Func<string, bool> Answer = m => true;
-        private readonly Queue<Func<bool>> steps = new Queue<Func<bool>>();
+        private readonly Queue<KeyValuePair<Func<bool>, Action>> steps = new Queue<KeyValuePair<Func<bool>, Action>>();
 
         public Wizard(string setupDir)
         {
@@ -39,13 +39,12 @@ namespace EzStamp.Tests
         /// <summary>Queues a step that acts once the wizard is on the named page.</summary>
         public Wizard On(string step, Action act)
         {
-            steps.Enqueue(() => { if (Step != step) return false; act(); return true; });
-            return this;
+            return When(() => Step == step, act);
         }
 
         public Wizard When(Func<bool> ready, Action act)
         {
-            steps.Enqueue(() => { if (!ready()) return false; act(); return true; });
+            steps.Enqueue(new KeyValuePair<Func<bool>, Action>(ready, act));
             return this;
         }
 
@@ -60,6 +59,16 @@ namespace EzStamp.Tests
             On("License", () => { Get<RadioButton>("rbAccept").Checked = true; Click("btnNext"); });
             On("Welcome", () => Click("btnNext"));
             return On("SelectPath", () => { Get<TextBox>("txtPath").Text = installPath; Click("btnNext"); });
+        }
+
+        /// <summary>A new install of every country to target, ended with Done.</summary>
+        public static Wizard Install(string setupDir, string target)
+        {
+            Wizard w = new Wizard(setupDir);
+            w.ToPath(target);
+            w.On("CountrySelect", () => w.Click("btnNext"));
+            w.On("FinalInstall", () => w.Click("btnNext"));
+            return w.On("Done", () => { w.Get<CheckBox>("chkReadme").Checked = false; w.Click("btnNext"); }).Run();
         }
 
         /// <summary>Runs until the form closes; fails after two minutes.</summary>
@@ -88,11 +97,16 @@ namespace EzStamp.Tests
                         return;
                     }
                 }
-                if (steps.Count > 0 && steps.Peek()())
-                    steps.Dequeue();
+                // A step runs outside the tick, as Mono's timer doesn't tick again while its
+                // handler waits in a dialog.
+                if (steps.Count > 0 && steps.Peek().Key())
+                    Form.BeginInvoke(steps.Dequeue().Value);
             };
             timer.Start();
+            System.Threading.ThreadExceptionEventHandler fault = (s, e) => Messages.Add("TIMEOUT after " + e.Exception);
+            Application.ThreadException += fault;
             Application.Run(Form);
+            Application.ThreadException -= fault;
             timer.Dispose();
             Assert.DoesNotContain(Messages, m => m.StartsWith("TIMEOUT"));
             return this;
