@@ -34,12 +34,7 @@ namespace EzStamp.Tests
             if (extra != null)
             {
                 src = Path.Combine(root, name + "-src");
-                foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-                {
-                    string copy = src + file.Substring(sample.Length);
-                    Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                    File.Copy(file, copy);
-                }
+                CopyTree(sample, src);
                 File.AppendAllText(Path.Combine(src, "setup.txt"), extra + "\n");
             }
             ProcessStartInfo psi = new ProcessStartInfo("mono", "Packager.exe \"" + src + "\" \"" + outDir + "\" " + option);
@@ -53,17 +48,21 @@ namespace EzStamp.Tests
             return outDir;
         }
 
+        static void CopyTree(string from, string to)
+        {
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string copy = to + file.Substring(from.Length);
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+        }
+
         /// <summary>A copy of a setup folder whose zip has been changed by change.</summary>
         public static string Altered(string setup, Action<ZipArchive> change)
         {
             string dir = Path.Combine(root, Path.GetRandomFileName());
-            Directory.CreateDirectory(dir);
-            foreach (string file in Directory.GetFiles(setup, "*", SearchOption.AllDirectories))
-            {
-                string copy = dir + file.Substring(setup.Length);
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            CopyTree(setup, dir);
             using (ZipArchive zip = ZipFile.Open(Path.Combine(dir, "EzData.zip"), ZipArchiveMode.Update))
                 change(zip);
             return dir;
