@@ -61,7 +61,8 @@ namespace EzStamp.Tests
             return On("SelectPath", () => { Get<TextBox>("txtPath").Text = installPath; Click("btnNext"); });
         }
 
-        /// <summary>A new install of every country to target, ended with Done.</summary>
+        /// <summary>A new install of every country to target, ended with Done. The ReadMe box is
+        /// cleared, as Debian's Mono can't open a document through the shell.</summary>
         public static Wizard Install(string setupDir, string target)
         {
             Wizard w = new Wizard(setupDir);
