@@ -48,18 +48,11 @@ namespace EzStamp.Tests
             return w;
         }
 
-        Wizard Finish(Wizard w, string final)
-        {
-            w.On("CountrySelect", () => w.Click("btnNext"));
-            w.On(final, () => w.Click("btnNext"));
-            return w.On("Done", () => { w.Get<CheckBox>("chkReadme").Checked = false; w.Click("btnNext"); }).Run();
-        }
-
         [Fact]
         public void UpdateTakesOnlyNewerComponentsAndNewerReplaceFiles()
         {
             Installed();
-            Wizard w = Finish(Existing(Packages.Update.Value, "rbUpdate"), "FinalUpdate");
+            Wizard w = Existing(Packages.Update.Value, "rbUpdate").Finish("FinalUpdate");
             Assert.Empty(w.Messages);
             Assert.False(Changed("ReadMe.txt"));     // Application: packaged date later
             Assert.True(Changed("EzStamp.chm"));     // HelpFiles: same date, skipped
@@ -74,7 +67,7 @@ namespace EzStamp.Tests
         public void CleanPurgesWhatThePackageOwnsAndInstallsAnew()
         {
             Installed();
-            Wizard w = Finish(Existing(Packages.Base.Value, "rbClean"), "FinalClean");
+            Wizard w = Existing(Packages.Base.Value, "rbClean").Finish("FinalClean");
             Assert.Equal(2, w.Messages.Count);
             foreach (string file in new[] { "ReadMe.txt", "EzStamp.chm", "EzStamp.sdf", "DB/USA.sdf" })
                 Assert.False(Changed(file), file);
@@ -86,7 +79,7 @@ namespace EzStamp.Tests
         public void CleanKeepingCountriesKeepsTheDatabases()
         {
             Installed();
-            Wizard w = Finish(Existing(Packages.Base.Value, "rbCleanKeep"), "FinalKeep");
+            Wizard w = Existing(Packages.Base.Value, "rbCleanKeep").Finish("FinalKeep");
             Assert.Single(w.Messages);
             Assert.True(Changed("EzStamp.sdf"));
             Assert.True(Changed("DB/USA.sdf"));

@@ -61,15 +61,19 @@ namespace EzStamp.Tests
             return On("SelectPath", () => { Get<TextBox>("txtPath").Text = installPath; Click("btnNext"); });
         }
 
-        /// <summary>A new install of every country to target, ended with Done. The ReadMe box is
-        /// cleared, as Debian's Mono can't open a document through the shell.</summary>
+        /// <summary>A new install of every country to target, ended with Done.</summary>
         public static Wizard Install(string setupDir, string target)
         {
-            Wizard w = new Wizard(setupDir);
-            w.ToPath(target);
-            w.On("CountrySelect", () => w.Click("btnNext"));
-            w.On("FinalInstall", () => w.Click("btnNext"));
-            return w.On("Done", () => { w.Get<CheckBox>("chkReadme").Checked = false; w.Click("btnNext"); }).Run();
+            return new Wizard(setupDir).ToPath(target).Finish("FinalInstall");
+        }
+
+        /// <summary>Every country, the job of the final page, then Done, and runs. The ReadMe box
+        /// is cleared, as Debian's Mono can't open a document through the shell.</summary>
+        public Wizard Finish(string final)
+        {
+            On("CountrySelect", () => Click("btnNext"));
+            On(final, () => Click("btnNext"));
+            return On("Done", () => { Get<CheckBox>("chkReadme").Checked = false; Click("btnNext"); }).Run();
         }
 
         /// <summary>Runs until the form closes; fails after two minutes.</summary>
