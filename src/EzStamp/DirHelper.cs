@@ -415,17 +415,22 @@ namespace EzStamp
                 {
                     if(left >= bufferSize)
                     {
-                        // The return value of Read is ignored, and exactly the requested count is
-                        // hashed and counted. A short read, for example when the file shrinks
-                        // while being read, would hash stale buffer bytes.
-                        fs.Read(buffer, 0, bufferSize);
+                        // A short read, for example when the file shrinks while being read, is a
+                        // read error, so no stale buffer bytes are hashed.
+                        if(fs.Read(buffer, 0, bufferSize) != bufferSize)
+                        {
+                            throw new EndOfStreamException();
+                        }
                         UpdateCheckSum(buffer, bufferSize);
                         left -= bufferSize;
                         bytes += bufferSize;
                     }
                     else
                     {
-                        fs.Read(buffer, 0, (int)left);
+                        if(fs.Read(buffer, 0, (int)left) != left)
+                        {
+                            throw new EndOfStreamException();
+                        }
                         UpdateCheckSum(buffer, (int)left);
                         bytes += left;
                         left = 0;
@@ -1229,12 +1234,14 @@ namespace EzStamp
                                     if(calcCrc)
                                     {
                                         DispatchEvent(temp.Name, 0);
-                                        // A CRC failure is not checked. item.CRC is then 0 and
-                                        // errorMessage keeps the read error until the next step
-                                        // resets it. Progress events during this call report the
-                                        // running byte count for this one file.
-                                        CalcCRC(Path.Combine(pathName, item.Name),
-                                                 out item.CRC);
+                                        // A CRC failure ends the load with the read error.
+                                        // Progress events during this call report the running
+                                        // byte count for this one file.
+                                        if(!CalcCRC(Path.Combine(pathName, item.Name),
+                                                 out item.CRC))
+                                        {
+                                            throw new Exception(errorMessage);
+                                        }
                                     }
                                     // Each entry is added at index totalEntries. That count starts
                                     // at 0 after directory.Clear(), so totalEntries always equals
@@ -1488,9 +1495,8 @@ namespace EzStamp
 
         /// <summary>
         /// Matches a name against one filter pattern, ignoring case. "*", "*.*" and "" match
-        /// everything. A leading ':' inverts the result and removes two characters, so ":*.TMP"
-        /// excludes the ".TMP" names. Only that inverted path can ever return true for a
-        /// non-matching name.
+        /// everything. A leading ':' inverts the result and is removed, so ":*.TMP" excludes the
+        /// ".TMP" names. Only that inverted path can ever return true for a non-matching name.
         /// </summary>
         private bool MatchedPattern(string pattern, string file)
         {
@@ -1510,9 +1516,9 @@ namespace EzStamp
             if(pattern.Substring(0, 1).Equals(":") == true)
             {
                 notL = true;
-                // Two characters are dropped, ':' and the one after it, so the text following the
-                // marker is the pattern that is matched.
-                pattern = pattern.Substring(2);
+                // Only the ':' is dropped, so the text following the marker is the pattern that is
+                // matched.
+                pattern = pattern.Substring(1);
             }
             else
             {
@@ -1530,12 +1536,12 @@ namespace EzStamp
             string patternExt;
             string matchNoExt;
             string matchExt;
-            // A pattern with no dot is an exact whole-name compare after upper-casing, so
-            // wildcards in it are not expanded. "README" matches "readme", but "READ*" matches
-            // only a name that is literally "READ*".
+            // A pattern with no dot is matched against the whole name after upper-casing, so
+            // "README" matches "readme" and "READ*" matches "README.TXT". A leading ':' still
+            // inverts the result.
             if(lastDot < 0)
             {
-                return (file.CompareTo(pattern) == 0);
+                return (MatchSubPattern(file, pattern) != notL);
             }
             if(lastDot == 0)
             {
@@ -1699,6 +1705,11 @@ namespace EzStamp
             }
             else
             {
+                // The text before and after the star must both fit in the name without overlap.
+                if(matchLength < patternLength - 1)
+                {
+                    return (false);
+                }
                 p = patternLength - 1;
                 m = matchLength - 1;
                 while(patternString[p] != '*')
