@@ -278,7 +278,7 @@ namespace EzStamp
             bool rv     = true;
             // Starting at "[]" makes the first keyed entry write its header. Keys read before any
             // header have section "", so they are written under "[]", which reads back as section
-            // "".
+            // "". A comment writes its section's header too, unless it came before any header.
             string section = "[]";
             try
             {
@@ -288,15 +288,15 @@ namespace EzStamp
                 for (int k = 0; k < keyPairs.Count; k++)
                 {
                     KeyPair kp = keyPairs[k];
+                    if (!kp.section.Equals(section) && (!kp.comment || kp.section.Length > 0))
+                    {
+                        outp.WriteLine("[" + kp.section + "]");
+                        section = kp.section;
+                    }
                     if (kp.comment)
                         outp.WriteLine(kp.value);
                     else
                     {
-                        if (!kp.section.Equals(section))
-                        {
-                            outp.WriteLine("[" + kp.section + "]");
-                            section = kp.section;
-                        }
                         // ReadFile trims around '=', so these spaces never reach key or value.
                         outp.WriteLine(string.Format("{0} = {1}", kp.key, kp.value));
                     }
@@ -325,8 +325,9 @@ namespace EzStamp
         /// <summary>
         /// If the key exists (ignoring case), only its value changes. If the section is absent, a
         /// blank line is appended (unless the list is empty), then the entry. If the section exists
-        /// but the key does not, the entry goes after the section's last keyed entry. For example,
-        /// with a.x, a.y, blank, b.z, adding a.w puts it at index 2, before the blank.
+        /// but the key does not, the entry goes after the section's last keyed entry, or after its
+        /// last comment if it has no keyed entry. For example, with a.x, a.y, blank, b.z, adding
+        /// a.w puts it at index 2, before the blank.
         /// </summary>
         public void WriteString(string section, string key, string value)
         {
@@ -335,6 +336,7 @@ namespace EzStamp
 
             bool founds = false;
             bool foundk = false;
+            bool keyed = false;
 
             for (int i = 0; i < keyPairs.Count; i++)
             {
@@ -342,6 +344,7 @@ namespace EzStamp
                 if (String.Compare(kp.section, section, true) == 0)
                 {
                     founds = true;
+                    keyed |= !kp.comment;
                     if (String.Compare(kp.key, key, true) == 0)
                     {
                         foundk = true;
@@ -359,7 +362,8 @@ namespace EzStamp
                 {
                     keyPairs.Add(new KeyPair());
                     KeyPair kp = keyPairs[i];
-                    kp.section = section;
+                    // The blank line ends the previous section, as ReadFile would read it back.
+                    kp.section = keyPairs[i - 1].section;
                     kp.comment = true;
                     kp.value = string.Empty;
                     keyPairs[i++] = kp;
@@ -378,7 +382,7 @@ namespace EzStamp
                 {
                     KeyPair kp = keyPairs[i];
                     if (String.Compare(kp.section, section, true) == 0
-                        && !kp.comment)
+                        && (!kp.comment || !keyed))
                     {
                         if (i == keyPairs.Count - 1)
                         {
