@@ -368,8 +368,8 @@ namespace BririLor
 										  FileShare.ReadWrite, bufferSize );
 
 				byte[] buffer = new byte[ bufferSize ];
-				// The loop trusts the length taken at open time and feeds the buffer to the
-				// checksum in full, whatever count Read returns.
+				// The loop reads the length taken at open time; a short read, as when the file
+				// shrinks, is an error, so no stale buffer bytes reach the checksum.
 				long numBytesToRead = fsInput.Length;
 				long totalBytes = 0;
 
@@ -377,7 +377,10 @@ namespace BririLor
 				{
 					if ( numBytesToRead >= bufferSize )
 					{
-						fsInput.Read( buffer, 0, bufferSize );
+						if ( fsInput.Read( buffer, 0, bufferSize ) != bufferSize )
+						{
+							throw new EndOfStreamException();
+						}
 						UpdateCrc( buffer, bufferSize );
 						numBytesToRead -= bufferSize;
 						totalBytes += bufferSize;
@@ -385,6 +388,10 @@ namespace BririLor
 					else
 					{
 						int c = fsInput.Read( buffer, 0, ( int )numBytesToRead );
+						if ( c != numBytesToRead )
+						{
+							throw new EndOfStreamException();
+						}
 						UpdateCrc( buffer, ( int )numBytesToRead );
 						totalBytes += numBytesToRead;
 						numBytesToRead = 0;
@@ -1015,10 +1022,11 @@ namespace BririLor
 
 				WinAPI.WIN32_FIND_DATA win32FindData = new WinAPI.WIN32_FIND_DATA();
 				searchHandle = WinAPI.FindFirstFile( @"*.*", ref win32FindData );
-				// When nothing is found, this returns early before the working directory is
-				// restored.
+				// When nothing is found, this returns early with the working directory restored as
+				// at the end.
 				if ( searchHandle == invalidHandleValue )
 				{
+					System.IO.Directory.SetCurrentDirectory( dir );
 					return true;
 				}
 
@@ -1174,11 +1182,12 @@ namespace BririLor
 									if ( calcCrc )
 									{
 										RaiseProgress( directoryItem.Name, 0 );
-										// A failed checksum leaves CRC at 0 and only updates
-										// ErrorMessage, which is cleared again if the load
-										// succeeds.
-										CalcCRC( Path.Combine( pathName, tempItem.Name ),
-												out tempItem.CRC );
+										// A failed checksum ends the load with its error.
+										if ( !CalcCRC( Path.Combine( pathName, tempItem.Name ),
+												out tempItem.CRC ) )
+										{
+											throw new Exception( errorMessage );
+										}
 									}
 									items[ totalEntries++ ] = tempItem;
 									totalBytes += directoryItem.Size;
@@ -1442,12 +1451,12 @@ namespace BririLor
 				return true;
 			}
 			bool reverse;
-			// A leading '!' inverts the result; two characters are removed, so the form handled
-			// here is '!' followed by one separator character and then the mask.
+			// A leading '!' inverts the result and is removed, so "!*.TMP" leaves out the ".TMP"
+			// names.
 			if ( mask.Substring( 0, 1 ).Equals( @"!" ) )
 			{
 				reverse = true;
-				mask = mask.Substring( 2 );
+				mask = mask.Substring( 1 );
 			}
 			else
 			{
@@ -1460,12 +1469,12 @@ namespace BririLor
 			int nameLength = name.Length;
 			int maskLength = mask.Length;
 
-			// A mask without a '.' needs an exact, case-insensitive match with the whole name;
-			// wildcards in it are not expanded.
+			// A mask without a '.' is matched against the whole name, ignoring case, and a leading
+			// '!' still inverts the result.
 			int extOffset = mask.LastIndexOf( '.' );
 			if ( extOffset < 0 )
 			{
-				return string.Compare( name, mask, StringComparison.Ordinal ) == 0;
+				return MatchPart( mask, name ) != reverse;
 			}
 
 			string maskNoExt;
@@ -1647,7 +1656,11 @@ namespace BririLor
 				return true;
 			}
 			// Star in the middle: the tail and the head are checked separately, so "A*Z" matches
-			// "AZ" and "ABZ", and the two checks may overlap on a short name.
+			// "AZ" and "ABZ"; a name too short for both is refused, so the checks never overlap.
+			if ( nameLength < maskLength - 1 )
+			{
+				return false;
+			}
 			i = maskLength - 1;
 			j = nameLength - 1;
 			while ( mask[ i ] != '*' )
