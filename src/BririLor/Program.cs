@@ -166,10 +166,8 @@ namespace BririLor
 
 				if((fa & FileAttributes.ReadOnly) != 0)
 				{
-                    // Each SetAttributes call starts from the original value in fa, so for a file
-                    // both ReadOnly and Hidden the second call puts ReadOnly back; the delete can
-                    // still fail and return false.
-                    File.SetAttributes(mDelFile, fa & ~FileAttributes.ReadOnly);
+                    // fa drops ReadOnly here, so the Hidden call below does not put it back.
+                    File.SetAttributes(mDelFile, fa &= ~FileAttributes.ReadOnly);
 				}
 				if((fa & FileAttributes.Hidden) != 0)
 				{
@@ -194,7 +192,7 @@ namespace BririLor
 
 				if((fa & FileAttributes.ReadOnly) != 0)
 				{
-                    File.SetAttributes(mDelFolder, fa & ~FileAttributes.ReadOnly);
+                    File.SetAttributes(mDelFolder, fa &= ~FileAttributes.ReadOnly);
 				}
 				if((fa & FileAttributes.Hidden) != 0)
 				{
