@@ -61,6 +61,7 @@ namespace EzStamp
 		public ScottLib(string country)
 		{
 			this.country = country;
+			errorMessage = string.Empty;
 		}
 
 		/// <summary>
@@ -308,11 +309,12 @@ namespace EzStamp
 		}
 
 		/// <summary>
-		/// Blank input produces an empty string without calling FormatScott, so ErrorMessage is not
-		/// reset on this path.
+		/// Blank input produces an empty string without calling FormatScott, and ErrorMessage is
+		/// reset on this path too.
 		/// </summary>
 		public string FormatAltCatalog(int catNumber, string inStr)
 		{
+			errorMessage = string.Empty;
 			if (inStr.Trim().Length == 0) 
 				return string.Empty;
 			else return FormatScott(inStr);
@@ -1538,8 +1540,8 @@ namespace EzStamp
 					break;
 
 				case 12:
+					if (mask.Substring(3,5).Equals("#####")) return s2 + inStr + s1;
 					if (mask.Substring(3,4).Equals("####")) return s2 + inStr.Substring(0,3) + s1 + inStr.Substring(3);
-					if (mask.Substring(3,5).Equals("#####")) return s2 + inStr.Substring(0,3) + inStr + s1;
 					break;
 
 				case 13:
@@ -1628,6 +1630,10 @@ namespace EzStamp
 				case 13:
 					if (mask.Substring(4,5).Equals("#####")) return s1 + inStr.Substring(0,4) + inStr.Substring(4) + s1;
 					if (mask.Substring(4,4).Equals("####")) return s1 + inStr.Substring(0,4) + s1 + inStr.Substring(4);
+					break;
+
+				case 14:
+					if (mask.Substring(4,5).Equals("#####")) return s1 + inStr;
 					break;
 			}
 
