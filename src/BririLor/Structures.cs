@@ -1185,6 +1185,7 @@ namespace BririLor
             tar.CreatedOn = src.CreatedOn;
             tar.CurDecimals = src.CurDecimals;
             tar.CurFactor = src.CurFactor;
+            tar.CurSymbol = src.CurSymbol;
             tar.Custom = src.Custom;
             tar.DataName = src.DataName;
             tar.Description = src.Description;
@@ -1305,6 +1306,7 @@ namespace BririLor
             tar.Searchable = src.Searchable;
             tar.Reportable = src.Reportable;
             tar.DisplayMask = src.DisplayMask;
+            tar.SortOrder = src.SortOrder;
         }
 
         /// <summary>

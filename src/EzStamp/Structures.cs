@@ -134,6 +134,7 @@ namespace EzStamp
             tar.SourceValue = src.SourceValue;
             tar.StampsPerGrade = src.StampsPerGrade;
             tar.Visible = src.Visible;
+            tar.SourceDerived = src.SourceDerived;
         }
 
         /// <summary>
@@ -185,6 +186,7 @@ namespace EzStamp
             tar.CreatedOn = src.CreatedOn;
             tar.CurDecimals = src.CurDecimals;
             tar.CurFactor = src.CurFactor;
+            tar.CurSymbol = src.CurSymbol;
             tar.Custom = src.Custom;
             tar.DataName = src.DataName;
             tar.Description = src.Description;
@@ -228,6 +230,7 @@ namespace EzStamp
             tar.Searchable = src.Searchable;
             tar.Reportable = src.Reportable;
             tar.DisplayMask = src.DisplayMask;
+            tar.SortOrder = src.SortOrder;
         }
         
         /// <summary>
