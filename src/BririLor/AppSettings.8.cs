@@ -317,14 +317,18 @@ namespace BririLor
 			c_ttUserControlRows = 4;
 			c_generatePoolRequestListPassesOffset = 10;
 			c_ttUserControlColumns = 3;
-			// A new Font is created on every reset, and this field is replaced with the new one.
-			// The face name comes from the string table.
+			// A new Font is created on every reset, and each font field is replaced with the new
+			// one after the old one, which nothing else holds, is disposed. The face name comes
+			// from the string table.
+			if (c_ttUserControlDisplayFont != null) c_ttUserControlDisplayFont.Dispose();
+			if (c_ttUserControlFilterFont != null) c_ttUserControlFilterFont.Dispose();
 			c_ttUserControlDisplayFont = new Font(A.shc.c_s(4473), 8.25f, FontStyle.Regular);
 			c_ttUserControlFilterFont = new Font(A.shc.c_s(4473), 8.25f, FontStyle.Regular);
 			c_ttUserControlUseShowCQStats = true;
 			c_ttUserControlUseCommaDelimit = true;
 			// The button font uses a different string-table face and 8 pt, not the 8.25 pt of the
 			// display and filter fonts.
+			if (c_ttUserControlButtonFont != null) c_ttUserControlButtonFont.Dispose();
 			c_ttUserControlButtonFont = new Font(A.shc.c_s(4811), 8f, FontStyle.Regular);
 			c_ttUserControlsPanelColor = Color.FromArgb(128, 255, 128);
 			c_ownersCollectionDisplayColor = Color.FromArgb(224, 224, 224);

@@ -3929,8 +3929,9 @@ namespace EzStamp
 			tvMCols = 10;
 			tvMRows = 3;
 
-			// This replaces tvFont without disposing the previous one. The TVFont setter is the
-			// path that disposes.
+			// The previous tvFont is disposed, as the TVFont setter does. The first call, from the
+			// constructor, finds none.
+			if (tvFont != null) tvFont.Dispose();
 			tvFont = new Font("Arial", 8.0F,FontStyle.Regular);
 			tvGridLines = true;
 
