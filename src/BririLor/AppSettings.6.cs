@@ -592,14 +592,11 @@ namespace BririLor {
 						case "SettingProtoImageType":
 							protoImageType = (Constants.TVImageType)store.ReadByte();
 							break;
-						// This tag and the collage tag below both write protoImageType, so
-						// whichever of the three image-type tags comes last in the file decides
-						// its value.
 						case "SettingPostImageType":
-							protoImageType = (Constants.TVImageType)store.ReadByte();
+							postImageType = (Constants.TVImageType)store.ReadByte();
 							break;
 						case "SettingCollageImageType":
-							protoImageType = (Constants.TVImageType)store.ReadByte();
+							collageImageType = (Constants.TVImageType)store.ReadByte();
 							break;
 						case "SettingScreenSaverTVName":
 							screenSaverTVName = store.ReadEString();
