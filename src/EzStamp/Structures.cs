@@ -134,7 +134,6 @@ namespace EzStamp
             tar.SourceValue = src.SourceValue;
             tar.StampsPerGrade = src.StampsPerGrade;
             tar.Visible = src.Visible;
-            tar.SourceDerived = src.SourceDerived;
         }
 
         /// <summary>

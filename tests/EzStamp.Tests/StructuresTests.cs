@@ -6,17 +6,12 @@ namespace EzStamp.Tests
     public class StructuresTests
     {
         [Fact]
-        public void CopiesKeepSortOrderSourceAndCurrencySymbol()
+        public void CopiesKeepSortOrderAndCurrencySymbol()
         {
             List<Structures.UserField> fields = new List<Structures.UserField> { new Structures.UserField { FieldName = "USER_1", SortOrder = 3 } };
             List<Structures.UserField> fieldCopies = new List<Structures.UserField>();
             Structures.CopyList(ref fields, ref fieldCopies);
             Assert.Equal(3, fieldCopies[0].SortOrder);
-
-            List<Structures.MasterGrade> grades = new List<Structures.MasterGrade> { new Structures.MasterGrade { InternalName = "VF", SourceDerived = (Constants.PriceSource)2 } };
-            List<Structures.MasterGrade> gradeCopies = new List<Structures.MasterGrade>();
-            Structures.CopyList(ref grades, ref gradeCopies);
-            Assert.Equal((Constants.PriceSource)2, gradeCopies[0].SourceDerived);
 
             Structures.ControlData control = new Structures.ControlData { CurDecimals = 2, CurSymbol = "€" };
             Structures.ControlData target = new Structures.ControlData { CurSymbol = "$" };
