@@ -1053,8 +1053,8 @@ namespace BririLor
 				// Remove hidden attribute, then delete folder
 				if((attr & FileAttributes.Hidden) != 0)
 				{
-					// attr still holds ReadOnly here, so this call sets ReadOnly back again.
-					System.IO.File.SetAttributes(folderName, attr & ~FileAttributes.Hidden);
+					// attr still holds ReadOnly here, so this call clears it again with Hidden.
+					System.IO.File.SetAttributes(folderName, attr & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				}
 				Directory.Delete(folderName);
 			}
@@ -1086,7 +1086,7 @@ namespace BririLor
 				// Remove hidden attribute, then delete folder
 				if((attr & FileAttributes.Hidden) != 0)
 				{
-					System.IO.File.SetAttributes(folderName, attr & ~FileAttributes.Hidden);
+					System.IO.File.SetAttributes(folderName, attr & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				}
 				Directory.Delete(folderName);
 			}
@@ -1118,7 +1118,7 @@ namespace BririLor
 				// Remove hidden attribute, then delete
 				if((attr & FileAttributes.Hidden) != 0)
 				{
-					System.IO.File.SetAttributes(fileName, attr & ~FileAttributes.Hidden);
+					System.IO.File.SetAttributes(fileName, attr & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				}
 				File.Delete(fileName);
 			}
@@ -1145,7 +1145,7 @@ namespace BririLor
 				// Remove hidden attribute, then delete
 				if((attr & FileAttributes.Hidden) != 0)
 				{
-					System.IO.File.SetAttributes(fileName, attr & ~FileAttributes.Hidden);
+					System.IO.File.SetAttributes(fileName, attr & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				}
 				File.Delete(fileName);
 			}
@@ -1992,7 +1992,7 @@ namespace BririLor
 								if(doFile)
 								{
 									// If the file already exists, be sure we can delete it
-									if(fileExists && SafeDeleteFile(target, diri.Attributes) == false && cStopOnFirstError == false)
+									if(fileExists && SafeDeleteFile(target) == false && cStopOnFirstError == false)
 									{
 										errorObject = destinationPath;
 										throw new Exception("File exists, and is read-only [" + target + "].");

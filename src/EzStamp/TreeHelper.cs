@@ -999,7 +999,7 @@ namespace EzStamp
 				}
 				if ((attr & FileAttributes.Hidden) != 0)
 				{
-					System.IO.File.SetAttributes(folder, attr & ~FileAttributes.Hidden);
+					System.IO.File.SetAttributes(folder, attr & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				}
 				Directory.Delete(folder);
 			}
@@ -1022,7 +1022,7 @@ namespace EzStamp
                 }
                 if ((a & FileAttributes.Hidden) != 0)
                 {
-                    System.IO.File.SetAttributes(folder, a & ~FileAttributes.Hidden);
+                    System.IO.File.SetAttributes(folder, a & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
                 }
                 Directory.Delete(folder);
             }
@@ -1047,7 +1047,7 @@ namespace EzStamp
                 }
                 if ((a & FileAttributes.Hidden) != 0)
                 {
-                    System.IO.File.SetAttributes(file, a & ~FileAttributes.Hidden);
+                    System.IO.File.SetAttributes(file, a & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
                 }
                 System.IO.File.Delete(file);
             }
@@ -1070,7 +1070,7 @@ namespace EzStamp
 				}
 				if ((attr & FileAttributes.Hidden) != 0)
 				{
-					System.IO.File.SetAttributes(file, attr & ~FileAttributes.Hidden);
+					System.IO.File.SetAttributes(file, attr & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				}
 				System.IO.File.Delete(file);
 			}
@@ -1892,7 +1892,7 @@ namespace EzStamp
                                     // With DontStopErrors, a failed removal is ignored and
                                     // FileCopy then tries its own delete, where any failure is
                                     // counted.
-                                    if (fileExists && (!RemoveFile(subDir2, item.Attributes))
+                                    if (fileExists && (!RemoveFile(subDir2))
                                         && (dontStopErrors == false))
 									{
 										this.errorObject = target;
