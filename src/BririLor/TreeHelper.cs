@@ -565,8 +565,8 @@ namespace BririLor
 		}
 
 		/// <summary>
-		/// Same as TreeCopy, except that DeleteTopSource lets CopyPath remove copied source
-		/// sub-folders under the conditions it checks.
+		/// Same as TreeCopy, except that DeleteTopSource lets CopyPath delete each copied source
+		/// file, and remove copied source sub-folders under the conditions it checks.
 		/// </summary>
 		public bool TreeMove(string source, string target, Structures.FilterList filter, bool subFolders)
 		{
@@ -1897,7 +1897,7 @@ namespace BririLor
 									// When moving, remove the copied source folder
 									if(CopyPath(source, target, indentLevel + 1) &&
 									   DeleteTopSource &&
-									   haveFilterFiles == false &&
+									   haveFilterFiles &&
 									   haveFilterFolders)
 									{
 										if(Common.PathsEqual(source, cSource) == false && Common.PathsEqual(source, cTarget) == false)
@@ -2018,6 +2018,11 @@ namespace BririLor
 											errorObject = source;
 											OperationCancelled = true;
 										}
+									}
+									// When moving, remove the copied source file
+									else if(DeleteTopSource && SafeDeleteFile(source, diri.Attributes) == false)
+									{
+										cFileErrors.Add(source + ".\tSource File delete failed.");
 									}
 								}
 							}

@@ -615,8 +615,8 @@ namespace EzStamp
             {
                 this.repeatFolders = ResponseAction.Overwrite;
             }
-            // In move mode the copy walk removes source subfolders only in the narrow case tested
-            // in SubFolderCopy. Files themselves are not deleted in the code shown.
+            // In move mode the copy walk deletes each copied source file, and removes a copied
+            // source subfolder only when no file or folder filter is set.
             this.moveMode = true;
             this.subFolders = subFolders;
             this.rootTarget = target;
@@ -1817,7 +1817,7 @@ namespace EzStamp
                                 {
                                     // all done - see if it's a move...
                                     if (this.moveMode == true
-                                        && this.noFileFilter == false
+                                        && this.noFileFilter == true
                                         && this.noFolderFilter == true
                                         && Common.PathsEqual(subDir, this.rootSource) == false
                                         && Common.PathsEqual(subDir, this.rootTarget) == false)
@@ -1919,6 +1919,10 @@ namespace EzStamp
                                             // break out of the loop - we have an error
                                             break;
                                         }
+                                    }
+                                    else if (this.moveMode && !RemoveFile(subDir, item.Attributes))
+                                    {
+                                        this.errorFiles.Add(subDir + ": Can't remove file.");
                                     }
                                 }
                             }

@@ -1,0 +1,35 @@
+using System.IO;
+using Xunit;
+
+namespace EzStamp.Tests
+{
+    /// <summary>
+    /// Each test works on a fresh temporary tree: a.txt in src, c.txt in src/Sub, and an empty
+    /// tgt.
+    /// </summary>
+    public class TreeHelperTests
+    {
+        readonly string root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        readonly string src, tgt;
+        readonly TreeHelper tree = new TreeHelper(0, false);
+
+        public TreeHelperTests()
+        {
+            src = Path.Combine(root, "src");
+            tgt = Path.Combine(root, "tgt");
+            Directory.CreateDirectory(Path.Combine(src, "Sub"));
+            Directory.CreateDirectory(tgt);
+            foreach (string file in new[] { "a.txt", "Sub/c.txt" })
+                File.WriteAllText(Path.Combine(src, file), "x");
+        }
+
+        [Fact]
+        public void MoveLeavesTheSourceEmpty()
+        {
+            Assert.True(tree.TreeMove(src, tgt, new Structures.FilterList(), true));
+            Assert.True(File.Exists(Path.Combine(tgt, "a.txt")));
+            Assert.True(File.Exists(Path.Combine(tgt, "Sub", "c.txt")));
+            Assert.Empty(Directory.GetFileSystemEntries(src));
+        }
+    }
+}
