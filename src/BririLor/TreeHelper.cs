@@ -2005,6 +2005,9 @@ namespace BririLor
 										if(cStopOnFirstError)
 										{
 											cFileErrors.Add(source + ".\tCopy failure.");
+											// The failure is kept in the list, not in the message
+											// that the next FileCopy would clear anyway.
+											cErrorMessage = string.Empty;
 											if(cMaxErrors != 0)
 											{
 												if(cFileErrors.Count + cFolderErrors.Count >= cMaxErrors)

@@ -1905,6 +1905,9 @@ namespace EzStamp
                                         if (this.dontStopErrors)
                                         {
                                             this.errorFiles.Add(subDir + ": Unable to copy.");
+                                            // The failure is kept in the list, not in the message
+                                            // that the next FileCopy would clear anyway.
+                                            this.errorMessage = string.Empty;
                                             if ((this.maxErrors != 0) && ((this.errorFiles.Count + this.errorPaths.Count) >= this.maxErrors))
                                             {
                                                 throw new Exception("Too many errors: " + this.maxErrors.ToString("#,###,###,##0"));

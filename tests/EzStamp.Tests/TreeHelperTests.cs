@@ -31,5 +31,16 @@ namespace EzStamp.Tests
             Assert.True(File.Exists(Path.Combine(tgt, "Sub", "c.txt")));
             Assert.Empty(Directory.GetFileSystemEntries(src));
         }
+
+        [Fact]
+        public void ContinuingPastAFailedFileListsItWithoutFailingTheCopy()
+        {
+            // src/a.txt, copied after src/Sub, meets a folder of its name in the target.
+            Directory.CreateDirectory(Path.Combine(tgt, "a.txt"));
+            tree.DontStopErrors = true;
+            Assert.True(tree.TreeCopy(src, tgt, new Structures.FilterList(), true), tree.ErrorMessage);
+            Assert.Equal(1, tree.FileErrors);
+            Assert.True(File.Exists(Path.Combine(tgt, "Sub", "c.txt")));
+        }
     }
 }
