@@ -1273,17 +1273,21 @@ namespace BririLor
 									{
 										// Relative output assumes every path starts with cSource.
 										// Example: "C:\Src\A" with source "C:\Src" gives "\A".
-										outSW.Write(sourcePath.Substring(cSource.Length));
+										outSW.Write(Path.Combine(sourcePath, diri.Name).Substring(cSource.Length));
 									}
 									else
 									{
-										outSW.Write(sourcePath);
+										outSW.Write(Path.Combine(sourcePath, diri.Name));
 									}
 									itemCount++;
+									if(cColumns.IndexOf(TreeListColumn.File) >= 0)
+									{
+										outSW.Write('\t');
+									}
 									if(cColumns.IndexOf(TreeListColumn.Extension) >= 0)
 									{
-										// The Extension column is left empty for folders, but its
-										// tab keeps the columns aligned.
+										// The File and Extension columns are left empty for
+										// folders, but their tabs keep the columns aligned.
 										if(itemCount > 0)
 										{
 											outSW.Write('\t');

@@ -1179,18 +1179,20 @@ namespace EzStamp
                                     {
                                         // Relative paths assume path starts with rootSource; the
                                         // substring just removes that prefix without checking.
-                                        this.listFile.Write(path.Substring(this.rootSource.Length));
+                                        this.listFile.Write(System.IO.Path.Combine(path, item.Name).Substring(this.rootSource.Length));
                                     }
                                     else
                                     {
-                                        this.listFile.Write(path);
+                                        this.listFile.Write(System.IO.Path.Combine(path, item.Name));
                                     }
                                     c++;
+                                    if (this.listColumns.IndexOf(TreeListColumn.File) >= 0)
+                                        this.listFile.Write('\t');
                                     if (this.listColumns.IndexOf(TreeListColumn.Extension) >= 0)
                                     {
-                                        // In the folder row, the Extension column is left empty
-                                        // but its tab is still written to keep columns aligned;
-                                        // CRC is never written for folders.
+                                        // In the folder row, the File and Extension columns are left
+                                        // empty but their tabs are still written to keep columns
+                                        // aligned; CRC is never written for folders.
                                         if (c > 0)
                                             this.listFile.Write('\t');
                                         c++;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
@@ -41,6 +42,17 @@ namespace EzStamp.Tests
             Assert.True(tree.TreeCopy(src, tgt, new Structures.FilterList(), true), tree.ErrorMessage);
             Assert.Equal(1, tree.FileErrors);
             Assert.True(File.Exists(Path.Combine(tgt, "Sub", "c.txt")));
+        }
+
+        [Fact]
+        public void ListingPutsEachSubfolderRowUnderTheHeader()
+        {
+            string list = Path.Combine(root, "list.txt");
+            List<TreeListColumn> columns = new List<TreeListColumn> { TreeListColumn.Folder, TreeListColumn.File, TreeListColumn.Extension, TreeListColumn.Size };
+            Assert.True(tree.ToFile(list, src, new Structures.FilterList(), TreeListOptions.SubFolders, columns, "", ""));
+            string[] lines = File.ReadAllLines(list);
+            Assert.Equal("Folder\tFile\tExt\tSize", lines[0]);
+            Assert.Equal(Path.Combine(src, "Sub") + "\t\t\t<DIR>", lines[1]);
         }
     }
 }
