@@ -886,6 +886,13 @@ namespace BririLor
 			FileStream fsSrc = null;
 			FileStream fsTarget = null;
 
+			// Without overWrite an existing target is left as it is
+			if(overWrite == false && File.Exists(target))
+			{
+				cErrorMessage = "File copy aborted.  The target file already exists.";
+				return false;
+			}
+
 			try
 			{
 				// Make sure the target file isn't marked as readonly or whatever

@@ -829,7 +829,7 @@ namespace EzStamp
 		/// </summary>
 		/// <param name="source">This specifies the path to the source of the file to be copied.</param>
 		/// <param name="target">This specifies the path to where the file will be copied to.</param>
-		/// <param name="overWrite">Not used; an existing target file is always replaced.</param>
+		/// <param name="overWrite">Whether an existing target file is replaced; if false, the copy fails.</param>
         /// <param name="keepDates">This determines whether the dates are copied to the destination.</param>
         /// <param name="keepAttributes">This determine whether the attributes are copied to the destination.</param>
         /// <returns>Returns true if the copy was ok; false if not, call ErrorMessage to determine the reason.</returns>
@@ -845,7 +845,7 @@ namespace EzStamp
         /// </summary>
         /// <param name="source">This specifies the path to the source of the file to be copied.</param>
         /// <param name="target">This specifies the path to where the file will be copied to.</param>
-        /// <param name="overWrite">Not used; an existing target file is always replaced.</param>
+        /// <param name="overWrite">Whether an existing target file is replaced; if false, the copy fails.</param>
         /// <param name="keepDates">This determines whether the dates are copied to the destination.</param>
         /// <param name="keepAttributes">This determine whether the attributes are copied to the destination.</param>
         /// <param name="item">This is the Directory Item that was pulled off a physical directory.  
@@ -863,11 +863,15 @@ namespace EzStamp
 			this.errorMessage = string.Empty;
 			this.stopProcess  = false;
 			this.userCancel   = false;
+			if (!overWrite && System.IO.File.Exists(target))
+			{
+				this.errorMessage = "FileCopy: The target file already exists.";
+				return false;
+			}
 			try
 			{
                 // The target is removed before opening because the target stream uses
-                // FileMode.CreateNew, which throws if the file still exists; this is why the
-                // overWrite argument has no effect.
+                // FileMode.CreateNew, which throws if the file still exists.
                 if (!Common.SafeDelete(target))
                 {
                     throw new Exception("Unable to remove existing file.");

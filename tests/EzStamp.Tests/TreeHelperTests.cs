@@ -45,6 +45,15 @@ namespace EzStamp.Tests
         }
 
         [Fact]
+        public void FileCopyKeepsAnExistingTargetWithoutOverwrite()
+        {
+            string target = Path.Combine(tgt, "a.txt");
+            File.WriteAllText(target, "mine");
+            Assert.False(tree.FileCopy(Path.Combine(src, "a.txt"), target, false, true, true));
+            Assert.Equal("mine", File.ReadAllText(target));
+        }
+
+        [Fact]
         public void ListingPutsEachSubfolderRowUnderTheHeader()
         {
             string list = Path.Combine(root, "list.txt");
