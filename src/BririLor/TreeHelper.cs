@@ -565,8 +565,8 @@ namespace BririLor
 		}
 
 		/// <summary>
-		/// Same as TreeCopy, except that DeleteTopSource lets CopyPath remove copied source
-		/// sub-folders under the conditions it checks.
+		/// Same as TreeCopy, except that DeleteTopSource lets CopyPath delete each copied source
+		/// file, and remove copied source sub-folders under the conditions it checks.
 		/// </summary>
 		public bool TreeMove(string source, string target, Structures.FilterList filter, bool subFolders)
 		{
@@ -886,6 +886,13 @@ namespace BririLor
 			FileStream fsSrc = null;
 			FileStream fsTarget = null;
 
+			// Without overWrite an existing target is left as it is
+			if(overWrite == false && File.Exists(target))
+			{
+				cErrorMessage = "File copy aborted.  The target file already exists.";
+				return false;
+			}
+
 			try
 			{
 				// Make sure the target file isn't marked as readonly or whatever
@@ -1053,8 +1060,8 @@ namespace BririLor
 				// Remove hidden attribute, then delete folder
 				if((attr & FileAttributes.Hidden) != 0)
 				{
-					// attr still holds ReadOnly here, so this call sets ReadOnly back again.
-					System.IO.File.SetAttributes(folderName, attr & ~FileAttributes.Hidden);
+					// attr still holds ReadOnly here, so this call clears it again with Hidden.
+					System.IO.File.SetAttributes(folderName, attr & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				}
 				Directory.Delete(folderName);
 			}
@@ -1086,7 +1093,7 @@ namespace BririLor
 				// Remove hidden attribute, then delete folder
 				if((attr & FileAttributes.Hidden) != 0)
 				{
-					System.IO.File.SetAttributes(folderName, attr & ~FileAttributes.Hidden);
+					System.IO.File.SetAttributes(folderName, attr & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				}
 				Directory.Delete(folderName);
 			}
@@ -1118,7 +1125,7 @@ namespace BririLor
 				// Remove hidden attribute, then delete
 				if((attr & FileAttributes.Hidden) != 0)
 				{
-					System.IO.File.SetAttributes(fileName, attr & ~FileAttributes.Hidden);
+					System.IO.File.SetAttributes(fileName, attr & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				}
 				File.Delete(fileName);
 			}
@@ -1145,7 +1152,7 @@ namespace BririLor
 				// Remove hidden attribute, then delete
 				if((attr & FileAttributes.Hidden) != 0)
 				{
-					System.IO.File.SetAttributes(fileName, attr & ~FileAttributes.Hidden);
+					System.IO.File.SetAttributes(fileName, attr & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				}
 				File.Delete(fileName);
 			}
@@ -1273,17 +1280,21 @@ namespace BririLor
 									{
 										// Relative output assumes every path starts with cSource.
 										// Example: "C:\Src\A" with source "C:\Src" gives "\A".
-										outSW.Write(sourcePath.Substring(cSource.Length));
+										outSW.Write(Path.Combine(sourcePath, diri.Name).Substring(cSource.Length));
 									}
 									else
 									{
-										outSW.Write(sourcePath);
+										outSW.Write(Path.Combine(sourcePath, diri.Name));
 									}
 									itemCount++;
+									if(cColumns.IndexOf(TreeListColumn.File) >= 0)
+									{
+										outSW.Write('\t');
+									}
 									if(cColumns.IndexOf(TreeListColumn.Extension) >= 0)
 									{
-										// The Extension column is left empty for folders, but its
-										// tab keeps the columns aligned.
+										// The File and Extension columns are left empty for
+										// folders, but their tabs keep the columns aligned.
 										if(itemCount > 0)
 										{
 											outSW.Write('\t');
@@ -1897,7 +1908,7 @@ namespace BririLor
 									// When moving, remove the copied source folder
 									if(CopyPath(source, target, indentLevel + 1) &&
 									   DeleteTopSource &&
-									   haveFilterFiles == false &&
+									   haveFilterFiles &&
 									   haveFilterFolders)
 									{
 										if(Common.PathsEqual(source, cSource) == false && Common.PathsEqual(source, cTarget) == false)
@@ -1992,7 +2003,7 @@ namespace BririLor
 								if(doFile)
 								{
 									// If the file already exists, be sure we can delete it
-									if(fileExists && SafeDeleteFile(target, diri.Attributes) == false && cStopOnFirstError == false)
+									if(fileExists && SafeDeleteFile(target) == false && cStopOnFirstError == false)
 									{
 										errorObject = destinationPath;
 										throw new Exception("File exists, and is read-only [" + target + "].");
@@ -2005,6 +2016,9 @@ namespace BririLor
 										if(cStopOnFirstError)
 										{
 											cFileErrors.Add(source + ".\tCopy failure.");
+											// The failure is kept in the list, not in the message
+											// that the next FileCopy would clear anyway.
+											cErrorMessage = string.Empty;
 											if(cMaxErrors != 0)
 											{
 												if(cFileErrors.Count + cFolderErrors.Count >= cMaxErrors)
@@ -2018,6 +2032,11 @@ namespace BririLor
 											errorObject = source;
 											OperationCancelled = true;
 										}
+									}
+									// When moving, remove the copied source file
+									else if(DeleteTopSource && SafeDeleteFile(source, diri.Attributes) == false)
+									{
+										cFileErrors.Add(source + ".\tSource File delete failed.");
 									}
 								}
 							}

@@ -615,8 +615,8 @@ namespace EzStamp
             {
                 this.repeatFolders = ResponseAction.Overwrite;
             }
-            // In move mode the copy walk removes source subfolders only in the narrow case tested
-            // in SubFolderCopy. Files themselves are not deleted in the code shown.
+            // In move mode the copy walk deletes each copied source file, and removes a copied
+            // source subfolder only when no file or folder filter is set.
             this.moveMode = true;
             this.subFolders = subFolders;
             this.rootTarget = target;
@@ -829,7 +829,7 @@ namespace EzStamp
 		/// </summary>
 		/// <param name="source">This specifies the path to the source of the file to be copied.</param>
 		/// <param name="target">This specifies the path to where the file will be copied to.</param>
-		/// <param name="overWrite">Not used; an existing target file is always replaced.</param>
+		/// <param name="overWrite">Whether an existing target file is replaced; if false, the copy fails.</param>
         /// <param name="keepDates">This determines whether the dates are copied to the destination.</param>
         /// <param name="keepAttributes">This determine whether the attributes are copied to the destination.</param>
         /// <returns>Returns true if the copy was ok; false if not, call ErrorMessage to determine the reason.</returns>
@@ -845,7 +845,7 @@ namespace EzStamp
         /// </summary>
         /// <param name="source">This specifies the path to the source of the file to be copied.</param>
         /// <param name="target">This specifies the path to where the file will be copied to.</param>
-        /// <param name="overWrite">Not used; an existing target file is always replaced.</param>
+        /// <param name="overWrite">Whether an existing target file is replaced; if false, the copy fails.</param>
         /// <param name="keepDates">This determines whether the dates are copied to the destination.</param>
         /// <param name="keepAttributes">This determine whether the attributes are copied to the destination.</param>
         /// <param name="item">This is the Directory Item that was pulled off a physical directory.  
@@ -863,11 +863,15 @@ namespace EzStamp
 			this.errorMessage = string.Empty;
 			this.stopProcess  = false;
 			this.userCancel   = false;
+			if (!overWrite && System.IO.File.Exists(target))
+			{
+				this.errorMessage = "FileCopy: The target file already exists.";
+				return false;
+			}
 			try
 			{
                 // The target is removed before opening because the target stream uses
-                // FileMode.CreateNew, which throws if the file still exists; this is why the
-                // overWrite argument has no effect.
+                // FileMode.CreateNew, which throws if the file still exists.
                 if (!Common.SafeDelete(target))
                 {
                     throw new Exception("Unable to remove existing file.");
@@ -999,7 +1003,7 @@ namespace EzStamp
 				}
 				if ((attr & FileAttributes.Hidden) != 0)
 				{
-					System.IO.File.SetAttributes(folder, attr & ~FileAttributes.Hidden);
+					System.IO.File.SetAttributes(folder, attr & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				}
 				Directory.Delete(folder);
 			}
@@ -1022,7 +1026,7 @@ namespace EzStamp
                 }
                 if ((a & FileAttributes.Hidden) != 0)
                 {
-                    System.IO.File.SetAttributes(folder, a & ~FileAttributes.Hidden);
+                    System.IO.File.SetAttributes(folder, a & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
                 }
                 Directory.Delete(folder);
             }
@@ -1047,7 +1051,7 @@ namespace EzStamp
                 }
                 if ((a & FileAttributes.Hidden) != 0)
                 {
-                    System.IO.File.SetAttributes(file, a & ~FileAttributes.Hidden);
+                    System.IO.File.SetAttributes(file, a & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
                 }
                 System.IO.File.Delete(file);
             }
@@ -1070,7 +1074,7 @@ namespace EzStamp
 				}
 				if ((attr & FileAttributes.Hidden) != 0)
 				{
-					System.IO.File.SetAttributes(file, attr & ~FileAttributes.Hidden);
+					System.IO.File.SetAttributes(file, attr & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				}
 				System.IO.File.Delete(file);
 			}
@@ -1179,18 +1183,20 @@ namespace EzStamp
                                     {
                                         // Relative paths assume path starts with rootSource; the
                                         // substring just removes that prefix without checking.
-                                        this.listFile.Write(path.Substring(this.rootSource.Length));
+                                        this.listFile.Write(System.IO.Path.Combine(path, item.Name).Substring(this.rootSource.Length));
                                     }
                                     else
                                     {
-                                        this.listFile.Write(path);
+                                        this.listFile.Write(System.IO.Path.Combine(path, item.Name));
                                     }
                                     c++;
+                                    if (this.listColumns.IndexOf(TreeListColumn.File) >= 0)
+                                        this.listFile.Write('\t');
                                     if (this.listColumns.IndexOf(TreeListColumn.Extension) >= 0)
                                     {
-                                        // In the folder row, the Extension column is left empty
-                                        // but its tab is still written to keep columns aligned;
-                                        // CRC is never written for folders.
+                                        // In the folder row, the File and Extension columns are left
+                                        // empty but their tabs are still written to keep columns
+                                        // aligned; CRC is never written for folders.
                                         if (c > 0)
                                             this.listFile.Write('\t');
                                         c++;
@@ -1817,7 +1823,7 @@ namespace EzStamp
                                 {
                                     // all done - see if it's a move...
                                     if (this.moveMode == true
-                                        && this.noFileFilter == false
+                                        && this.noFileFilter == true
                                         && this.noFolderFilter == true
                                         && Common.PathsEqual(subDir, this.rootSource) == false
                                         && Common.PathsEqual(subDir, this.rootTarget) == false)
@@ -1892,7 +1898,7 @@ namespace EzStamp
                                     // With DontStopErrors, a failed removal is ignored and
                                     // FileCopy then tries its own delete, where any failure is
                                     // counted.
-                                    if (fileExists && (!RemoveFile(subDir2, item.Attributes))
+                                    if (fileExists && (!RemoveFile(subDir2))
                                         && (dontStopErrors == false))
 									{
 										this.errorObject = target;
@@ -1905,6 +1911,9 @@ namespace EzStamp
                                         if (this.dontStopErrors)
                                         {
                                             this.errorFiles.Add(subDir + ": Unable to copy.");
+                                            // The failure is kept in the list, not in the message
+                                            // that the next FileCopy would clear anyway.
+                                            this.errorMessage = string.Empty;
                                             if ((this.maxErrors != 0) && ((this.errorFiles.Count + this.errorPaths.Count) >= this.maxErrors))
                                             {
                                                 throw new Exception("Too many errors: " + this.maxErrors.ToString("#,###,###,##0"));
@@ -1919,6 +1928,10 @@ namespace EzStamp
                                             // break out of the loop - we have an error
                                             break;
                                         }
+                                    }
+                                    else if (this.moveMode && !RemoveFile(subDir, item.Attributes))
+                                    {
+                                        this.errorFiles.Add(subDir + ": Can't remove file.");
                                     }
                                 }
                             }
