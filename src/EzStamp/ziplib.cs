@@ -364,7 +364,10 @@ namespace EzStamp
 
                 // signature is the only safe way to check field integrity
                 record.Signature = ReadUint(); 
-                if (record.Signature == ZIP32_CENTRAL_SIG_START) {
+                // An archive with no entries starts with its end record, which the central scan
+                // then reads as its end.
+                if (record.Signature == ZIP32_CENTRAL_SIG_START
+                    || (record.Signature == ZIP32_CENTRAL_SIG_END && entry.Offset == 0)) {
                     zipFile.Position = entry.Offset;
                     return false;
                 }
@@ -394,10 +397,11 @@ namespace EzStamp
                 entry.Size = record.SizeNormal;
                 entry.CSize = record.SizeCompressed;
 
-                // With bit 3 the header sizes may be zero, so the real compressed size is read
-                // from the descriptor. This assumes the descriptor directly follows the extra
-                // field, before the data.
+                // With bit 3 the header sizes may be zero and the descriptor follows the data, so
+                // the data is skipped by the compressed size in the central record, then the
+                // descriptor.
                 if ((record.BitFlags & BFLAGS_DATADES) == BFLAGS_DATADES) {
+                    zipFile.Position += CentralSize(entry.Offset);
                     DataDescriptor desc = new DataDescriptor();
                     desc.CRC32 = ReadUint();
                     // The descriptor signature is optional; when the first word matches it, the
@@ -406,7 +410,6 @@ namespace EzStamp
                         desc.CRC32 = ReadUint();
                     desc.SizeCompressed  = ReadUint();
                     desc.SizeNormal      = ReadUint();
-                    zipFile.Position += desc.SizeCompressed;
                 } else {
                     zipFile.Position += record.SizeCompressed;
                 }
@@ -415,6 +418,31 @@ namespace EzStamp
             } catch (Exception eTmp) {
                 throw new Exception("ReadLocalHeader: " + eTmp.Message);
             }
+        }
+
+        /// <summary>
+        /// Compressed size of the entry whose local header starts at localOffset, read from its
+        /// central record; the stream position is kept.
+        /// </summary>
+        private uint CentralSize(long localOffset)
+        {
+            CentralHeader record = new CentralHeader();
+            ZipEntry entry = new ZipEntry();
+            long pos = zipFile.Position;
+            // The end record is searched for backwards, past any archive comment; 16 bytes into it
+            // is the offset of the central directory.
+            long end = zipFile.Length - 22;
+            zipFile.Position = end;
+            while (ReadUint() != ZIP32_CENTRAL_SIG_END)
+                zipFile.Position = --end;
+            zipFile.Position = end + 16;
+            zipFile.Position = ReadUint();
+            do {
+                if (!ReadCentralHeader(ref record, ref entry))
+                    throw new Exception("Central directory entry not found.");
+            } while (record.LocalOffset != localOffset);
+            zipFile.Position = pos;
+            return record.SizeCompressed;
         }
 
         /// <summary>
@@ -483,7 +511,8 @@ namespace EzStamp
 
                 // signature is the only safe way to check field integrity
                 record.Signature = ReadUint(); 
-                if (record.Signature == ZIP32_CENTRAL_SIG_START) {
+                if (record.Signature == ZIP32_CENTRAL_SIG_START
+                    || (record.Signature == ZIP32_CENTRAL_SIG_END && entry.Offset == 0)) {
                     zipFile.Position = entry.Offset;
                     return false;
                 }
@@ -514,13 +543,13 @@ namespace EzStamp
                 entry.CSize = record.SizeCompressed;
 
                 if ((record.BitFlags & BFLAGS_DATADES) == BFLAGS_DATADES) {
+                    zipFile.Position += CentralSize(entry.Offset);
                     DataDescriptor desc = new DataDescriptor();
                     desc.CRC32 = ReadUint();
                     if (desc.CRC32 == ZIP32_DATADES_SIG)
                         desc.CRC32 = ReadUint();
                     desc.SizeCompressed  = ReadUint();
                     desc.SizeNormal      = ReadUint();
-                    zipFile.Position += desc.SizeCompressed;
                 } else {
                     zipFile.Position += record.SizeCompressed;
                 }
