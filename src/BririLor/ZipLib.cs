@@ -206,7 +206,7 @@ namespace BririLor {
 
         /// <summary>
         /// True only when there are at least two entries, every name has an extension of .09
-        /// followed by one or more characters, each suffix after ".0" is either "9ez", "9tf" or all
+        /// followed by one or more characters, each suffix after ".09" is either "ez", "tf" or all
         /// digits, and both the "ez" and "tf" files are there. Any failure returns false with an
         /// empty ErrorMessage; only exceptions set it.
         /// </summary>
@@ -252,10 +252,10 @@ namespace BririLor {
                     FileExt = Common.GetFileExt(Entry.Name);
                     if (FileExt.StartsWith(".09", StringComparison.Ordinal) == false) return false;
                     if (FileExt.Equals(".09", StringComparison.Ordinal)) return false;
-                    // Drops ".0" and keeps the rest, so ".09ez" becomes "9ez". The checks that
-                    // follow compare against "ez" and "tf", and digit-only suffixes like "91" pass
+                    // Drops ".09" and keeps the rest, so ".09ez" becomes "ez". The checks that
+                    // follow compare against "ez" and "tf", and digit-only suffixes like "1" pass
                     // the AllDigits test.
-                    FileExt = FileExt.Substring(2);
+                    FileExt = FileExt.Substring(3);
                     if (FileExt.Equals("ez")) {
                         Got090 = true;
                     }
@@ -298,8 +298,9 @@ namespace BririLor {
 
         /// <summary>
         /// Reads one local header and skips its name, extra field and data. Returns false at the
-        /// first central record and throws on the end record or any other signature, so an archive
-        /// with no central directory fails the scan.
+        /// first central record, or at an end record that starts an archive with no entries, and
+        /// throws on any other end record or signature, so an archive with no central directory
+        /// fails the scan.
         /// </summary>
         private Boolean ScanLocalHeader (ref LocalHeader Loc, ref ZipEntry Entry) {
             try {
@@ -307,7 +308,7 @@ namespace BririLor {
                 Loc.Signature = ReadUint32();
                 // Reaching a central record ends the local walk; the stream is rewound to that
                 // record's start so the central scan can read its signature again.
-                if (Loc.Signature == CentralSig) {
+                if (Loc.Signature == CentralSig || (Loc.Signature == EndSig && Entry.Offset == 0)) {
                     m_fs.Position = Entry.Offset;
                     return false;
                 }
@@ -333,11 +334,11 @@ namespace BririLor {
                 Entry.Size = Loc.SizeNormal;
                 Entry.CSize = Loc.SizeCompressed;
 
-                // Bit 3 means sizes follow the data in a descriptor. The code reads that
-                // descriptor straight after the name and extra fields, before the data, and skips
-                // by the size it finds there; the skip only lands on the next header when the
-                // descriptor really sits at that spot.
+                // Bit 3 means sizes follow the data in a descriptor, and the header sizes may be
+                // zero, so the data is skipped by the compressed size in the central record, then
+                // the descriptor.
                 if ((Loc.BitFlags & 8) != 0) {
+                    m_fs.Position += CentralSize(Entry.Offset);
                     DataDescriptor DD = new DataDescriptor();
                     DD.CRC32 = ReadUint32();
                     // The descriptor's own signature is optional, so when the first word matches
@@ -347,7 +348,6 @@ namespace BririLor {
                     }
                     DD.SizeCompressed = ReadUint32();
                     DD.SizeNormal = ReadUint32();
-                    m_fs.Position += DD.SizeCompressed;
                 }
                 else {
                     m_fs.Position += Loc.SizeCompressed;
@@ -356,6 +356,30 @@ namespace BririLor {
             } catch (Exception e) {
                 throw new Exception ("ZIP: Error scanning local header - " + e.Message);
             }
+        }
+
+        /// <summary>
+        /// Compressed size of the entry whose local header starts at localOffset, read from its
+        /// central record; the stream position is kept.
+        /// </summary>
+        private UInt32 CentralSize(long localOffset) {
+            CentralHeader Cen = new CentralHeader();
+            ZipEntry Entry = new ZipEntry();
+            long CurPos = m_fs.Position;
+            // The end record is searched for backwards, past any archive comment; 16 bytes into it
+            // is the offset of the central directory.
+            long EndPos = m_fs.Length - 22;
+            m_fs.Position = EndPos;
+            while (ReadUint32() != EndSig) {
+                m_fs.Position = --EndPos;
+            }
+            m_fs.Position = EndPos + 16;
+            m_fs.Position = ReadUint32();
+            do {
+                if (!ScanCentralHeader(ref Cen, ref Entry)) throw new Exception("File central header not found");
+            } while (Cen.LocalOffset != localOffset);
+            m_fs.Position = CurPos;
+            return Cen.SizeCompressed;
         }
 
         public void WriteUshort(ushort data) {
@@ -369,7 +393,7 @@ namespace BririLor {
             try {
                 Entry.Offset = m_fs.Position;
                 Loc.Signature = ReadUint32();
-                if (Loc.Signature == CentralSig) {
+                if (Loc.Signature == CentralSig || (Loc.Signature == EndSig && Entry.Offset == 0)) {
                     m_fs.Position = Entry.Offset;
                     return false;
                 }
@@ -392,6 +416,7 @@ namespace BririLor {
                 Entry.Size = Loc.SizeNormal;
                 Entry.CSize = Loc.SizeCompressed;
                 if ((Loc.BitFlags & 8) != 0) {
+                    m_fs.Position += CentralSize(Entry.Offset);
                     DataDescriptor DD = new DataDescriptor();
                     DD.CRC32 = ReadUint32();
                     if (DD.CRC32 == LocalSigDD) {
@@ -399,7 +424,6 @@ namespace BririLor {
                     }
                     DD.SizeCompressed = ReadUint32();
                     DD.SizeNormal = ReadUint32();
-                    m_fs.Position += DD.SizeCompressed;
                 }
                 else {
                     m_fs.Position += Loc.SizeCompressed;
