@@ -724,7 +724,7 @@ namespace EzStamp {
 				WriteByte((byte)now.Hour);
 				WriteByte((byte)now.Minute);
 
-				// Placeholder only. Close overwrites it with the final inverted checksum.
+				// Placeholder only. With the check on, Close overwrites it with the final inverted checksum.
 				WriteUint(crc);
 				enableCheck=enableCRC;
 				WriteInteger((int)type);
@@ -733,6 +733,7 @@ namespace EzStamp {
  				retVal=true;
 
 			} catch (Exception ex) {
+				opened=false;
 				errorMessage="DataCreateError on "+fileName+": "+ex.Message;
 				if (dataFile!=null) {
 					dataFile.Close();
@@ -775,29 +776,37 @@ namespace EzStamp {
 		}
 		
 		/// <summary>
-		/// Closes file and writes the data integrity check value.
+		/// Closes file and writes the data integrity check value, unless the check was off, when
+		/// nothing was summed and the stored value is kept. A failure is left in ErrorMessage, and
+		/// the file is closed even when the value can't be written.
 		/// </summary>
 		public void Close() {
 
 			byte[] b;
 
 			if (opened) {
+				errorMessage=string.Empty;
 				if (enc!=null) {
 					enc.FreeCTO();
 					enc=null;
 				}
 				try {
-					if (!readOnly) {
+					if (!readOnly && enableCheck) {
 						dataFile.Position=EZTAG.Length+4+6;
 						b=BitConverter.GetBytes(~crc);
 						dataFile.Write(b, 0, b.Length);
 					}
+				} catch (Exception ex) {
+					errorMessage="DataCloseError on "+fileName+": "+ex.Message;
+				}
+				try {
 					if (dataFile!=null) {
 						dataFile.Close();
 						dataFile.Dispose();
 						dataFile=null;
 					}
-				} catch {
+				} catch (Exception ex) {
+					errorMessage="DataCloseError on "+fileName+": "+ex.Message;
 				}
 				opened=false;
 			}

@@ -51,5 +51,23 @@ namespace EzStamp.Tests
             Assert.False(ds.Open());
             Assert.Contains("corrupted", ds.ErrorMessage);
         }
+
+        [Fact]
+        public void ANewDateWrittenWithoutTheCheckKeepsTheChecksum()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            DataStore ds = new DataStore(file, DataStore.StorageType.UpdateControl);
+            Assert.True(ds.Create(true));
+            ds.WriteInteger(42);
+            ds.Close();
+            ds = new DataStore(file, DataStore.StorageType.UpdateControl);
+            Assert.True(ds.Open(true, true));
+            ds.SetDate(new System.DateTime(2024, 5, 6));
+            ds.Close();
+            ds = new DataStore(file, DataStore.StorageType.UpdateControl);
+            Assert.True(ds.Open(), ds.ErrorMessage);
+            Assert.Equal(new System.DateTime(2024, 5, 6), ds.EffectiveDate);
+            ds.Close();
+        }
     }
 }
