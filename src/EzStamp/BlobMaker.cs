@@ -438,22 +438,21 @@ namespace EzStamp
             sizes.Clear();
             dates.Clear();
             folderIndex.Clear();
-            // Reads the header Create wrote. From here on posDirect holds the directory offset,
-            // not the header position.
-            int fc = store.ReadInteger();
-            int cc = store.ReadInteger();
-            if (is64Bit)
-                posDirect = store.ReadLong();
-            else
-                posDirect = store.ReadInteger();
-            encFile = store.ReadBool();
-            string s = store.ReadEString();
-            // A tag mismatch throws instead of returning false, and the store stays open; read
-            // errors in the header above also throw.
-            if (!tag.Equals(s))
-                throw new Exception("Format type mismatch error on image data file.");
             try
             {
+                // Reads the header Create wrote. From here on posDirect holds the directory offset,
+                // not the header position.
+                int fc = store.ReadInteger();
+                int cc = store.ReadInteger();
+                if (is64Bit)
+                    posDirect = store.ReadLong();
+                else
+                    posDirect = store.ReadInteger();
+                encFile = store.ReadBool();
+                string s = store.ReadEString();
+                // A tag mismatch, like a failed read, closes the store and returns false.
+                if (!tag.Equals(s))
+                    throw new Exception("Format type mismatch error on image data file.");
                 // Folders are read first, because the folderIndex values in the entries refer to
                 // this list.
                 store.Position = posDirect;
@@ -487,8 +486,10 @@ namespace EzStamp
                 files.Clear();
                 folders.Clear();
                 offSets.Clear();
+                sizes.Clear();
                 folderIndex.Clear();
                 dates.Clear();
+                store.Close();
                 errorMessage = "Open Image Error: " + ex.Message;
                 return false;
             }
