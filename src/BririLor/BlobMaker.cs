@@ -419,19 +419,19 @@ namespace BririLor
       mFileDates.Clear();
       mFileDirs.Clear();
 
-      int folders = mData.ReadInteger();
-      int files = mData.ReadInteger();
-      // After Open this field holds the table offset, while after Create it holds the header
-      // position; Overhead depends on which one applies.
-      mTablesBegin = mData.ReadInteger();
-      mEncFile = mData.ReadBool();
-      string tag = mData.ReadEString();
-      // The tag is compared case-sensitively and must match exactly, or the archive is refused.
-      if (!mTag.Equals(tag))
-        throw new Exception(Catalog.GetString("Wrong program use for this archive"));
-
       try
       {
+        int folders = mData.ReadInteger();
+        int files = mData.ReadInteger();
+        // After Open this field holds the table offset, while after Create it holds the header
+        // position; Overhead depends on which one applies.
+        mTablesBegin = mData.ReadInteger();
+        mEncFile = mData.ReadBool();
+        string tag = mData.ReadEString();
+        // The tag is compared case-sensitively and must match exactly, or the archive is refused.
+        if (!mTag.Equals(tag))
+          throw new Exception(Catalog.GetString("Wrong program use for this archive"));
+
         // The folder table comes first, then one record per file: offset, folder index, size,
         // name, date. This must match the order Update writes.
         mData.Position = mTablesBegin;
@@ -455,8 +455,10 @@ namespace BririLor
         mFileData.Clear();
         mFolderData.Clear();
         mFileOffsets.Clear();
+        mFileSizes.Clear();
         mFileDirs.Clear();
         mFileDates.Clear();
+        mData.Close();
         mErrorMessage = Catalog.GetString("Blob Open:") + e.Message;
         return false;
       }
