@@ -1891,14 +1891,13 @@ namespace EzStamp
 			//
 			bool	createdNew;
 			// The named mutex is only a probe. If it already exists, another process has it open
-			// and the method returns without installing. Otherwise it is released and closed at
-			// once, so it never blocks the application later.
+			// and the method throws without installing, so Execute shows the error. Otherwise it is
+			// released and closed at once, so it never blocks the application later.
 			System.Threading.Mutex	mutex = new System.Threading.Mutex(true, "Ldt+BdPKX1S7OJNM/Z2MRFN3sHqUNOIc", out createdNew);
 			if (!createdNew)
 			{
 				mutex.Close();
-				MessageBox.Show("EzStamp is currently running - Installation can't proceed.");
-				return;
+				throw new Exception("EzStamp is currently running - Installation can't proceed.");
 			}
 			mutex.ReleaseMutex();
 			mutex.Close();

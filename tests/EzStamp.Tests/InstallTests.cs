@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
 
@@ -33,6 +36,33 @@ namespace EzStamp.Tests
             Assert.Equal(Path.Combine(target, "EzStamp.exe"), File.ReadAllLines(Path.Combine(menu, "EzStamp.lnk"))[0]);
             string desk = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "EzStamp8.lnk");
             Assert.Equal(Path.Combine(target, "EzStamp.exe"), File.ReadAllLines(desk)[0]);
+        }
+
+        [Fact]
+        public void AnInstallWhileEzStampRunsIsRefused()
+        {
+            string target = Packages.NewTarget();
+            Wizard w = new Wizard(Packages.Base.Value).ToPath(target);
+            w.On("CountrySelect", () => w.Click("btnNext"));
+            w.On("FinalInstall", () => w.Click("btnNext"));
+            // A plain message box, which the wizard doesn't answer, is closed, so a wizard that
+            // shows one and goes on fails here rather than hangs.
+            Func<Form> box = () => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && !(f is EzMessage));
+            w.When(() => box() != null, () => box().Close());
+            bool createdNew;
+            // Held here as by a running EzStamp; released even when Run fails, or later installs
+            // would see it.
+            using (Mutex running = new Mutex(true, "Ldt+BdPKX1S7OJNM/Z2MRFN3sHqUNOIc", out createdNew))
+                try
+                {
+                    w.Run();
+                }
+                finally
+                {
+                    running.ReleaseMutex();
+                }
+            Assert.Equal(new[] { Create, "EzStamp Setup Error: EzStamp is currently running - Installation can't proceed." }, w.Messages);
+            Assert.False(File.Exists(Path.Combine(target, "EzStamp.exe")));
         }
 
         static string[] Sorted(string[] a)
