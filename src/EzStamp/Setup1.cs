@@ -2692,10 +2692,10 @@ namespace EzStamp
 			switch (eventArgs.EventType)
 			{
 				case TreeHelperEventType.OnFolderDelete:
-					// Only installPath\DB is protected here, not DemoDB.
+					// installPath\DB and DemoDB, the country folders FinalKeep keeps, are protected.
 					if (currentStep == SetupState.FinalKeep)
 					{
-						if (Common.PathsEqual(Path.Combine(installPath, "DB"), eventArgs.FolderName))
+						if (Common.PathsEqual(Path.Combine(installPath, "DB"), eventArgs.FolderName) || Common.PathsEqual(Path.Combine(installPath, "DemoDB"), eventArgs.FolderName))
 							eventArgs.Delete = false;
 					}
 					else if (currentStep == SetupState.FinalRemove)

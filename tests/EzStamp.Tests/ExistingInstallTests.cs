@@ -87,6 +87,12 @@ namespace EzStamp.Tests
             Assert.False(Changed("Grades.dat"));
             Assert.False(File.Exists(Path("notes.txt")));
             Assert.True(File.Exists(Path("DB/CAN.sdf")));
+            // A trial setup keeps its countries in DemoDB.
+            target = Packages.NewTarget();
+            Wizard.Install(Packages.Trial.Value, target);
+            File.AppendAllText(Path("DemoDB/USA.sdf"), Mark);
+            Existing(Packages.Trial.Value, "rbCleanKeep").Finish("FinalKeep");
+            Assert.True(Changed("DemoDB/USA.sdf"));
         }
 
         [Fact]
