@@ -726,20 +726,20 @@ namespace EzStamp
 				if (!d.LoadDirectory())
 					throw new Exception(d.ErrorMessage);
 				recVal = 0;
-				// EzStamp.sdf is not a country. Every other .SDF joins availCountries, and gets a
-				// pre-checked list entry only if its name matches a DataName. recVal counts the
-				// items added, so SetItemChecked hits the one just added.
+				// EzStamp.sdf is not a country. Every other .SDF whose name matches a DataName joins
+				// availCountries with a pre-checked list entry, so the two stay aligned. recVal
+				// counts the items added, so SetItemChecked hits the one just added.
 				for (int i=0; i<d.TotalFiles; i++)
 				{
 					iPath = d.GetNameNoExt(i).ToUpper();
 					if (!iPath.Equals("EZSTAMP"))
 					{
-						availCountries.Add(iPath);
 						for (int j=0; j<countries.Count; j++)
 						{
 							newCountry = countries[j];
 							if (newCountry.DataName.Equals(iPath))
 							{
+								availCountries.Add(iPath);
 								clbFiles.Items.Add(newCountry.Desc);
 								clbFiles.SetItemChecked(recVal, true);
 								recVal++;
@@ -924,8 +924,7 @@ namespace EzStamp
 				case SetupState.CountrySelect:
 					selCountries.Clear();
 					// Index i of clbFiles is used to index availCountries, so the two lists must
-					// stay aligned. Each .SDF in the setup database folder must match exactly one
-					// entry of countries.
+					// stay aligned, as Form1_Load adds to both together.
 					for (int i=0; i<clbFiles.Items.Count; i++)
 					{
 						if (clbFiles.GetItemChecked(i))

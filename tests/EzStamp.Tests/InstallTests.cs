@@ -72,6 +72,15 @@ namespace EzStamp.Tests
         }
 
         [Fact]
+        public void ACountryFileWithoutARecordDoesNotShiftTheChosenCountries()
+        {
+            string setup = Packages.Altered(Packages.Base.Value, zip => { }), target = Packages.NewTarget();
+            File.WriteAllText(Path.Combine(setup, "DB", "AAA.sdf"), "no country record");
+            Wizard.Install(setup, target);
+            Assert.Equal(new[] { "CAN.sdf", "GBR.sdf", "USA.sdf" }, Sorted(Array.ConvertAll(Directory.GetFiles(Path.Combine(target, "DB")), Path.GetFileName)));
+        }
+
+        [Fact]
         public void APackageWithoutPatchDatStopsTheStart()
         {
             string setup = Packages.Altered(Packages.Base.Value, zip => zip.GetEntry("Patch.dat").Delete());
