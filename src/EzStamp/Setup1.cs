@@ -679,6 +679,7 @@ namespace EzStamp
 				g.DrawLine(p, new Point(0, pbProgress.Height-1), new Point(pbProgress.Width-1, pbProgress.Height-1));
 				g.DrawLine(p, new Point(0, 0), new Point(0, pbProgress.Height-1));
 				g.DrawLine(p, new Point(pbProgress.Width-1, 0), new Point(pbProgress.Width-1, pbProgress.Height-1));
+				p.Dispose();
 				tx.Dispose();
 				bk.Dispose();
 				g.Dispose();
@@ -871,9 +872,9 @@ namespace EzStamp
 				else
 					Close();
 			}
-			else if (currentStep == SetupState.FinalRemove)
+			else if (currentStep == SetupState.FinalRemove && installing)
 			{
-				// In the removal step Cancel never closes the form; it only sets stopJob.
+				// While the removal runs, Cancel never closes the form; it only sets stopJob.
 				if (app.ShowConfirm("Stop Installation", "Do you want to stop the removal of EzStamp (Note: files and folders which may have been removed already will not be recoverable)?", false))
 				{
 					btnCancel.Enabled = false;
@@ -1095,9 +1096,10 @@ namespace EzStamp
 							if (!app.ShowConfirm("Confirm Installation Path", "The installation path is currently not defined - Do you want to create it?", true))
 								break;
 						}
-						// freeSpace comes from the last drive lookup for this root. The test uses
-						// installSize itself, not the doubled figure shown on the page.
-						if (installSize >= freeSpace)
+						// freeSpace comes from the last drive lookup for this root; with no valid
+						// lookup (lastRoot empty) the user is asked. The test uses installSize
+						// itself, not the doubled figure shown on the page.
+						if (lastRoot.Length == 0 || installSize >= freeSpace)
 						{
 							if (!app.ShowConfirm("Free Disk Space Confirmation", "EzStamp may require up to the amount of disk space shown to perform the installation, and this amount exceeds the free disk space. Do you still wish to proceed?", false))
 								break;
@@ -1700,6 +1702,7 @@ namespace EzStamp
 			lClr.Dispose();
 			fClr.Dispose();
 			stringFormat.Dispose();
+			vFont.Dispose();
 			g.Dispose();
 			pbProgress.Refresh();
 			busy = false;
@@ -2843,7 +2846,7 @@ namespace EzStamp
 				if ((a & FileAttributes.ReadOnly) != 0)
 					File.SetAttributes(file, a & ~FileAttributes.ReadOnly);
 				if ((a & FileAttributes.Hidden) != 0)
-					File.SetAttributes(file, a & ~FileAttributes.Hidden);
+					File.SetAttributes(file, a & ~FileAttributes.Hidden & ~FileAttributes.ReadOnly);
 				File.Delete(file);
 			}
 			catch
@@ -2862,7 +2865,7 @@ namespace EzStamp
 				if ((a & FileAttributes.ReadOnly) != 0)
 					File.SetAttributes(folder, a & ~FileAttributes.ReadOnly);
 				if ((a & FileAttributes.Hidden) != 0)
-					File.SetAttributes(folder, a & ~FileAttributes.Hidden);
+					File.SetAttributes(folder, a & ~FileAttributes.Hidden & ~FileAttributes.ReadOnly);
 				// Non-recursive, so the folder must already be empty, as PurgeExisting ensures
 				// with TreeDelete.
 				Directory.Delete(folder);
