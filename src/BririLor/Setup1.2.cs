@@ -39,6 +39,7 @@ namespace BririLor {
 				g.DrawLine(pnBorder,new Point(0,0),new Point(0,pictureLicence.Height-1));
 				g.DrawLine(pnBorder,new Point(pictureLicence.Width-1,0),new Point(pictureLicence.Width-1,pictureLicence.Height-1));
 
+				pnBorder.Dispose();
 				bsWhite.Dispose();
 				bsColor.Dispose();
 				g.Dispose();
@@ -95,13 +96,12 @@ namespace BririLor {
 				for(i=0;i<cFileDir.TotalFiles;i++) {
 					string strCheckFile=cFileDir.GetNameNoExt(i).ToUpperInvariant();
 					if(!strCheckFile.Equals(MasterSettings.FileSetupVerifyNE)) {
-						// arrayDirsFound gets every non-verify file, matched or not, yet the Next
-						// handler reads it by checked-list index. The two line up only when every
-						// found file has exactly one country match.
-						arrayDirsFound.Add(strCheckFile);
+						// arrayDirsFound gets a file with each list entry, as the Next handler
+						// reads it by checked-list index.
 						for(int j=0;j<arrayCountryIndex.Count;j++) {
 							CountryIndex objectCheck=(CountryIndex)arrayCountryIndex[j];
 							if(objectCheck.ZipNames.Equals(strCheckFile)) {
+								arrayDirsFound.Add(strCheckFile);
 								listCountrySelect.Items.Add(objectCheck.Name);
 								listCountrySelect.SetItemChecked(iControlIndex,true);
 								iControlIndex++;
@@ -229,7 +229,7 @@ namespace BririLor {
 				Close();
 				return;
 
-			} else if(SetupCurrent==SetupState.FinalRemove) {
+			} else if(SetupCurrent==SetupState.FinalRemove && DownloadComplete) {
 
 				if(!AppConfig.ShowConfirm(BaseSettings.ConfirmCancelCaption,"Would you like to cancel this removal?",false,this)) {
 					return;

@@ -63,8 +63,8 @@ namespace BririLor
             // stay visible on the wrong page.
             switch (this.setupState)
             {
-                // This case leaves lblWelcome text unchanged and hides pnlWelcome, so the text
-                // from the previous page stays as it was.
+                // This case leaves lblWelcome text unchanged and hides it and pnlWelcome; the
+                // Welcome case shows it again.
                 case SetupState.License:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_Text;
@@ -92,6 +92,7 @@ namespace BririLor
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_Text;
                         btnCancel.Enabled = false;
                         pnlWelcome.Visible = true;
+                        lblWelcome.Visible = true;
                         // The welcomeText indexes map to pages as follows: 0 Welcome, 1
                         // ExistingInstall, 2 CountrySelect, 3 SelectPath, 4 FinalInstall, 5
                         // FinalRemove, 6 FinalUpdate, 7 FinalKeep, 8 FinalClean.

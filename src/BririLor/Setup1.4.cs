@@ -170,6 +170,7 @@ namespace BririLor
 			fillBrush.Dispose();
 			textBrush.Dispose();
 			format.Dispose();
+			percentFont.Dispose();
 			graphics.Dispose();
 			cc0d8bd73df40d91531a0802e435c9138.Refresh();
 			c8641772f5a35500cc14c7e5be7e1dc2a = false;

@@ -11,15 +11,14 @@ namespace BririLor
         private void ApplyPatch()
         {
             bool appstart;
-            // The named mutex allows only one running instance; when it already exists the user is
-            // told and the patch is not applied. It is released straight away, so it guards only
-            // this moment, not the rest of the patch.
+            // The named mutex allows only one running instance; when it already exists the patch is
+            // not applied and the error is thrown to the caller to show. It is released straight
+            // away, so it guards only this moment, not the rest of the patch.
             var notuniqueapp = new Mutex(true, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13168), out appstart);
             if (!appstart)
             {
                 notuniqueapp.Close();
-                DialogResult result = MessageBox.Show(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13233));
-                return;
+                throw new Exception(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13233));
             }
             else
             {
@@ -215,13 +214,13 @@ namespace BririLor
                                         string oldtm = origLMD.ToString(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13961));
                                         string newtm = oldLMD.ToString(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13961));
                                         // A packaged copy with a lower version number is discarded
-                                        // before the dates are compared, so a newer date never
-                                        // outweighs an older version.
+                                        // and one with a higher version kept; the dates are compared
+                                        // only for equal versions, so a date never outweighs a version.
                                         if (newver < origver) // Version is more important than date stamp
                                         {
                                             killNewFile = true;
                                         }
-                                        else if (String.Compare(newtm, oldtm, StringComparison.Ordinal) <= 0) // String comparison in TimeStamp format works fine
+                                        else if (newver == origver && String.Compare(newtm, oldtm, StringComparison.Ordinal) <= 0) // String comparison in TimeStamp format works fine
                                         {
                                             killNewFile = true;
                                         }

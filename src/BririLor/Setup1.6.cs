@@ -185,15 +185,15 @@ namespace BririLor
                     if (Common.ListIndexOf(m_lstMasterFiles, DH.GetName(index)) >= 0)
                     {
                         // Contents are cleared first because the folder itself can only be removed
-                        // once it is empty; in FinalKeep TreeEvents stops the database folder from
-                        // being deleted during this call.
+                        // once it is empty; in FinalKeep TreeEvents stops the database and
+                        // application folders from being deleted during this call.
                         if (!m_TH.TreeDelete(DH.GetFullName(index), new Structures.FilterList(), true))
                             throw new Exception(m_TH.ErrorMessage);
 
                         if (DH.GetName(index).ToUpperInvariant().Equals(Constants.DBName) || DH.GetName(index).ToUpperInvariant().Equals(Constants.AppName))
                         {
-                            // The folder contents are already deleted at this point; only the
-                            // empty database or application folder itself is kept.
+                            // TreeEvents kept the database or application folder whole in
+                            // FinalKeep, so it is left in place.
                             if (m_eSetupState == SetupState.FinalKeep)
                                 continue; // Must be kept
 
@@ -533,9 +533,9 @@ namespace BririLor
                 case TreeHelperEventType.OnFolderDelete:
                     if (m_eSetupState == SetupState.FinalKeep)
                     {
-                        // In FinalKeep a delete of the database folder inside the executable
-                        // folder is refused, and the database is kept.
-                        if (Common.PathsEqual(Path.Combine(m_sExePath,Constants.DBName), eventArgs.FolderName))
+                        // In FinalKeep a delete of the database or application folder inside the
+                        // executable folder is refused, and the database is kept.
+                        if (Common.PathsEqual(Path.Combine(m_sExePath,Constants.DBName), eventArgs.FolderName) || Common.PathsEqual(Path.Combine(m_sExePath,Constants.AppName), eventArgs.FolderName))
                         {
                             eventArgs.Delete = false;
                             return;
