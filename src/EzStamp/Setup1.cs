@@ -679,6 +679,7 @@ namespace EzStamp
 				g.DrawLine(p, new Point(0, pbProgress.Height-1), new Point(pbProgress.Width-1, pbProgress.Height-1));
 				g.DrawLine(p, new Point(0, 0), new Point(0, pbProgress.Height-1));
 				g.DrawLine(p, new Point(pbProgress.Width-1, 0), new Point(pbProgress.Width-1, pbProgress.Height-1));
+				p.Dispose();
 				tx.Dispose();
 				bk.Dispose();
 				g.Dispose();
@@ -726,20 +727,20 @@ namespace EzStamp
 				if (!d.LoadDirectory())
 					throw new Exception(d.ErrorMessage);
 				recVal = 0;
-				// EzStamp.sdf is not a country. Every other .SDF joins availCountries, and gets a
-				// pre-checked list entry only if its name matches a DataName. recVal counts the
-				// items added, so SetItemChecked hits the one just added.
+				// EzStamp.sdf is not a country. Every other .SDF whose name matches a DataName joins
+				// availCountries with a pre-checked list entry, so the two stay aligned. recVal
+				// counts the items added, so SetItemChecked hits the one just added.
 				for (int i=0; i<d.TotalFiles; i++)
 				{
 					iPath = d.GetNameNoExt(i).ToUpper();
 					if (!iPath.Equals("EZSTAMP"))
 					{
-						availCountries.Add(iPath);
 						for (int j=0; j<countries.Count; j++)
 						{
 							newCountry = countries[j];
 							if (newCountry.DataName.Equals(iPath))
 							{
+								availCountries.Add(iPath);
 								clbFiles.Items.Add(newCountry.Desc);
 								clbFiles.SetItemChecked(recVal, true);
 								recVal++;
@@ -871,9 +872,9 @@ namespace EzStamp
 				else
 					Close();
 			}
-			else if (currentStep == SetupState.FinalRemove)
+			else if (currentStep == SetupState.FinalRemove && installing)
 			{
-				// In the removal step Cancel never closes the form; it only sets stopJob.
+				// While the removal runs, Cancel never closes the form; it only sets stopJob.
 				if (app.ShowConfirm("Stop Installation", "Do you want to stop the removal of EzStamp (Note: files and folders which may have been removed already will not be recoverable)?", false))
 				{
 					btnCancel.Enabled = false;
@@ -924,8 +925,7 @@ namespace EzStamp
 				case SetupState.CountrySelect:
 					selCountries.Clear();
 					// Index i of clbFiles is used to index availCountries, so the two lists must
-					// stay aligned. Each .SDF in the setup database folder must match exactly one
-					// entry of countries.
+					// stay aligned, as Form1_Load adds to both together.
 					for (int i=0; i<clbFiles.Items.Count; i++)
 					{
 						if (clbFiles.GetItemChecked(i))
@@ -1096,9 +1096,10 @@ namespace EzStamp
 							if (!app.ShowConfirm("Confirm Installation Path", "The installation path is currently not defined - Do you want to create it?", true))
 								break;
 						}
-						// freeSpace comes from the last drive lookup for this root. The test uses
-						// installSize itself, not the doubled figure shown on the page.
-						if (installSize >= freeSpace)
+						// freeSpace comes from the last drive lookup for this root; with no valid
+						// lookup (lastRoot empty) the user is asked. The test uses installSize
+						// itself, not the doubled figure shown on the page.
+						if (lastRoot.Length == 0 || installSize >= freeSpace)
 						{
 							if (!app.ShowConfirm("Free Disk Space Confirmation", "EzStamp may require up to the amount of disk space shown to perform the installation, and this amount exceeds the free disk space. Do you still wish to proceed?", false))
 								break;
@@ -1701,6 +1702,7 @@ namespace EzStamp
 			lClr.Dispose();
 			fClr.Dispose();
 			stringFormat.Dispose();
+			vFont.Dispose();
 			g.Dispose();
 			pbProgress.Refresh();
 			busy = false;
@@ -1891,14 +1893,13 @@ namespace EzStamp
 			//
 			bool	createdNew;
 			// The named mutex is only a probe. If it already exists, another process has it open
-			// and the method returns without installing. Otherwise it is released and closed at
-			// once, so it never blocks the application later.
+			// and the method throws without installing, so Execute shows the error. Otherwise it is
+			// released and closed at once, so it never blocks the application later.
 			System.Threading.Mutex	mutex = new System.Threading.Mutex(true, "Ldt+BdPKX1S7OJNM/Z2MRFN3sHqUNOIc", out createdNew);
 			if (!createdNew)
 			{
 				mutex.Close();
-				MessageBox.Show("EzStamp is currently running - Installation can't proceed.");
-				return;
+				throw new Exception("EzStamp is currently running - Installation can't proceed.");
 			}
 			mutex.ReleaseMutex();
 			mutex.Close();
@@ -2693,10 +2694,10 @@ namespace EzStamp
 			switch (eventArgs.EventType)
 			{
 				case TreeHelperEventType.OnFolderDelete:
-					// Only installPath\DB is protected here, not DemoDB.
+					// installPath\DB and DemoDB, the country folders FinalKeep keeps, are protected.
 					if (currentStep == SetupState.FinalKeep)
 					{
-						if (Common.PathsEqual(Path.Combine(installPath, "DB"), eventArgs.FolderName))
+						if (Common.PathsEqual(Path.Combine(installPath, "DB"), eventArgs.FolderName) || Common.PathsEqual(Path.Combine(installPath, "DemoDB"), eventArgs.FolderName))
 							eventArgs.Delete = false;
 					}
 					else if (currentStep == SetupState.FinalRemove)
@@ -2845,7 +2846,7 @@ namespace EzStamp
 				if ((a & FileAttributes.ReadOnly) != 0)
 					File.SetAttributes(file, a & ~FileAttributes.ReadOnly);
 				if ((a & FileAttributes.Hidden) != 0)
-					File.SetAttributes(file, a & ~FileAttributes.Hidden);
+					File.SetAttributes(file, a & ~FileAttributes.Hidden & ~FileAttributes.ReadOnly);
 				File.Delete(file);
 			}
 			catch
@@ -2864,7 +2865,7 @@ namespace EzStamp
 				if ((a & FileAttributes.ReadOnly) != 0)
 					File.SetAttributes(folder, a & ~FileAttributes.ReadOnly);
 				if ((a & FileAttributes.Hidden) != 0)
-					File.SetAttributes(folder, a & ~FileAttributes.Hidden);
+					File.SetAttributes(folder, a & ~FileAttributes.Hidden & ~FileAttributes.ReadOnly);
 				// Non-recursive, so the folder must already be empty, as PurgeExisting ensures
 				// with TreeDelete.
 				Directory.Delete(folder);
