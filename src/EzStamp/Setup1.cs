@@ -2846,7 +2846,7 @@ namespace EzStamp
 				if ((a & FileAttributes.ReadOnly) != 0)
 					File.SetAttributes(file, a & ~FileAttributes.ReadOnly);
 				if ((a & FileAttributes.Hidden) != 0)
-					File.SetAttributes(file, a & ~FileAttributes.Hidden & ~FileAttributes.ReadOnly);
+					File.SetAttributes(file, a & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				File.Delete(file);
 			}
 			catch
@@ -2865,7 +2865,7 @@ namespace EzStamp
 				if ((a & FileAttributes.ReadOnly) != 0)
 					File.SetAttributes(folder, a & ~FileAttributes.ReadOnly);
 				if ((a & FileAttributes.Hidden) != 0)
-					File.SetAttributes(folder, a & ~FileAttributes.Hidden & ~FileAttributes.ReadOnly);
+					File.SetAttributes(folder, a & ~(FileAttributes.Hidden | FileAttributes.ReadOnly));
 				// Non-recursive, so the folder must already be empty, as PurgeExisting ensures
 				// with TreeDelete.
 				Directory.Delete(folder);
