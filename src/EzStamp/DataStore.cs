@@ -981,8 +981,8 @@ namespace EzStamp {
 			return new Font(face, pts, FontStyle.Regular);
 		}
 
-		public string ReadAString(bool enc) {
-			if (enc) {
+		public string ReadAString(bool encrypt) {
+			if (encrypt) {
 				return ReadEString();
 			}
 			return ReadUString();
