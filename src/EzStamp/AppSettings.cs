@@ -3512,54 +3512,54 @@ namespace EzStamp
 				}
 				
 				// Check the base directory of C:\AlbumGen
-				string striv = "C:\\AlbumGen";
+				string checkPath = "C:\\AlbumGen";
 				
-				if (System.IO.Directory.Exists(striv))
+				if (System.IO.Directory.Exists(checkPath))
 				{
-					if (System.IO.File.Exists(System.IO.Path.Combine(striv, "AlbumGen.exe")))
+					if (System.IO.File.Exists(System.IO.Path.Combine(checkPath, "AlbumGen.exe")))
 					{
-						agenPath = striv;
+						agenPath = checkPath;
 						return;
 					}
 				}
 
 				// Start by finding our system directory.
-				striv = System.Environment.GetEnvironmentVariable("SystemRoot");
-				if (striv.Length == 0)
+				checkPath = System.Environment.GetEnvironmentVariable("SystemRoot");
+				if (checkPath.Length == 0)
 				{
-					striv = System.Environment.GetEnvironmentVariable("windir");
+					checkPath = System.Environment.GetEnvironmentVariable("windir");
 				}
 				
 				// A rooted system folder such as C:\Windows is cut to its drive, "C:". A UNC path
 				// is cut to its root. Anything else stops the search.
-				if (striv.Length > 3)
+				if (checkPath.Length > 3)
 				{
-					if (striv[1] == ':' && striv[2] == System.IO.Path.DirectorySeparatorChar)
+					if (checkPath[1] == ':' && checkPath[2] == System.IO.Path.DirectorySeparatorChar)
 					{
-						striv = striv.Substring(0, 2);
+						checkPath = checkPath.Substring(0, 2);
 					}
-					else if (striv.StartsWith("\\\\"))
+					else if (checkPath.StartsWith("\\\\"))
 					{
-						striv = Common.GetUNCRoot(striv);
+						checkPath = Common.GetUNCRoot(checkPath);
 					}
 					else
 					{
-						striv = string.Empty;
+						checkPath = string.Empty;
 					}
 					
-					if (striv.Length > 0)
+					if (checkPath.Length > 0)
 					{
-						striv = striv + System.IO.Path.DirectorySeparatorChar +
+						checkPath = checkPath + System.IO.Path.DirectorySeparatorChar +
 							"BrivaVo" + System.IO.Path.DirectorySeparatorChar +
 							"Bin" + System.IO.Path.DirectorySeparatorChar +
 							"AGpth.ddc";
 					}
 					
-					if (striv.Length > 0)
+					if (checkPath.Length > 0)
 					{
-						if (System.IO.File.Exists(striv))
+						if (System.IO.File.Exists(checkPath))
 						{
-							sr = System.IO.File.OpenText(striv);
+							sr = System.IO.File.OpenText(checkPath);
 							// Only the first line of the file is read, and it is taken to be the
 							// install folder.
 							string instPath = sr.ReadLine();
