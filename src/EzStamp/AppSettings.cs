@@ -974,19 +974,16 @@ namespace EzStamp
                 altCatReport = value;
             }
         }
-        /// <summary>
-        /// This property is stored in the replaceID field.
-        /// </summary>
         public bool CountryLabels
         {
             get
             {
-                return replaceID;
+                return countryLabels;
             }
 
             set
             {
-                replaceID = value;
+                countryLabels = value;
             }
         }
         public bool SearchReport
@@ -2563,7 +2560,7 @@ namespace EzStamp
 		
 		// Error message information
 		private string errorMessage;
-		private bool replaceID;
+		private bool countryLabels;
 		
 		// Support for default copy attributes
 		public enum AttrCopy : int
@@ -4004,7 +4001,7 @@ namespace EzStamp
 			invRecordBack = Color.FromArgb(192, 255, 192);
 			
 			delInvSupp = true;
-			replaceID = false;
+			countryLabels = false;
 			keepUpdates = true;
 			noWarn = false;
 			
