@@ -23,10 +23,6 @@ namespace EzStamp
         /// runs from 0 to MAX_RECENT_FILES - 1.
         /// </summary>
         public const int MAX_RECENT_FILES = 4;
-        /// <summary>
-        /// ResetDefaults also uses this value as the default for maxListSize, so changing it
-        /// changes that default too.
-        /// </summary>
         private const int AppSettingsVersion = 100;
 
 
@@ -974,19 +970,16 @@ namespace EzStamp
                 altCatReport = value;
             }
         }
-        /// <summary>
-        /// This property is stored in the replaceID field.
-        /// </summary>
         public bool CountryLabels
         {
             get
             {
-                return replaceID;
+                return countryLabels;
             }
 
             set
             {
-                replaceID = value;
+                countryLabels = value;
             }
         }
         public bool SearchReport
@@ -2563,7 +2556,7 @@ namespace EzStamp
 		
 		// Error message information
 		private string errorMessage;
-		private bool replaceID;
+		private bool countryLabels;
 		
 		// Support for default copy attributes
 		public enum AttrCopy : int
@@ -3512,54 +3505,54 @@ namespace EzStamp
 				}
 				
 				// Check the base directory of C:\AlbumGen
-				string striv = "C:\\AlbumGen";
+				string checkPath = "C:\\AlbumGen";
 				
-				if (System.IO.Directory.Exists(striv))
+				if (System.IO.Directory.Exists(checkPath))
 				{
-					if (System.IO.File.Exists(System.IO.Path.Combine(striv, "AlbumGen.exe")))
+					if (System.IO.File.Exists(System.IO.Path.Combine(checkPath, "AlbumGen.exe")))
 					{
-						agenPath = striv;
+						agenPath = checkPath;
 						return;
 					}
 				}
 
 				// Start by finding our system directory.
-				striv = System.Environment.GetEnvironmentVariable("SystemRoot");
-				if (striv.Length == 0)
+				checkPath = System.Environment.GetEnvironmentVariable("SystemRoot");
+				if (checkPath.Length == 0)
 				{
-					striv = System.Environment.GetEnvironmentVariable("windir");
+					checkPath = System.Environment.GetEnvironmentVariable("windir");
 				}
 				
 				// A rooted system folder such as C:\Windows is cut to its drive, "C:". A UNC path
 				// is cut to its root. Anything else stops the search.
-				if (striv.Length > 3)
+				if (checkPath.Length > 3)
 				{
-					if (striv[1] == ':' && striv[2] == System.IO.Path.DirectorySeparatorChar)
+					if (checkPath[1] == ':' && checkPath[2] == System.IO.Path.DirectorySeparatorChar)
 					{
-						striv = striv.Substring(0, 2);
+						checkPath = checkPath.Substring(0, 2);
 					}
-					else if (striv.StartsWith("\\\\"))
+					else if (checkPath.StartsWith("\\\\"))
 					{
-						striv = Common.GetUNCRoot(striv);
+						checkPath = Common.GetUNCRoot(checkPath);
 					}
 					else
 					{
-						striv = string.Empty;
+						checkPath = string.Empty;
 					}
 					
-					if (striv.Length > 0)
+					if (checkPath.Length > 0)
 					{
-						striv = striv + System.IO.Path.DirectorySeparatorChar +
+						checkPath = checkPath + System.IO.Path.DirectorySeparatorChar +
 							"BrivaVo" + System.IO.Path.DirectorySeparatorChar +
 							"Bin" + System.IO.Path.DirectorySeparatorChar +
 							"AGpth.ddc";
 					}
 					
-					if (striv.Length > 0)
+					if (checkPath.Length > 0)
 					{
-						if (System.IO.File.Exists(striv))
+						if (System.IO.File.Exists(checkPath))
 						{
-							sr = System.IO.File.OpenText(striv);
+							sr = System.IO.File.OpenText(checkPath);
 							// Only the first line of the file is read, and it is taken to be the
 							// install folder.
 							string instPath = sr.ReadLine();
@@ -3972,8 +3965,7 @@ namespace EzStamp
 			compactLevel = 1;
 			
 			listSort = Constants.ListSortMode.Alpha;
-			// The default list size is taken from AppSettingsVersion, which is 100.
-			maxListSize = AppSettingsVersion;	// Random number to initialize list - I can change later
+			maxListSize = 100;	// Random number to initialize list - I can change later
 			
 			highValueBack = Color.FromArgb(128, 0, 0);
 			highValueFore = Color.FromArgb(255, 255, 255);
@@ -4004,7 +3996,7 @@ namespace EzStamp
 			invRecordBack = Color.FromArgb(192, 255, 192);
 			
 			delInvSupp = true;
-			replaceID = false;
+			countryLabels = false;
 			keepUpdates = true;
 			noWarn = false;
 			
