@@ -1071,7 +1071,7 @@ namespace EzStamp
                     Directory.SetCurrentDirectory(saveDir);
                     return (true);
                 }
-                int error;
+                int returnResult;
                 WinAPI.FILETIME tempFileTime = new WinAPI.FILETIME();
                 WinAPI.SYSTEMTIME sysTime = new WinAPI.SYSTEMTIME();
                 do
@@ -1253,9 +1253,9 @@ namespace EzStamp
                             }
                         }
                     }
-                    error = WinAPI.FindNextFile(findHandle, ref findData);
+                    returnResult = WinAPI.FindNextFile(findHandle, ref findData);
                 }
-                while(error != 0);
+                while(returnResult != 0);
                 WinAPI.FindClose(findHandle);
                 findHandle = INVALID_HANDLE_VALUE;
                 {
@@ -1798,7 +1798,7 @@ namespace EzStamp
             {
                 SortMethod m = method;
                 int result = 0;
-                bool equalFolders = false;
+                bool same = false;
                 if(x.Folder == true && y.Folder == false)
                 {
                     if(filesFirst)
@@ -1852,7 +1852,7 @@ namespace EzStamp
                 // is always 0, and so also falls back to name order.
                 if(x.Folder && y.Folder && !sortFolders)
                 {
-                    equalFolders = true;
+                    same = true;
                 }
                 string xs;
                 string ys;
@@ -1862,7 +1862,7 @@ namespace EzStamp
                 case SortMethod.AscSize:
                     if(x.Size == y.Size)
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Size < y.Size)
                     {
@@ -1876,7 +1876,7 @@ namespace EzStamp
                 case SortMethod.DecSize:
                     if(x.Size == y.Size)
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Size > y.Size)
                     {
@@ -1890,7 +1890,7 @@ namespace EzStamp
                 case SortMethod.AscModified:
                     if(x.Modified.Equals(y.Modified))
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Modified < y.Modified)
                     {
@@ -1904,7 +1904,7 @@ namespace EzStamp
                 case SortMethod.DecModified:
                     if(x.Modified == y.Modified)
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Modified > y.Modified)
                     {
@@ -1918,7 +1918,7 @@ namespace EzStamp
                 case SortMethod.AscCreated:
                     if(x.Created.Equals(y.Created))
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Created < y.Created)
                     {
@@ -1932,7 +1932,7 @@ namespace EzStamp
                 case SortMethod.DecCreated:
                     if(x.Created == y.Created)
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Created > y.Created)
                     {
@@ -1946,7 +1946,7 @@ namespace EzStamp
                 case SortMethod.AscAccessed:
                     if(x.Accessed.Equals(y.Accessed))
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Accessed < y.Accessed)
                     {
@@ -1960,7 +1960,7 @@ namespace EzStamp
                 case SortMethod.DecAccessed:
                     if(x.Accessed == y.Accessed)
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Accessed > y.Accessed)
                     {
@@ -1980,7 +1980,7 @@ namespace EzStamp
                     ys = Path.GetExtension(y.Name);
                     if(xs.Equals(ys))
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else
                     {
@@ -2010,10 +2010,10 @@ namespace EzStamp
                     }
                     break;
                 }
-                // equalFolders doubles as "key tied". Switching m to AscName makes the name the
+                // When same is set, switching m to AscName makes the name the
                 // tie-breaker. This happens even for a descending key, so ties are always in
                 // ascending name order.
-                if(equalFolders)
+                if(same)
                 {
                     m = SortMethod.AscName;
                 }
