@@ -171,7 +171,7 @@ namespace EzStamp
                 {
                     if((temp & 1) == 1)
                     {
-                        temp = (UInt32)((temp >> 1) ^ Polynomial);
+                        temp = (temp >> 1) ^ Polynomial;
                     }
                     else
                     {
@@ -1015,7 +1015,7 @@ namespace EzStamp
             string saveDir = String.Empty;
             bool skip;
             IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
-            IntPtr findHandle = new IntPtr(-1);
+            IntPtr findHandle = INVALID_HANDLE_VALUE;
             bool checkStreamFile = fileStream.Length > 0;
 
             totalFree = 0;
@@ -1181,7 +1181,7 @@ namespace EzStamp
                                 // The 64-bit size is built from two 32-bit halves. For example,
                                 // high 1 and low 5 give 4294967301 bytes.
                                 temp.Size = ((long)findData.nFileSizeHigh << 32) +
-                                            (long)findData.nFileSizeLow;
+                                            findData.nFileSizeLow;
                             }
                             temp.Selected = false;
                             if(temp.Folder && !onlyFiles)
