@@ -371,7 +371,7 @@ namespace BririLor
 				// The loop reads the length taken at open time; a short read, as when the file
 				// shrinks, is an error, so no stale buffer bytes reach the checksum.
 				long numBytesToRead = fsInput.Length;
-				long totalBytes = 0;
+				long bytes = 0;
 
 				while ( numBytesToRead != 0 )
 				{
@@ -383,7 +383,7 @@ namespace BririLor
 						}
 						UpdateCrc( buffer, bufferSize );
 						numBytesToRead -= bufferSize;
-						totalBytes += bufferSize;
+						bytes += bufferSize;
 					}
 					else
 					{
@@ -393,10 +393,10 @@ namespace BririLor
 							throw new EndOfStreamException();
 						}
 						UpdateCrc( buffer, ( int )numBytesToRead );
-						totalBytes += numBytesToRead;
+						bytes += numBytesToRead;
 						numBytesToRead = 0;
 					}
-					RaiseProgress( Path.GetFileName( fileName ), totalBytes );
+					RaiseProgress( Path.GetFileName( fileName ), bytes );
 				}
 				calcCrc = ~crc;
 				success = true;
@@ -1252,12 +1252,12 @@ namespace BririLor
 		/// after every call, so a later event can clear a stop request that has not been acted on
 		/// yet.
 		/// </summary>
-		private void RaiseProgress( string fileName, long Bytes )
+		private void RaiseProgress( string fileName, long bytes )
 		{
 			if ( DirHelperEvent != null )
 			{
 				DirHelperEventArgs eventArgs = new DirHelperEventArgs();
-				eventArgs.ByteCount = Bytes;
+				eventArgs.ByteCount = bytes;
 				eventArgs.FileName = fileName;
 				eventArgs.StopProcess = false;
 				DirHelperEvent( eventArgs );
@@ -1341,38 +1341,38 @@ namespace BririLor
 			}
 			else
 			{
-				DateTime dateFilter;
+				DateTime tempTime;
 				if ( dateFilterType != Constants.DateFilter.None )
 				{
 					if ( dateFilterType == Constants.DateFilter.Accessed )
 					{
-						dateFilter = item.Accessed;
+						tempTime = item.Accessed;
 					}
 					else if ( dateFilterType == Constants.DateFilter.Created )
 					{
-						dateFilter = item.Created;
+						tempTime = item.Created;
 					}
 					else
 					{
-						dateFilter = item.Modified;
+						tempTime = item.Modified;
 					}
 					// With a date filter active, an entry whose chosen date is unknown is always
 					// rejected, whatever the bounds.
-					if ( dateFilter == Common.NoDate() )
+					if ( tempTime == Common.NoDate() )
 					{
 						return false;
 					}
 					// A bound equal to Common.NoDate() is open; both bounds are inclusive.
 					if ( minDate != Common.NoDate() )
 					{
-						if ( dateFilter < minDate )
+						if ( tempTime < minDate )
 						{
 							return false;
 						}
 					}
 					if ( maxDate != Common.NoDate() )
 					{
-						if ( dateFilter > maxDate )
+						if ( tempTime > maxDate )
 						{
 							return false;
 						}
@@ -1553,8 +1553,8 @@ namespace BririLor
 		/// </summary>
 		private bool MatchPart( string mask, string name )
 		{
-			int maxIdx = 0;
-			int posIdx = 0;
+			int starCount = 0;
+			int starIndex = 0;
 			int maskLength = mask.Length;
 			int nameLength = name.Length;
 			int i;
@@ -1564,8 +1564,8 @@ namespace BririLor
 			{
 				if ( mask[ i ] == '*' )
 				{
-					posIdx = i;
-					++maxIdx;
+					starIndex = i;
+					++starCount;
 				}
 			}
 
@@ -1579,12 +1579,12 @@ namespace BririLor
 				}
 			}
 
-			if ( maxIdx > 1 )
+			if ( starCount > 1 )
 			{
 				return ( string.Compare( name, mask, StringComparison.Ordinal ) == 0 );
 			}
 
-			if ( maxIdx == 0 )
+			if ( starCount == 0 )
 			{
 				if ( maskLength != nameLength )
 				{
@@ -1610,7 +1610,7 @@ namespace BririLor
 
 			// Star at the front: compare the tail of the mask backwards against the tail of the
 			// name, e.g. "*LOG" against "APPLOG" checks G, O, L and stops at the star.
-			if ( posIdx == 0 )
+			if ( starIndex == 0 )
 			{
 				i = maskLength - 1;
 				j = nameLength - 1;
@@ -1634,7 +1634,7 @@ namespace BririLor
 			}
 			// Star at the end: compare the head of the mask forwards, e.g. "AB*" against "ABC"
 			// checks A and B; running out of name returns false.
-			if ( posIdx == maskLength - 1 )
+			if ( starIndex == maskLength - 1 )
 			{
 				i = 0;
 				j = name.Length;
@@ -1698,13 +1698,13 @@ namespace BririLor
 		}
 
 		/// <summary>
-		/// Folds the first 'offset' bytes of data into the running crc using the table, one byte
+		/// Folds the first 'size' bytes of data into the running crc using the table, one byte
 		/// per step. The caller sets the start value to 0xffffffff and inverts the result when
 		/// done.
 		/// </summary>
-		private void UpdateCrc( byte[] data, int offset )
+		private void UpdateCrc( byte[] data, int size )
 		{
-			for ( int i = 0; i < offset; ++i )
+			for ( int i = 0; i < size; ++i )
 			{
 				byte index = ( byte )( ( crc & 0xff ) ^ data[ i ] );
 				crc = ( crc >> 8 ) ^ crcTable[ index ];
