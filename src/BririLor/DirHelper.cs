@@ -797,9 +797,9 @@ namespace BririLor
 				AbstractFile[] list = zippedFolder.GetFiles( false );
 				AbstractFolder[] folderList = zippedFolder.GetFolders( false );
 
-				userFree = (ulong )0;
-				capacity = (ulong )0;
-				totalFree = (ulong )0;
+				userFree = 0;
+				capacity = 0;
+				totalFree = 0;
 				totalBytes = 0;
 				totalFiles = 0;
 				totalFolders = 0;
@@ -1006,9 +1006,9 @@ namespace BririLor
 				}
 				else
 				{
-					userFree = (ulong )0;
-					capacity = (ulong )0;
-					totalFree = (ulong )0;
+					userFree = 0;
+					capacity = 0;
+					totalFree = 0;
 				}
 
 				totalBytes = 0;
@@ -1049,7 +1049,7 @@ namespace BririLor
 						win32FindData.cFileName.Equals( @".." ) ) )
 					{
 						directoryItem.Name = win32FindData.cFileName;
-						directoryItem.Attributes = ( FileAttributes )( int )( win32FindData.dwFileAttributes );
+						directoryItem.Attributes = ( FileAttributes )win32FindData.dwFileAttributes;
 						skip = false;
 						if ( ( directoryItem.Attributes & FileAttributes.Device ) != 0 )
 						{
@@ -1083,13 +1083,13 @@ namespace BririLor
 							{
 								if ( WinAPI.FileTimeToSystemTime( ref searchFileLocalTime, out searchFileSysTime ) )
 								{
-									directoryItem.Modified = new DateTime( ( int )searchFileSysTime.wYear,
-																			( int )searchFileSysTime.wMonth,
-																			( int )searchFileSysTime.wDay,
-																			( int )searchFileSysTime.wHour,
-																			( int )searchFileSysTime.wMinute,
-																			( int )searchFileSysTime.wSecond,
-																			( int )searchFileSysTime.wMilliseconds,
+									directoryItem.Modified = new DateTime( searchFileSysTime.wYear,
+																			searchFileSysTime.wMonth,
+																			searchFileSysTime.wDay,
+																			searchFileSysTime.wHour,
+																			searchFileSysTime.wMinute,
+																			searchFileSysTime.wSecond,
+																			searchFileSysTime.wMilliseconds,
 																			System.DateTimeKind.Local );
 								}
 							}
@@ -1097,13 +1097,13 @@ namespace BririLor
 							{
 								if ( WinAPI.FileTimeToSystemTime( ref searchFileLocalTime, out searchFileSysTime ) )
 								{
-									directoryItem.Accessed = new DateTime( ( int )searchFileSysTime.wYear,
-																			( int )searchFileSysTime.wMonth,
-																			( int )searchFileSysTime.wDay,
-																			( int )searchFileSysTime.wHour,
-																			( int )searchFileSysTime.wMinute,
-																			( int )searchFileSysTime.wSecond,
-																			( int )searchFileSysTime.wMilliseconds,
+									directoryItem.Accessed = new DateTime( searchFileSysTime.wYear,
+																			searchFileSysTime.wMonth,
+																			searchFileSysTime.wDay,
+																			searchFileSysTime.wHour,
+																			searchFileSysTime.wMinute,
+																			searchFileSysTime.wSecond,
+																			searchFileSysTime.wMilliseconds,
 																			System.DateTimeKind.Local );
 								}
 							}
@@ -1111,13 +1111,13 @@ namespace BririLor
 							{
 								if ( WinAPI.FileTimeToSystemTime( ref searchFileLocalTime, out searchFileSysTime ) )
 								{
-									directoryItem.Created = new DateTime( ( int )searchFileSysTime.wYear,
-																			( int )searchFileSysTime.wMonth,
-																			( int )searchFileSysTime.wDay,
-																			( int )searchFileSysTime.wHour,
-																			( int )searchFileSysTime.wMinute,
-																			( int )searchFileSysTime.wSecond,
-																			( int )searchFileSysTime.wMilliseconds,
+									directoryItem.Created = new DateTime( searchFileSysTime.wYear,
+																			searchFileSysTime.wMonth,
+																			searchFileSysTime.wDay,
+																			searchFileSysTime.wHour,
+																			searchFileSysTime.wMinute,
+																			searchFileSysTime.wSecond,
+																			searchFileSysTime.wMilliseconds,
 																			System.DateTimeKind.Local );
 								}
 							}
@@ -1382,14 +1382,14 @@ namespace BririLor
 				// A size limit of zero means no limit on that side.
 				if ( minSize != 0 )
 				{
-					if ( (long)item.Size < minSize )
+					if ( item.Size < minSize )
 					{
 						return false;
 					}
 				}
 				if ( maxSize != 0 )
 				{
-					if ( (long)item.Size > maxSize )
+					if ( item.Size > maxSize )
 					{
 						return false;
 					}
