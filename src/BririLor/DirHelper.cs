@@ -387,8 +387,7 @@ namespace BririLor
 					}
 					else
 					{
-						int c = fsInput.Read( buffer, 0, ( int )numBytesToRead );
-						if ( c != numBytesToRead )
+						if ( fsInput.Read( buffer, 0, ( int )numBytesToRead ) != numBytesToRead )
 						{
 							throw new EndOfStreamException();
 						}
@@ -1212,7 +1211,7 @@ namespace BririLor
 				// Only an open handle is closed; the normal path marks it invalid after closing.
 				if ( searchHandle != invalidHandleValue )
 				{
-					int returnResult = WinAPI.FindClose( searchHandle );
+					WinAPI.FindClose( searchHandle );
 				}
 				success = false;
 				errorMessage = ex.Message;
@@ -1412,10 +1411,8 @@ namespace BririLor
 
 			// Any exclude mask that matches rejects the entry, even when an include mask also
 			// matched.
-			bool exclude;
 			if ( item.Folder )
 			{
-				exclude = ( excludeFolders.Count == 0 );
 				foreach ( string mask in excludeFolders )
 				{
 					if ( MatchMask( mask, item.Name ) )
@@ -1426,7 +1423,6 @@ namespace BririLor
 			}
 			else
 			{
-				exclude = ( excludeFiles.Count == 0 );
 				foreach ( string mask in excludeFiles )
 				{
 					if ( MatchMask( mask, item.Name ) )
