@@ -1258,13 +1258,11 @@ namespace EzStamp
                 while(returnResult != 0);
                 WinAPI.FindClose(findHandle);
                 findHandle = INVALID_HANDLE_VALUE;
-                {
-                    DirectoryCompare compare = new DirectoryCompare(sortMethod,
-                                                                     filesFirst,
-                                                                     sortFolders,
-                                                                     sortPriority);
-                    directory.Sort(compare);
-                }
+                DirectoryCompare compare = new DirectoryCompare(sortMethod,
+                                                                 filesFirst,
+                                                                 sortFolders,
+                                                                 sortPriority);
+                directory.Sort(compare);
             }
             catch(Exception ex)
             {
