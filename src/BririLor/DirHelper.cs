@@ -121,7 +121,7 @@ namespace BririLor
 			// Builds the 256-entry table for the reflected CRC-32 polynomial, the same checksum
 			// zip uses. Each entry is the byte shifted through eight rounds, e.g. entry 1 becomes
 			// 0x77073096.
-			uint seed = 0xedb88320;
+			uint polynomial = 0xedb88320;
 			crcTable = new uint[256];
 			uint n = 0;
 			for ( uint i = 0; i < 256; i++ )
@@ -132,7 +132,7 @@ namespace BririLor
 				{
 					if ( ( n & 1 ) == 1 )
 					{
-						n = ( n >> 1 ) ^ seed;
+						n = ( n >> 1 ) ^ polynomial;
 					}
 					else
 					{
