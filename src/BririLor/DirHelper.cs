@@ -121,7 +121,7 @@ namespace BririLor
 			// Builds the 256-entry table for the reflected CRC-32 polynomial, the same checksum
 			// zip uses. Each entry is the byte shifted through eight rounds, e.g. entry 1 becomes
 			// 0x77073096.
-			uint seed = 0xedb88320;
+			uint polynomial = 0xedb88320;
 			crcTable = new uint[256];
 			uint n = 0;
 			for ( uint i = 0; i < 256; i++ )
@@ -132,7 +132,7 @@ namespace BririLor
 				{
 					if ( ( n & 1 ) == 1 )
 					{
-						n = ( n >> 1 ) ^ seed;
+						n = ( n >> 1 ) ^ polynomial;
 					}
 					else
 					{
@@ -371,7 +371,7 @@ namespace BririLor
 				// The loop reads the length taken at open time; a short read, as when the file
 				// shrinks, is an error, so no stale buffer bytes reach the checksum.
 				long numBytesToRead = fsInput.Length;
-				long totalBytes = 0;
+				long bytes = 0;
 
 				while ( numBytesToRead != 0 )
 				{
@@ -383,20 +383,19 @@ namespace BririLor
 						}
 						UpdateCrc( buffer, bufferSize );
 						numBytesToRead -= bufferSize;
-						totalBytes += bufferSize;
+						bytes += bufferSize;
 					}
 					else
 					{
-						int c = fsInput.Read( buffer, 0, ( int )numBytesToRead );
-						if ( c != numBytesToRead )
+						if ( fsInput.Read( buffer, 0, ( int )numBytesToRead ) != numBytesToRead )
 						{
 							throw new EndOfStreamException();
 						}
 						UpdateCrc( buffer, ( int )numBytesToRead );
-						totalBytes += numBytesToRead;
+						bytes += numBytesToRead;
 						numBytesToRead = 0;
 					}
-					RaiseProgress( Path.GetFileName( fileName ), totalBytes );
+					RaiseProgress( Path.GetFileName( fileName ), bytes );
 				}
 				calcCrc = ~crc;
 				success = true;
@@ -797,9 +796,9 @@ namespace BririLor
 				AbstractFile[] list = zippedFolder.GetFiles( false );
 				AbstractFolder[] folderList = zippedFolder.GetFolders( false );
 
-				userFree = (ulong )0;
-				capacity = (ulong )0;
-				totalFree = (ulong )0;
+				userFree = 0;
+				capacity = 0;
+				totalFree = 0;
 				totalBytes = 0;
 				totalFiles = 0;
 				totalFolders = 0;
@@ -1006,9 +1005,9 @@ namespace BririLor
 				}
 				else
 				{
-					userFree = (ulong )0;
-					capacity = (ulong )0;
-					totalFree = (ulong )0;
+					userFree = 0;
+					capacity = 0;
+					totalFree = 0;
 				}
 
 				totalBytes = 0;
@@ -1049,7 +1048,7 @@ namespace BririLor
 						win32FindData.cFileName.Equals( @".." ) ) )
 					{
 						directoryItem.Name = win32FindData.cFileName;
-						directoryItem.Attributes = ( FileAttributes )( int )( win32FindData.dwFileAttributes );
+						directoryItem.Attributes = ( FileAttributes )win32FindData.dwFileAttributes;
 						skip = false;
 						if ( ( directoryItem.Attributes & FileAttributes.Device ) != 0 )
 						{
@@ -1083,13 +1082,13 @@ namespace BririLor
 							{
 								if ( WinAPI.FileTimeToSystemTime( ref searchFileLocalTime, out searchFileSysTime ) )
 								{
-									directoryItem.Modified = new DateTime( ( int )searchFileSysTime.wYear,
-																			( int )searchFileSysTime.wMonth,
-																			( int )searchFileSysTime.wDay,
-																			( int )searchFileSysTime.wHour,
-																			( int )searchFileSysTime.wMinute,
-																			( int )searchFileSysTime.wSecond,
-																			( int )searchFileSysTime.wMilliseconds,
+									directoryItem.Modified = new DateTime( searchFileSysTime.wYear,
+																			searchFileSysTime.wMonth,
+																			searchFileSysTime.wDay,
+																			searchFileSysTime.wHour,
+																			searchFileSysTime.wMinute,
+																			searchFileSysTime.wSecond,
+																			searchFileSysTime.wMilliseconds,
 																			System.DateTimeKind.Local );
 								}
 							}
@@ -1097,13 +1096,13 @@ namespace BririLor
 							{
 								if ( WinAPI.FileTimeToSystemTime( ref searchFileLocalTime, out searchFileSysTime ) )
 								{
-									directoryItem.Accessed = new DateTime( ( int )searchFileSysTime.wYear,
-																			( int )searchFileSysTime.wMonth,
-																			( int )searchFileSysTime.wDay,
-																			( int )searchFileSysTime.wHour,
-																			( int )searchFileSysTime.wMinute,
-																			( int )searchFileSysTime.wSecond,
-																			( int )searchFileSysTime.wMilliseconds,
+									directoryItem.Accessed = new DateTime( searchFileSysTime.wYear,
+																			searchFileSysTime.wMonth,
+																			searchFileSysTime.wDay,
+																			searchFileSysTime.wHour,
+																			searchFileSysTime.wMinute,
+																			searchFileSysTime.wSecond,
+																			searchFileSysTime.wMilliseconds,
 																			System.DateTimeKind.Local );
 								}
 							}
@@ -1111,13 +1110,13 @@ namespace BririLor
 							{
 								if ( WinAPI.FileTimeToSystemTime( ref searchFileLocalTime, out searchFileSysTime ) )
 								{
-									directoryItem.Created = new DateTime( ( int )searchFileSysTime.wYear,
-																			( int )searchFileSysTime.wMonth,
-																			( int )searchFileSysTime.wDay,
-																			( int )searchFileSysTime.wHour,
-																			( int )searchFileSysTime.wMinute,
-																			( int )searchFileSysTime.wSecond,
-																			( int )searchFileSysTime.wMilliseconds,
+									directoryItem.Created = new DateTime( searchFileSysTime.wYear,
+																			searchFileSysTime.wMonth,
+																			searchFileSysTime.wDay,
+																			searchFileSysTime.wHour,
+																			searchFileSysTime.wMinute,
+																			searchFileSysTime.wSecond,
+																			searchFileSysTime.wMilliseconds,
 																			System.DateTimeKind.Local );
 								}
 							}
@@ -1212,7 +1211,7 @@ namespace BririLor
 				// Only an open handle is closed; the normal path marks it invalid after closing.
 				if ( searchHandle != invalidHandleValue )
 				{
-					int returnResult = WinAPI.FindClose( searchHandle );
+					WinAPI.FindClose( searchHandle );
 				}
 				success = false;
 				errorMessage = ex.Message;
@@ -1252,12 +1251,12 @@ namespace BririLor
 		/// after every call, so a later event can clear a stop request that has not been acted on
 		/// yet.
 		/// </summary>
-		private void RaiseProgress( string fileName, long Bytes )
+		private void RaiseProgress( string fileName, long bytes )
 		{
 			if ( DirHelperEvent != null )
 			{
 				DirHelperEventArgs eventArgs = new DirHelperEventArgs();
-				eventArgs.ByteCount = Bytes;
+				eventArgs.ByteCount = bytes;
 				eventArgs.FileName = fileName;
 				eventArgs.StopProcess = false;
 				DirHelperEvent( eventArgs );
@@ -1341,38 +1340,38 @@ namespace BririLor
 			}
 			else
 			{
-				DateTime dateFilter;
+				DateTime tempTime;
 				if ( dateFilterType != Constants.DateFilter.None )
 				{
 					if ( dateFilterType == Constants.DateFilter.Accessed )
 					{
-						dateFilter = item.Accessed;
+						tempTime = item.Accessed;
 					}
 					else if ( dateFilterType == Constants.DateFilter.Created )
 					{
-						dateFilter = item.Created;
+						tempTime = item.Created;
 					}
 					else
 					{
-						dateFilter = item.Modified;
+						tempTime = item.Modified;
 					}
 					// With a date filter active, an entry whose chosen date is unknown is always
 					// rejected, whatever the bounds.
-					if ( dateFilter == Common.NoDate() )
+					if ( tempTime == Common.NoDate() )
 					{
 						return false;
 					}
 					// A bound equal to Common.NoDate() is open; both bounds are inclusive.
 					if ( minDate != Common.NoDate() )
 					{
-						if ( dateFilter < minDate )
+						if ( tempTime < minDate )
 						{
 							return false;
 						}
 					}
 					if ( maxDate != Common.NoDate() )
 					{
-						if ( dateFilter > maxDate )
+						if ( tempTime > maxDate )
 						{
 							return false;
 						}
@@ -1382,14 +1381,14 @@ namespace BririLor
 				// A size limit of zero means no limit on that side.
 				if ( minSize != 0 )
 				{
-					if ( (long)item.Size < minSize )
+					if ( item.Size < minSize )
 					{
 						return false;
 					}
 				}
 				if ( maxSize != 0 )
 				{
-					if ( (long)item.Size > maxSize )
+					if ( item.Size > maxSize )
 					{
 						return false;
 					}
@@ -1412,10 +1411,8 @@ namespace BririLor
 
 			// Any exclude mask that matches rejects the entry, even when an include mask also
 			// matched.
-			bool exclude;
 			if ( item.Folder )
 			{
-				exclude = ( excludeFolders.Count == 0 );
 				foreach ( string mask in excludeFolders )
 				{
 					if ( MatchMask( mask, item.Name ) )
@@ -1426,7 +1423,6 @@ namespace BririLor
 			}
 			else
 			{
-				exclude = ( excludeFiles.Count == 0 );
 				foreach ( string mask in excludeFiles )
 				{
 					if ( MatchMask( mask, item.Name ) )
@@ -1553,8 +1549,8 @@ namespace BririLor
 		/// </summary>
 		private bool MatchPart( string mask, string name )
 		{
-			int maxIdx = 0;
-			int posIdx = 0;
+			int starCount = 0;
+			int starIndex = 0;
 			int maskLength = mask.Length;
 			int nameLength = name.Length;
 			int i;
@@ -1564,8 +1560,8 @@ namespace BririLor
 			{
 				if ( mask[ i ] == '*' )
 				{
-					posIdx = i;
-					++maxIdx;
+					starIndex = i;
+					++starCount;
 				}
 			}
 
@@ -1579,12 +1575,12 @@ namespace BririLor
 				}
 			}
 
-			if ( maxIdx > 1 )
+			if ( starCount > 1 )
 			{
 				return ( string.Compare( name, mask, StringComparison.Ordinal ) == 0 );
 			}
 
-			if ( maxIdx == 0 )
+			if ( starCount == 0 )
 			{
 				if ( maskLength != nameLength )
 				{
@@ -1610,7 +1606,7 @@ namespace BririLor
 
 			// Star at the front: compare the tail of the mask backwards against the tail of the
 			// name, e.g. "*LOG" against "APPLOG" checks G, O, L and stops at the star.
-			if ( posIdx == 0 )
+			if ( starIndex == 0 )
 			{
 				i = maskLength - 1;
 				j = nameLength - 1;
@@ -1634,7 +1630,7 @@ namespace BririLor
 			}
 			// Star at the end: compare the head of the mask forwards, e.g. "AB*" against "ABC"
 			// checks A and B; running out of name returns false.
-			if ( posIdx == maskLength - 1 )
+			if ( starIndex == maskLength - 1 )
 			{
 				i = 0;
 				j = name.Length;
@@ -1698,13 +1694,13 @@ namespace BririLor
 		}
 
 		/// <summary>
-		/// Folds the first 'offset' bytes of data into the running crc using the table, one byte
+		/// Folds the first 'size' bytes of data into the running crc using the table, one byte
 		/// per step. The caller sets the start value to 0xffffffff and inverts the result when
 		/// done.
 		/// </summary>
-		private void UpdateCrc( byte[] data, int offset )
+		private void UpdateCrc( byte[] data, int size )
 		{
-			for ( int i = 0; i < offset; ++i )
+			for ( int i = 0; i < size; ++i )
 			{
 				byte index = ( byte )( ( crc & 0xff ) ^ data[ i ] );
 				crc = ( crc >> 8 ) ^ crcTable[ index ];

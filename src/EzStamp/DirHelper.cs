@@ -171,7 +171,7 @@ namespace EzStamp
                 {
                     if((temp & 1) == 1)
                     {
-                        temp = (UInt32)((temp >> 1) ^ Polynomial);
+                        temp = (temp >> 1) ^ Polynomial;
                     }
                     else
                     {
@@ -1015,7 +1015,7 @@ namespace EzStamp
             string saveDir = String.Empty;
             bool skip;
             IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
-            IntPtr findHandle = new IntPtr(-1);
+            IntPtr findHandle = INVALID_HANDLE_VALUE;
             bool checkStreamFile = fileStream.Length > 0;
 
             totalFree = 0;
@@ -1071,7 +1071,7 @@ namespace EzStamp
                     Directory.SetCurrentDirectory(saveDir);
                     return (true);
                 }
-                int error;
+                int returnResult;
                 WinAPI.FILETIME tempFileTime = new WinAPI.FILETIME();
                 WinAPI.SYSTEMTIME sysTime = new WinAPI.SYSTEMTIME();
                 do
@@ -1181,7 +1181,7 @@ namespace EzStamp
                                 // The 64-bit size is built from two 32-bit halves. For example,
                                 // high 1 and low 5 give 4294967301 bytes.
                                 temp.Size = ((long)findData.nFileSizeHigh << 32) +
-                                            (long)findData.nFileSizeLow;
+                                            findData.nFileSizeLow;
                             }
                             temp.Selected = false;
                             if(temp.Folder && !onlyFiles)
@@ -1253,18 +1253,16 @@ namespace EzStamp
                             }
                         }
                     }
-                    error = WinAPI.FindNextFile(findHandle, ref findData);
+                    returnResult = WinAPI.FindNextFile(findHandle, ref findData);
                 }
-                while(error != 0);
+                while(returnResult != 0);
                 WinAPI.FindClose(findHandle);
                 findHandle = INVALID_HANDLE_VALUE;
-                {
-                    DirectoryCompare compare = new DirectoryCompare(sortMethod,
-                                                                     filesFirst,
-                                                                     sortFolders,
-                                                                     sortPriority);
-                    directory.Sort(compare);
-                }
+                DirectoryCompare compare = new DirectoryCompare(sortMethod,
+                                                                 filesFirst,
+                                                                 sortFolders,
+                                                                 sortPriority);
+                directory.Sort(compare);
             }
             catch(Exception ex)
             {
@@ -1798,7 +1796,7 @@ namespace EzStamp
             {
                 SortMethod m = method;
                 int result = 0;
-                bool equalFolders = false;
+                bool same = false;
                 if(x.Folder == true && y.Folder == false)
                 {
                     if(filesFirst)
@@ -1852,7 +1850,7 @@ namespace EzStamp
                 // is always 0, and so also falls back to name order.
                 if(x.Folder && y.Folder && !sortFolders)
                 {
-                    equalFolders = true;
+                    same = true;
                 }
                 string xs;
                 string ys;
@@ -1862,7 +1860,7 @@ namespace EzStamp
                 case SortMethod.AscSize:
                     if(x.Size == y.Size)
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Size < y.Size)
                     {
@@ -1876,7 +1874,7 @@ namespace EzStamp
                 case SortMethod.DecSize:
                     if(x.Size == y.Size)
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Size > y.Size)
                     {
@@ -1890,7 +1888,7 @@ namespace EzStamp
                 case SortMethod.AscModified:
                     if(x.Modified.Equals(y.Modified))
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Modified < y.Modified)
                     {
@@ -1904,7 +1902,7 @@ namespace EzStamp
                 case SortMethod.DecModified:
                     if(x.Modified == y.Modified)
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Modified > y.Modified)
                     {
@@ -1918,7 +1916,7 @@ namespace EzStamp
                 case SortMethod.AscCreated:
                     if(x.Created.Equals(y.Created))
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Created < y.Created)
                     {
@@ -1932,7 +1930,7 @@ namespace EzStamp
                 case SortMethod.DecCreated:
                     if(x.Created == y.Created)
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Created > y.Created)
                     {
@@ -1946,7 +1944,7 @@ namespace EzStamp
                 case SortMethod.AscAccessed:
                     if(x.Accessed.Equals(y.Accessed))
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Accessed < y.Accessed)
                     {
@@ -1960,7 +1958,7 @@ namespace EzStamp
                 case SortMethod.DecAccessed:
                     if(x.Accessed == y.Accessed)
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else if(x.Accessed > y.Accessed)
                     {
@@ -1980,7 +1978,7 @@ namespace EzStamp
                     ys = Path.GetExtension(y.Name);
                     if(xs.Equals(ys))
                     {
-                        equalFolders = true;
+                        same = true;
                     }
                     else
                     {
@@ -2010,10 +2008,10 @@ namespace EzStamp
                     }
                     break;
                 }
-                // equalFolders doubles as "key tied". Switching m to AscName makes the name the
+                // When same is set, switching m to AscName makes the name the
                 // tie-breaker. This happens even for a descending key, so ties are always in
                 // ascending name order.
-                if(equalFolders)
+                if(same)
                 {
                     m = SortMethod.AscName;
                 }
