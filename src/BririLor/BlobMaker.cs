@@ -19,18 +19,18 @@ namespace BririLor
     private DataStore mData;
     private string mErrorMessage;
     private int mTablesBegin;
-    private string mCoin1;
-    private string mCoin2;
+    private string mEKey;
+    private string mEVec;
     private bool mEncFile;
     private string mTag;
     private string mTargetPath;
 
-    public BlobMaker(string fileName, string tag, string coin1, string coin2)
+    public BlobMaker(string fileName, string tag, string eKey, string eVec)
     {
       mTargetPath = string.Empty;
       mTag = tag;
-      mCoin1 = coin1;
-      mCoin2 = coin2;
+      mEKey = eKey;
+      mEVec = eVec;
       mErrorMessage = string.Empty;
       mFileName = fileName;
       mFileData = new List<string>();
@@ -356,7 +356,7 @@ namespace BririLor
           mErrorMessage = Catalog.GetString("Blob:Already Open");
           return false;
         }
-        mData.SetVec(mCoin1, mCoin2, true);
+        mData.SetVec(mEKey, mEVec, true);
 
         if (!mData.Create(true))
         {
@@ -404,7 +404,7 @@ namespace BririLor
         mErrorMessage = Catalog.GetString("Blob:Already Open");
         return false;
       }
-      mData.SetVec(mCoin1, mCoin2, false);
+      mData.SetVec(mEKey, mEVec, false);
 
       if (!mData.Open(false, true))
       {

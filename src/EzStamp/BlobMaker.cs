@@ -19,18 +19,18 @@ namespace EzStamp
         DataStore store;
         string errorMessage;
         long posDirect;
-        string stmp1, stmp2;
+        string eKey, eVec;
         bool encFile;
         string tag;
         string currentTarget;
         bool is64Bit;
 
-        public BlobMaker(string fileName, string tag, string stmp1, string stmp2)
+        public BlobMaker(string fileName, string tag, string eKey, string eVec)
         {
             currentTarget = string.Empty;
             this.tag   = tag;
-            this.stmp1 = stmp1;
-            this.stmp2 = stmp2;
+            this.eKey = eKey;
+            this.eVec = eVec;
             errorMessage = string.Empty;
             this.fileName = fileName;
             is64Bit = true;
@@ -382,7 +382,7 @@ namespace EzStamp
                     errorMessage = "File is already open.";
                     return false;
                 }
-                store.SetVec(stmp1, stmp2, true);
+                store.SetVec(eKey, eVec, true);
                 if (!store.Create(true))
                 {
                     errorMessage = store.ErrorMessage;
@@ -425,7 +425,7 @@ namespace EzStamp
                 errorMessage = "File is already open.";
                 return false;
             }
-            store.SetVec(stmp1, stmp2, false);
+            store.SetVec(eKey, eVec, false);
             if (!store.OpenBlob(false))
             {
                 errorMessage = store.ErrorMessage;
