@@ -442,8 +442,8 @@ namespace EzStamp
             {
                 // Reads the header Create wrote. From here on posDirect holds the directory offset,
                 // not the header position.
-                int fc = store.ReadInteger();
-                int cc = store.ReadInteger();
+                int folderCount = store.ReadInteger();
+                int fileCount = store.ReadInteger();
                 if (is64Bit)
                     posDirect = store.ReadLong();
                 else
@@ -456,11 +456,11 @@ namespace EzStamp
                 // Folders are read first, because the folderIndex values in the entries refer to
                 // this list.
                 store.Position = posDirect;
-                for (int i = 0; i < fc; i++)
+                for (int i = 0; i < folderCount; i++)
                 {
                     folders.Add(store.ReadEString());
                 }
-                for (int i = 0; i < cc; i++)
+                for (int i = 0; i < fileCount; i++)
                 {
                     if (is64Bit)
                     {
