@@ -182,13 +182,13 @@ namespace BririLor
         sf = new FileStream(source, FileMode.Open, FileAccess.Read, FileShare.Read, BUFFER_SIZE);
         int total = 0;
         int bytes = sf.Read(pBuffer, 0, BUFFER_SIZE);
-        Hash160 fileHash = new Hash160();
+        EzEncrypt ez = new EzEncrypt();
         while (bytes != 0)
         {
           total += bytes;
           if (mEncFile)
           {
-            fileHash.hashFinal(pBuffer, bytes, true);
+            ez.EDBuf(pBuffer, bytes, true);
           }
           mData.WriteJustBytes(pBuffer, bytes);
           bytes = sf.Read(pBuffer, 0, BUFFER_SIZE);
@@ -303,7 +303,7 @@ namespace BririLor
         // ends before the next file begins.
         mData.Position = offs;
         int bytes;
-        Hash160 fileHash = new Hash160();
+        EzEncrypt ez = new EzEncrypt();
         while (size != 0)
         {
           if (size >= BUFFER_SIZE) bytes = BUFFER_SIZE;
@@ -311,7 +311,7 @@ namespace BririLor
           mData.ReadBytes(pBuffer, bytes);
           if (mEncFile)
           {
-            fileHash.hashFinal(pBuffer, bytes, false);
+            ez.EDBuf(pBuffer, bytes, false);
           }
           df.Write(pBuffer, 0, bytes);
           size -= bytes;
