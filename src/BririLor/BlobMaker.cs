@@ -261,8 +261,8 @@ namespace BririLor
         // targetPath.
         if (!noSubFolder)
         {
-          int tmp = mFileDirs[idx];
-          if (tmp >= 0) folder = mFolderData[tmp];
+          int dir = mFileDirs[idx];
+          if (dir >= 0) folder = mFolderData[dir];
         }
         string fileName = mFileData[idx];
         int size = mFileSizes[idx];
@@ -470,7 +470,7 @@ namespace BririLor
       if (mData.Opened) mData.Close();
       if (delete)
       {
-        bool ret = Common.SafeDelete(mFileName);
+        Common.SafeDelete(mFileName);
       }
     }
 
