@@ -10,7 +10,7 @@ namespace BririLor {
         private const UInt32 LocalSigDD = 0x08074b50;
         private const UInt32 CentralSig = 0x02014b50;
         private const UInt32 EndSig = 0x06054b50;
-        private const UInt32 ArchiveSig = 0x05054b50;
+        private const UInt32 DigitalSig = 0x05054b50;
         private const UInt16 Deflated = 8;
 
         private List<ZipEntry>                       m_Entries;
@@ -451,7 +451,7 @@ namespace BririLor {
                 Entry.Offset = m_fs.Position;
                 Cen.Signature = ReadUint32();
                 if (Cen.Signature == EndSig) return false;
-                if (Cen.Signature == ArchiveSig) return false;
+                if (Cen.Signature == DigitalSig) return false;
                 if (Cen.Signature != CentralSig) throw new Exception("File central header signature not found");
                 Cen.VersionMadeBy = ReadUint16();
                 Cen.VersionNeeded = ReadUint16();
@@ -504,9 +504,9 @@ namespace BririLor {
                 Entry.Offset = m_fs.Position;
 
                 Cen.Signature = ReadUint32();
-                // Either the end record or the archive-extra-data record ends the central walk; a
+                // Either the end record or the digital signature record ends the central walk; a
                 // zip64 end record or anything else throws.
-                if (Cen.Signature == EndSig || Cen.Signature == ArchiveSig) return false;
+                if (Cen.Signature == EndSig || Cen.Signature == DigitalSig) return false;
                 if (Cen.Signature != CentralSig) throw new Exception("File central header signature not found");
                 Cen.VersionMadeBy = ReadUint16();
                 Cen.VersionNeeded = ReadUint16();
