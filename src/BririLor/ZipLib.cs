@@ -288,8 +288,8 @@ namespace BririLor {
             try {
                 if (m_fs == null) throw new Exception("Zip File not open");
                 m_fs.Position = 0;
-                while (ScanLocalCompatibility());
-                while (ScanCentralCompatibility());
+                while (FixLocalHeader());
+                while (FixCentralHeader());
             } catch (Exception e) {
                 m_ErrorMessage = "ZIP: Could not fix compatibilty - " + e.Message;
             }
@@ -387,7 +387,7 @@ namespace BririLor {
             m_fs.Write(b, 0, b.Length);
         }
 
-        private Boolean ScanLocalCompatibility() {
+        private Boolean FixLocalHeader() {
             LocalHeader Loc = new LocalHeader();
             ZipEntry Entry = new ZipEntry();
             try {
@@ -444,7 +444,7 @@ namespace BririLor {
             }
         }
 
-        private Boolean ScanCentralCompatibility() {
+        private Boolean FixCentralHeader() {
             CentralHeader Cen = new CentralHeader();
             ZipEntry Entry = new ZipEntry();
             try {
