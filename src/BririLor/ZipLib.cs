@@ -243,8 +243,8 @@ namespace BririLor {
 
                 if (m_Entries.Count <= 1) return false;
 
-                Boolean Got090 = false;
-                Boolean Got091 = false;
+                Boolean GotEz = false;
+                Boolean GotTf = false;
                 Index = 0;
 
                 while (Index < m_Entries.Count) {
@@ -257,17 +257,17 @@ namespace BririLor {
                     // the AllDigits test.
                     FileExt = FileExt.Substring(3);
                     if (FileExt.Equals("ez")) {
-                        Got090 = true;
+                        GotEz = true;
                     }
                     else if (FileExt.Equals("tf")) {
-                        Got091 = true;
+                        GotTf = true;
                     }
                     else if (Common.AllDigits(FileExt) == false) {
                         return false;
                     }
                     Index++;
                 }
-                if (Got090 == false || Got091 == false) return false;
+                if (GotEz == false || GotTf == false) return false;
                 return true;
             }
             catch (Exception e) {
