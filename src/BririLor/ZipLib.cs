@@ -325,7 +325,7 @@ namespace BririLor {
                 Loc.NameLength = ReadUint16();
                 Loc.ExtraLength = ReadUint16();
 
-                Entry.Name = ReadString((int)Loc.NameLength);
+                Entry.Name = ReadString(Loc.NameLength);
 
                 if (Loc.ExtraLength > 0) {
                     m_fs.Position += Loc.ExtraLength;
@@ -409,7 +409,7 @@ namespace BririLor {
                 Loc.SizeNormal = ReadUint32();
                 Loc.NameLength = ReadUint16();
                 Loc.ExtraLength = ReadUint16();
-                Entry.Name = ReadString((int)Loc.NameLength);
+                Entry.Name = ReadString(Loc.NameLength);
                 if (Loc.ExtraLength > 0) {
                     m_fs.Position += Loc.ExtraLength;
                 }
@@ -469,7 +469,7 @@ namespace BririLor {
                 Cen.InternalFileAttributes = ReadUint16();
                 Cen.ExternalFileAttributes = ReadUint32();
                 Cen.LocalOffset = ReadUint32();
-                Entry.Name = ReadString((int)Cen.NameLength);
+                Entry.Name = ReadString(Cen.NameLength);
                 if (Cen.ExtraLength > 0) {
                     m_fs.Position += Cen.ExtraLength;
                 }
@@ -524,7 +524,7 @@ namespace BririLor {
                 Cen.InternalFileAttributes = ReadUint16();
                 Cen.ExternalFileAttributes = ReadUint32();
                 Cen.LocalOffset = ReadUint32();
-                Entry.Name = ReadString((int)Cen.NameLength);
+                Entry.Name = ReadString(Cen.NameLength);
                 if (Cen.ExtraLength > 0) {
                     m_fs.Position += Cen.ExtraLength;
                 }
