@@ -554,20 +554,19 @@ namespace BririLor {
 
         private byte ReadByte() {
             byte [] b = new byte[1];
-            int BytesRead = m_fs.Read(b, 0, 1);
+            m_fs.Read(b, 0, 1);
             return b[0];
         }
 
         private UInt16 ReadUint16() {
             byte[] b = new byte[2];
-            int BytesRead = m_fs.Read(b, 0, 2);
+            m_fs.Read(b, 0, 2);
             return BitConverter.ToUInt16(b, 0);
         }
 
-        private UInt64 ReadUIint64() {
+        private UInt64 ReadUint64() {
             byte[] b = new byte[8];
-            int count;
-            count = m_fs.Read(b, 0, 8);
+            m_fs.Read(b, 0, 8);
             return BitConverter.ToUInt64(b, 0);
         }
         /// <summary>
@@ -576,7 +575,7 @@ namespace BririLor {
         /// </summary>
         private string ReadString( int count ) {
             byte[] b =  new byte[count];
-            int BytesRead = m_fs.Read(b, 0, count);
+            m_fs.Read(b, 0, count);
             return Encoding.GetEncoding(1252).GetString(b);
         }
     }
