@@ -19,18 +19,18 @@ namespace BririLor
     private DataStore mData;
     private string mErrorMessage;
     private int mTablesBegin;
-    private string mCoin1;
-    private string mCoin2;
+    private string mEKey;
+    private string mEVec;
     private bool mEncFile;
     private string mTag;
     private string mTargetPath;
 
-    public BlobMaker(string fileName, string tag, string coin1, string coin2)
+    public BlobMaker(string fileName, string tag, string eKey, string eVec)
     {
       mTargetPath = string.Empty;
       mTag = tag;
-      mCoin1 = coin1;
-      mCoin2 = coin2;
+      mEKey = eKey;
+      mEVec = eVec;
       mErrorMessage = string.Empty;
       mFileName = fileName;
       mFileData = new List<string>();
@@ -182,13 +182,13 @@ namespace BririLor
         sf = new FileStream(source, FileMode.Open, FileAccess.Read, FileShare.Read, BUFFER_SIZE);
         int total = 0;
         int bytes = sf.Read(pBuffer, 0, BUFFER_SIZE);
-        Hash160 fileHash = new Hash160();
+        EzEncrypt ez = new EzEncrypt();
         while (bytes != 0)
         {
           total += bytes;
           if (mEncFile)
           {
-            fileHash.hashFinal(pBuffer, bytes, true);
+            ez.EDBuf(pBuffer, bytes, true);
           }
           mData.WriteJustBytes(pBuffer, bytes);
           bytes = sf.Read(pBuffer, 0, BUFFER_SIZE);
@@ -261,8 +261,8 @@ namespace BririLor
         // targetPath.
         if (!noSubFolder)
         {
-          int tmp = mFileDirs[idx];
-          if (tmp >= 0) folder = mFolderData[tmp];
+          int dir = mFileDirs[idx];
+          if (dir >= 0) folder = mFolderData[dir];
         }
         string fileName = mFileData[idx];
         int size = mFileSizes[idx];
@@ -303,7 +303,7 @@ namespace BririLor
         // ends before the next file begins.
         mData.Position = offs;
         int bytes;
-        Hash160 fileHash = new Hash160();
+        EzEncrypt ez = new EzEncrypt();
         while (size != 0)
         {
           if (size >= BUFFER_SIZE) bytes = BUFFER_SIZE;
@@ -311,7 +311,7 @@ namespace BririLor
           mData.ReadBytes(pBuffer, bytes);
           if (mEncFile)
           {
-            fileHash.hashFinal(pBuffer, bytes, false);
+            ez.EDBuf(pBuffer, bytes, false);
           }
           df.Write(pBuffer, 0, bytes);
           size -= bytes;
@@ -356,7 +356,7 @@ namespace BririLor
           mErrorMessage = Catalog.GetString("Blob:Already Open");
           return false;
         }
-        mData.SetVec(mCoin1, mCoin2, true);
+        mData.SetVec(mEKey, mEVec, true);
 
         if (!mData.Create(true))
         {
@@ -404,7 +404,7 @@ namespace BririLor
         mErrorMessage = Catalog.GetString("Blob:Already Open");
         return false;
       }
-      mData.SetVec(mCoin1, mCoin2, false);
+      mData.SetVec(mEKey, mEVec, false);
 
       if (!mData.Open(false, true))
       {
@@ -470,7 +470,7 @@ namespace BririLor
       if (mData.Opened) mData.Close();
       if (delete)
       {
-        bool ret = Common.SafeDelete(mFileName);
+        Common.SafeDelete(mFileName);
       }
     }
 

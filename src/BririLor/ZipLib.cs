@@ -10,7 +10,7 @@ namespace BririLor {
         private const UInt32 LocalSigDD = 0x08074b50;
         private const UInt32 CentralSig = 0x02014b50;
         private const UInt32 EndSig = 0x06054b50;
-        private const UInt32 ArchiveSig = 0x05054b50;
+        private const UInt32 DigitalSig = 0x05054b50;
         private const UInt16 Deflated = 8;
 
         private List<ZipEntry>                       m_Entries;
@@ -243,8 +243,8 @@ namespace BririLor {
 
                 if (m_Entries.Count <= 1) return false;
 
-                Boolean Got090 = false;
-                Boolean Got091 = false;
+                Boolean GotEz = false;
+                Boolean GotTf = false;
                 Index = 0;
 
                 while (Index < m_Entries.Count) {
@@ -257,17 +257,17 @@ namespace BririLor {
                     // the AllDigits test.
                     FileExt = FileExt.Substring(3);
                     if (FileExt.Equals("ez")) {
-                        Got090 = true;
+                        GotEz = true;
                     }
                     else if (FileExt.Equals("tf")) {
-                        Got091 = true;
+                        GotTf = true;
                     }
                     else if (Common.AllDigits(FileExt) == false) {
                         return false;
                     }
                     Index++;
                 }
-                if (Got090 == false || Got091 == false) return false;
+                if (GotEz == false || GotTf == false) return false;
                 return true;
             }
             catch (Exception e) {
@@ -288,8 +288,8 @@ namespace BririLor {
             try {
                 if (m_fs == null) throw new Exception("Zip File not open");
                 m_fs.Position = 0;
-                while (ScanLocalCompatibility());
-                while (ScanCentralCompatibility());
+                while (FixLocalHeader());
+                while (FixCentralHeader());
             } catch (Exception e) {
                 m_ErrorMessage = "ZIP: Could not fix compatibilty - " + e.Message;
             }
@@ -325,7 +325,7 @@ namespace BririLor {
                 Loc.NameLength = ReadUint16();
                 Loc.ExtraLength = ReadUint16();
 
-                Entry.Name = ReadString((int)Loc.NameLength);
+                Entry.Name = ReadString(Loc.NameLength);
 
                 if (Loc.ExtraLength > 0) {
                     m_fs.Position += Loc.ExtraLength;
@@ -387,7 +387,7 @@ namespace BririLor {
             m_fs.Write(b, 0, b.Length);
         }
 
-        private Boolean ScanLocalCompatibility() {
+        private Boolean FixLocalHeader() {
             LocalHeader Loc = new LocalHeader();
             ZipEntry Entry = new ZipEntry();
             try {
@@ -409,7 +409,7 @@ namespace BririLor {
                 Loc.SizeNormal = ReadUint32();
                 Loc.NameLength = ReadUint16();
                 Loc.ExtraLength = ReadUint16();
-                Entry.Name = ReadString((int)Loc.NameLength);
+                Entry.Name = ReadString(Loc.NameLength);
                 if (Loc.ExtraLength > 0) {
                     m_fs.Position += Loc.ExtraLength;
                 }
@@ -444,14 +444,14 @@ namespace BririLor {
             }
         }
 
-        private Boolean ScanCentralCompatibility() {
+        private Boolean FixCentralHeader() {
             CentralHeader Cen = new CentralHeader();
             ZipEntry Entry = new ZipEntry();
             try {
                 Entry.Offset = m_fs.Position;
                 Cen.Signature = ReadUint32();
                 if (Cen.Signature == EndSig) return false;
-                if (Cen.Signature == ArchiveSig) return false;
+                if (Cen.Signature == DigitalSig) return false;
                 if (Cen.Signature != CentralSig) throw new Exception("File central header signature not found");
                 Cen.VersionMadeBy = ReadUint16();
                 Cen.VersionNeeded = ReadUint16();
@@ -469,7 +469,7 @@ namespace BririLor {
                 Cen.InternalFileAttributes = ReadUint16();
                 Cen.ExternalFileAttributes = ReadUint32();
                 Cen.LocalOffset = ReadUint32();
-                Entry.Name = ReadString((int)Cen.NameLength);
+                Entry.Name = ReadString(Cen.NameLength);
                 if (Cen.ExtraLength > 0) {
                     m_fs.Position += Cen.ExtraLength;
                 }
@@ -504,9 +504,9 @@ namespace BririLor {
                 Entry.Offset = m_fs.Position;
 
                 Cen.Signature = ReadUint32();
-                // Either the end record or the archive-extra-data record ends the central walk; a
+                // Either the end record or the digital signature record ends the central walk; a
                 // zip64 end record or anything else throws.
-                if (Cen.Signature == EndSig || Cen.Signature == ArchiveSig) return false;
+                if (Cen.Signature == EndSig || Cen.Signature == DigitalSig) return false;
                 if (Cen.Signature != CentralSig) throw new Exception("File central header signature not found");
                 Cen.VersionMadeBy = ReadUint16();
                 Cen.VersionNeeded = ReadUint16();
@@ -524,7 +524,7 @@ namespace BririLor {
                 Cen.InternalFileAttributes = ReadUint16();
                 Cen.ExternalFileAttributes = ReadUint32();
                 Cen.LocalOffset = ReadUint32();
-                Entry.Name = ReadString((int)Cen.NameLength);
+                Entry.Name = ReadString(Cen.NameLength);
                 if (Cen.ExtraLength > 0) {
                     m_fs.Position += Cen.ExtraLength;
                 }
@@ -554,20 +554,19 @@ namespace BririLor {
 
         private byte ReadByte() {
             byte [] b = new byte[1];
-            int BytesRead = m_fs.Read(b, 0, 1);
+            m_fs.Read(b, 0, 1);
             return b[0];
         }
 
         private UInt16 ReadUint16() {
             byte[] b = new byte[2];
-            int BytesRead = m_fs.Read(b, 0, 2);
+            m_fs.Read(b, 0, 2);
             return BitConverter.ToUInt16(b, 0);
         }
 
-        private UInt64 ReadUIint64() {
+        private UInt64 ReadUint64() {
             byte[] b = new byte[8];
-            int count;
-            count = m_fs.Read(b, 0, 8);
+            m_fs.Read(b, 0, 8);
             return BitConverter.ToUInt64(b, 0);
         }
         /// <summary>
@@ -576,7 +575,7 @@ namespace BririLor {
         /// </summary>
         private string ReadString( int count ) {
             byte[] b =  new byte[count];
-            int BytesRead = m_fs.Read(b, 0, count);
+            m_fs.Read(b, 0, count);
             return Encoding.GetEncoding(1252).GetString(b);
         }
     }
