@@ -34,8 +34,8 @@ namespace BririLor
 		private bool cListing;
 		private bool topCall;
 		private int indentLevel;
-		private string statusDestination;
-		private string statusSource;
+		private string currentSource;
+		private string currentTarget;
 		private bool haveFilterFiles;
 		private bool haveFilterFolders;
 		private bool setOverWriteFiles;
@@ -127,10 +127,10 @@ namespace BririLor
 				args.Name = eventArgs.FileName;
 				args.Action = ResponseAction.None;
 				args.Size = eventArgs.ByteCount;
-				// statusDestination holds the folder being read, and it is passed on as
-				// SourcePath. The two status fields are used the same way in every event below.
-				args.SourcePath = statusDestination;
-				args.TargetPath = statusSource;
+				// currentSource holds the folder being read, and it is passed on as
+				// SourcePath. The two fields are used the same way in every event below.
+				args.SourcePath = currentSource;
+				args.TargetPath = currentTarget;
 				treeHelperEventDelegate(args);
 
 				if(args.Action == ResponseAction.Cancel)
@@ -1179,8 +1179,8 @@ namespace BririLor
 				this.indentLevel = indentLevel;
 			}
 			// set data evt props here
-			statusDestination = sourcePath;
-			statusSource = string.Empty;
+			currentSource = sourcePath;
+			currentTarget = string.Empty;
 
 			// Allow user notification of creation of folder
 			ResponseAction resp = ProcessFolder(sourcePath);
@@ -1404,8 +1404,8 @@ namespace BririLor
 
 				// Now show the files that in the current folder
 				showProgress = true;
-				statusDestination = sourcePath;
-				statusSource = string.Empty;
+				currentSource = sourcePath;
+				currentTarget = string.Empty;
 
 				for(int i = 0; i < d.TotalEntries; i++)
 				{
@@ -1686,8 +1686,8 @@ namespace BririLor
 		private void ScanPath2(string sourcePath, int indentLevel, string sourceFolder)
 		{
 			// set data evt props here
-			statusDestination = sourcePath;
-			statusSource = string.Empty;
+			currentSource = sourcePath;
+			currentTarget = string.Empty;
 
 			// Allow user notification of creation of folder
 			ResponseAction resp = ProcessFolder(sourcePath);
@@ -1762,8 +1762,8 @@ namespace BririLor
 				}
 
 				// Now show the files that in the current folder
-				statusDestination = sourcePath;
-				statusSource = string.Empty;
+				currentSource = sourcePath;
+				currentTarget = string.Empty;
 
 				for(n = 0; n < d.TotalEntries; n++)
 				{
@@ -1800,8 +1800,8 @@ namespace BririLor
 		private bool CopyPath(string sourcePath, string destinationPath, int indentLevel)
 		{
 			// set data evt props here
-			statusDestination = sourcePath;
-			statusSource = destinationPath;
+			currentSource = sourcePath;
+			currentTarget = destinationPath;
 
 			// Never copy a folder onto itself, nor copy the target into itself
 			if(Common.PathsEqual(sourcePath, destinationPath))
@@ -2100,8 +2100,8 @@ namespace BririLor
 			}
 
 			// set data evt props here
-			statusDestination = sourcePath;
-			statusSource = destinationPath;
+			currentSource = sourcePath;
+			currentTarget = destinationPath;
 			string source, target;
 			// Allow user notification of creation of folder
 			ResponseAction resp = ProcessFolder(sourcePath);
@@ -2243,8 +2243,8 @@ namespace BririLor
 		private void DeletePath(string sourcePath, int indentLevel)
 		{
 			// set data evt props here
-			statusDestination = sourcePath;
-			statusSource = string.Empty;
+			currentSource = sourcePath;
+			currentTarget = string.Empty;
 
 			// Allow user notification of folder delete action
 			ResponseAction resp = ProcessFolderDelete(sourcePath, false);
@@ -2451,8 +2451,8 @@ namespace BririLor
 					e.Name = folderName;
 				}
 				e.Action = ResponseAction.None;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 
 				treeHelperEventDelegate(e);
 
@@ -2481,8 +2481,8 @@ namespace BririLor
 					e.Name = folderName;
 				}
 				e.Action = ResponseAction.None;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 
 				treeHelperEventDelegate(e);
 
@@ -2508,8 +2508,8 @@ namespace BririLor
 				e.Name = Path.GetFileName(fileName);
 				e.Action = ResponseAction.None;
 				e.Size = fileSize;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 				e.Scanning = Scanning;
 
 				treeHelperEventDelegate(e);
@@ -2539,8 +2539,8 @@ namespace BririLor
 				e.ProcessedFiles = cProcessedFiles;
 				e.ProcessedFolders = cProcessedFolders;
 				e.ProcessedFileBytes = fileBytes;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 
 				treeHelperEventDelegate(e);
 
@@ -2576,8 +2576,8 @@ namespace BririLor
 				}
 				e.Scanning = Scanning;
 				e.Delete = true;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 				e.Action = ResponseAction.None;
 				treeHelperEventDelegate(e);
 
@@ -2610,8 +2610,8 @@ namespace BririLor
 				e.ProcessedBytes = cProcessedBytes;
 				e.ProcessedFiles = cProcessedFiles;
 				e.ProcessedFolders = cProcessedFolders;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 				treeHelperEventDelegate(e);
 
 				if(e.Action == ResponseAction.Cancel)
@@ -2639,8 +2639,8 @@ namespace BririLor
 				e.Scanning = Scanning;
 				e.Name = Path.GetFileName(target);
 				e.Action = ResponseAction.Overwrite;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 				treeHelperEventDelegate(e);
 
 				if(e.Action == ResponseAction.Cancel)
@@ -2677,8 +2677,8 @@ namespace BririLor
 					e.Name = target;
 				}
 				e.Action = ResponseAction.Overwrite;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 				treeHelperEventDelegate(e);
 
 				if(e.Action == ResponseAction.Cancel)
