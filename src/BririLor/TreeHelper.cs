@@ -74,7 +74,7 @@ namespace BririLor
 		private int cProcessedFiles;
 		private int cProcessedFolders;
 		private bool DeleteTopSource;
-		private bool cStopOnFirstError;
+		private bool dontStopErrors;
 		private string cErrorMessage;
 		private string errorObject;
 		private int cBufferSize;
@@ -163,7 +163,7 @@ namespace BririLor
 			// 65536 bytes is the buffer FileCopy uses for both streams and for each read.
 			cBufferSize = cBufferSizeDefault;
 			cDateFilter = Constants.DateFilter.None;
-			cStopOnFirstError = false;
+			dontStopErrors = false;
 
 			// allocate memory on object creation
 			cFileErrors = new List<string>();
@@ -230,8 +230,8 @@ namespace BririLor
 		/// </summary>
 		public bool DontStopErrors
 		{
-			get { return cStopOnFirstError; }
-			set { cStopOnFirstError = value; }
+			get { return dontStopErrors; }
+			set { dontStopErrors = value; }
 		}
 
 		public int CopyBufferSize
@@ -1220,9 +1220,9 @@ namespace BririLor
 				// Get info on this folder
 				if(d.LoadDirectory(writeCrc, cValidateFolder) == false)
 				{
-					// cStopOnFirstError true means "don't stop": record the error and carry on
+					// dontStopErrors true means "don't stop": record the error and carry on
 					// with what was loaded.
-					if(cStopOnFirstError)
+					if(dontStopErrors)
 					{
 						// If this option specified by user record the error and continue
 						// on with the copy
@@ -1718,7 +1718,7 @@ namespace BririLor
 				// Get info on this folder
 				if(d.LoadDirectory(false, cValidateFolder) == false)
 				{
-					if(cStopOnFirstError)
+					if(dontStopErrors)
 					{
 						// If this option specified by user record the error and continue
 						// on with the copy
@@ -1852,7 +1852,7 @@ namespace BririLor
 
 				if(d.LoadDirectory() == false)
 				{
-					if(cStopOnFirstError)
+					if(dontStopErrors)
 					{
 						// If this option specified by user record the error and continue
 						// on with the copy
@@ -2003,7 +2003,7 @@ namespace BririLor
 								if(doFile)
 								{
 									// If the file already exists, be sure we can delete it
-									if(fileExists && SafeDeleteFile(target) == false && cStopOnFirstError == false)
+									if(fileExists && SafeDeleteFile(target) == false && dontStopErrors == false)
 									{
 										errorObject = destinationPath;
 										throw new Exception("File exists, and is read-only [" + target + "].");
@@ -2013,7 +2013,7 @@ namespace BririLor
 									if(FileCopy(source, target, true, cKeepDates, cKeepAttrs, diri) == false)
 									{
 										// Record this failure if user requested, otherwise fail
-										if(cStopOnFirstError)
+										if(dontStopErrors)
 										{
 											cFileErrors.Add(source + ".\tCopy failure.");
 											// The failure is kept in the list, not in the message
@@ -2130,7 +2130,7 @@ namespace BririLor
 
 				if(d.LoadDirectory() == false)
 				{
-					if(cStopOnFirstError)
+					if(dontStopErrors)
 					{
 						// If this option specified by user record the error and continue
 						// on with the copy
@@ -2273,7 +2273,7 @@ namespace BririLor
 
 				if(d.LoadDirectory() == false)
 				{
-					if(cStopOnFirstError)
+					if(dontStopErrors)
 					{
 						// If this option specified by user record the error and continue
 						// on with the delete
@@ -2355,7 +2355,7 @@ namespace BririLor
 								if(SafeDeleteFile(source, diri.Attributes) == false)
 								{
 									// Record this failure if user requested, otherwise fail
-									if(cStopOnFirstError)
+									if(dontStopErrors)
 									{
 										cFileErrors.Add(source + ".\tDelete failed.");
 										if(cMaxErrors != 0)
