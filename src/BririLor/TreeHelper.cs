@@ -36,8 +36,8 @@ namespace BririLor
 		private int indentLevel;
 		private string currentSource;
 		private string currentTarget;
-		private bool haveFilterFiles;
-		private bool haveFilterFolders;
+		private bool noFileFilter;
+		private bool noFolderFilter;
 		private bool setOverWriteFiles;
 		private bool setOverWriteFolders;
 		private ResponseAction prevResponseOnExists;
@@ -183,8 +183,8 @@ namespace BririLor
 			DeleteTopSource = false;
 			// These flags are true when no filter text is set. FilterSet recomputes them on every
 			// operation.
-			haveFilterFiles = true;
-			haveFilterFolders = true;
+			noFileFilter = true;
+			noFolderFilter = true;
 			this.cPreSequence = preSequence;
 			cProcessedBytes = 0;
 			cProcessedFiles = 0;
@@ -1908,8 +1908,8 @@ namespace BririLor
 									// When moving, remove the copied source folder
 									if(CopyPath(source, target, indentLevel + 1) &&
 									   DeleteTopSource &&
-									   haveFilterFiles &&
-									   haveFilterFolders)
+									   noFileFilter &&
+									   noFolderFilter)
 									{
 										if(Common.PathsEqual(source, cSource) == false && Common.PathsEqual(source, cTarget) == false)
 										{
@@ -2310,7 +2310,7 @@ namespace BririLor
 								DeletePath(source, indentLevel + 1);
 
 								// Remove the emptied folder when no filters are active
-								if(haveFilterFiles && haveFilterFolders)
+								if(noFileFilter && noFolderFilter)
 								{
 									if(SafeDelete(source, diri.Attributes) == false)
 									{
@@ -2397,8 +2397,8 @@ namespace BririLor
 			cFilters.ExcludeFolders = filter.ExcludeFolders;
 			cFilters.IncludeFiles = filter.IncludeFiles;
 			cFilters.IncludeFolders = filter.IncludeFolders;
-			this.haveFilterFiles = (String.IsNullOrEmpty(cFilters.ExcludeFiles)) && (String.IsNullOrEmpty(cFilters.IncludeFiles));
-			haveFilterFolders = (String.IsNullOrEmpty(cFilters.ExcludeFolders)) && (string.IsNullOrEmpty(cFilters.IncludeFolders));
+			this.noFileFilter = (String.IsNullOrEmpty(cFilters.ExcludeFiles)) && (String.IsNullOrEmpty(cFilters.IncludeFiles));
+			noFolderFilter = (String.IsNullOrEmpty(cFilters.ExcludeFolders)) && (string.IsNullOrEmpty(cFilters.IncludeFolders));
 		}
 
 		/// <summary>
