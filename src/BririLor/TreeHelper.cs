@@ -73,7 +73,7 @@ namespace BririLor
 		private long cProcessedBytes;
 		private int cProcessedFiles;
 		private int cProcessedFolders;
-		private bool DeleteTopSource;
+		private bool moveMode;
 		private bool dontStopErrors;
 		private string cErrorMessage;
 		private string errorObject;
@@ -180,7 +180,7 @@ namespace BririLor
 			cMinDate = Common.NoDate();
 			cMinSize = 0;
 			cMaxErrors = 0;
-			DeleteTopSource = false;
+			moveMode = false;
 			// These flags are true when no filter text is set. FilterSet recomputes them on every
 			// operation.
 			noFileFilter = true;
@@ -493,7 +493,7 @@ namespace BririLor
 				prevResponseOnOverwrite = ResponseAction.Overwrite;
 			}
 
-			DeleteTopSource = false;
+			moveMode = false;
 
 			cSubFolders = subFolders;
 
@@ -533,7 +533,7 @@ namespace BririLor
 		/// </summary>
 		public bool TreeZip(string source, string target, Structures.FilterList filters, bool subFolders, Xceed.Zip.ZipArchive zip, Xceed.FileSystem.DiskFile zipFile)
 		{
-			DeleteTopSource = false;
+			moveMode = false;
 			cSource = source;
 			FilterSet(filters);
 
@@ -565,7 +565,7 @@ namespace BririLor
 		}
 
 		/// <summary>
-		/// Same as TreeCopy, except that DeleteTopSource lets CopyPath delete each copied source
+		/// Same as TreeCopy, except that moveMode lets CopyPath delete each copied source
 		/// file, and remove copied source sub-folders under the conditions it checks.
 		/// </summary>
 		public bool TreeMove(string source, string target, Structures.FilterList filter, bool subFolders)
@@ -584,7 +584,7 @@ namespace BririLor
 				prevResponseOnOverwrite = ResponseAction.Overwrite;
 			}
 
-			DeleteTopSource = true;
+			moveMode = true;
 
 			cSubFolders = subFolders;
 
@@ -1907,7 +1907,7 @@ namespace BririLor
 								{
 									// When moving, remove the copied source folder
 									if(CopyPath(source, target, indentLevel + 1) &&
-									   DeleteTopSource &&
+									   moveMode &&
 									   noFileFilter &&
 									   noFolderFilter)
 									{
@@ -2034,7 +2034,7 @@ namespace BririLor
 										}
 									}
 									// When moving, remove the copied source file
-									else if(DeleteTopSource && SafeDeleteFile(source, diri.Attributes) == false)
+									else if(moveMode && SafeDeleteFile(source, diri.Attributes) == false)
 									{
 										cFileErrors.Add(source + ".\tSource File delete failed.");
 									}
