@@ -32,7 +32,7 @@ namespace BririLor
 		// Private members
 		private bool Scanning;
 		private bool cListing;
-		private bool topCall;
+		private bool depthScan;
 		private int indentLevel;
 		private string currentSource;
 		private string currentTarget;
@@ -152,7 +152,7 @@ namespace BririLor
 		public TreeHelper(int autoSequence, bool preSequence)
 		{
 			cValidateFolder = string.Empty;
-			topCall = false;
+			depthScan = false;
 			cListing = false;
 			setOverWriteFiles = false;
 			setOverWriteFolders = false;
@@ -432,10 +432,10 @@ namespace BririLor
 				{
 					// This needs to be done so that the folder levels are
 					// calculated correctly before the actual list begins.
-					topCall = true;
+					depthScan = true;
 					indentLevel = 0;
 					ok = TreeScan(source, filters, (options & TreeListOptions.SubFolders) == TreeListOptions.SubFolders);
-					topCall = false;
+					depthScan = false;
 				}
 
 				if(ok)
@@ -683,8 +683,8 @@ namespace BririLor
 			cTotalFiles = 0;
 			cTotalFolders = 0;
 
-			// topCall is true during the sizing pass, so nothing may be written then.
-			if(topCall == false)
+			// depthScan is true during the sizing pass, so nothing may be written then.
+			if(depthScan == false)
 			{
 				if(outSW != null)
 				{
@@ -696,7 +696,7 @@ namespace BririLor
 				}
 			}
 
-			if(topCall == false)
+			if(depthScan == false)
 			{
 				if(outSW != null)
 				{
@@ -1172,9 +1172,9 @@ namespace BririLor
 		/// </summary>
 		private void ScanPath(string sourcePath, int indentLevel, string sourceFolder)
 		{
-			// During the sizing pass in ToFile (topCall true) this only records the deepest level
+			// During the sizing pass in ToFile (depthScan true) this only records the deepest level
 			// reached, so that file rows in the second pass can be indented by that depth.
-			if(topCall && indentLevel > this.indentLevel)
+			if(depthScan && indentLevel > this.indentLevel)
 			{
 				this.indentLevel = indentLevel;
 			}
@@ -1258,7 +1258,7 @@ namespace BririLor
 					// Is this entry a folder entry
 					if(diri.Folder)
 					{
-						if(cListing && topCall == false)
+						if(cListing && depthScan == false)
 						{
 							if(cColumns.IndexOf(TreeListColumn.Folder) >= 0 && (cTreeListOptions & TreeListOptions.NoFolderNames) == 0)
 							{
@@ -1415,7 +1415,7 @@ namespace BririLor
 					d.GetDirectoryItem(i, ref diri);
 
 					// Is this entry a file entry
-					if(diri.Folder == false && topCall == false)
+					if(diri.Folder == false && depthScan == false)
 					{
 						if(cListing)
 						{
@@ -1617,7 +1617,7 @@ namespace BririLor
 
 				if(cListing)
 				{
-					if(topCall == false)
+					if(depthScan == false)
 					{
 						outSW.WriteLine();
 						if((cTreeListOptions & TreeListOptions.ShowSubTotals) == TreeListOptions.ShowSubTotals)
