@@ -63,7 +63,7 @@ namespace BririLor
 		private StreamWriter outSW;
 		private string cDateFormat;
 		private string cTimeFormat;
-		private string cValidateFolder;
+		private string treeFileName;
 		private DateTime cMinDate;
 		private DateTime cMaxDate;
 		private Constants.DateFilter cDateFilter;
@@ -151,7 +151,7 @@ namespace BririLor
 		/// </summary>
 		public TreeHelper(int autoSequence, bool preSequence)
 		{
-			cValidateFolder = string.Empty;
+			treeFileName = string.Empty;
 			depthScan = false;
 			cListing = false;
 			setOverWriteFiles = false;
@@ -392,7 +392,7 @@ namespace BririLor
 		/// </summary>
 		public bool ToFile(string fileName, string source, Structures.FilterList filters, TreeListOptions options, List<TreeListColumn> columns, string dateFormat, string timeFormat)
 		{
-			cValidateFolder = fileName;
+			treeFileName = fileName;
 			cTreeListOptions = options;
 			if(cColumns == null)
 			{
@@ -454,12 +454,12 @@ namespace BririLor
 				outSW.Close();
 				outSW.Dispose();
 				outSW = null;
-				cValidateFolder = string.Empty;
+				treeFileName = string.Empty;
 				return ok;
 			}
 			catch(Exception e)
 			{
-				cValidateFolder = string.Empty;
+				treeFileName = string.Empty;
 				cListing = false;
 				if(outSW != null)
 				{
@@ -1218,7 +1218,7 @@ namespace BririLor
 				d.SetFilter(cFilters);
 
 				// Get info on this folder
-				if(d.LoadDirectory(writeCrc, cValidateFolder) == false)
+				if(d.LoadDirectory(writeCrc, treeFileName) == false)
 				{
 					// dontStopErrors true means "don't stop": record the error and carry on
 					// with what was loaded.
@@ -1716,7 +1716,7 @@ namespace BririLor
 				d.SetFilter(cFilters);
 
 				// Get info on this folder
-				if(d.LoadDirectory(false, cValidateFolder) == false)
+				if(d.LoadDirectory(false, treeFileName) == false)
 				{
 					if(dontStopErrors)
 					{
