@@ -40,8 +40,8 @@ namespace BririLor
 		private bool noFolderFilter;
 		private bool setOverWriteFiles;
 		private bool setOverWriteFolders;
-		private ResponseAction prevResponseOnExists;
-		private ResponseAction prevResponseOnOverwrite;
+		private ResponseAction repeatFiles;
+		private ResponseAction repeatFolders;
 		private int cAutoCounter;
 		private bool cPreSequence;
 		private long cMinSize;
@@ -190,8 +190,8 @@ namespace BririLor
 			cProcessedFiles = 0;
 			cProcessedFolders = 0;
 			setReadOnlyFile = true;
-			prevResponseOnExists = ResponseAction.None;
-			prevResponseOnOverwrite = ResponseAction.None;
+			repeatFiles = ResponseAction.None;
+			repeatFolders = ResponseAction.None;
 			cTarget = string.Empty;
 			cSource = string.Empty;
 			OperationCancelled = false;
@@ -480,17 +480,17 @@ namespace BririLor
 		public bool TreeCopy(string source, string target, Structures.FilterList filters, bool subFolders)
 		{
 			// Options to influence overwrite handling
-			prevResponseOnOverwrite = ResponseAction.None;
-			prevResponseOnExists = ResponseAction.None;
+			repeatFolders = ResponseAction.None;
+			repeatFiles = ResponseAction.None;
 
 			if(this.setOverWriteFiles)
 			{
-				prevResponseOnExists = ResponseAction.Overwrite;
+				repeatFiles = ResponseAction.Overwrite;
 			}
 
 			if(this.setOverWriteFolders)
 			{
-				prevResponseOnOverwrite = ResponseAction.Overwrite;
+				repeatFolders = ResponseAction.Overwrite;
 			}
 
 			moveMode = false;
@@ -571,17 +571,17 @@ namespace BririLor
 		public bool TreeMove(string source, string target, Structures.FilterList filter, bool subFolders)
 		{
 			// Options to influence overwrite handling
-			prevResponseOnOverwrite = ResponseAction.None;
-			prevResponseOnExists = ResponseAction.None;
+			repeatFolders = ResponseAction.None;
+			repeatFiles = ResponseAction.None;
 
 			if(this.setOverWriteFiles)
 			{
-				prevResponseOnExists = ResponseAction.Overwrite;
+				repeatFiles = ResponseAction.Overwrite;
 			}
 
 			if(this.setOverWriteFolders)
 			{
-				prevResponseOnOverwrite = ResponseAction.Overwrite;
+				repeatFolders = ResponseAction.Overwrite;
 			}
 
 			moveMode = true;
@@ -1893,9 +1893,9 @@ namespace BririLor
 								{
 									// A remembered RepeatAll answer, or the OverwriteFolders
 									// setting, skips the question.
-									if(prevResponseOnOverwrite != ResponseAction.None)
+									if(repeatFolders != ResponseAction.None)
 									{
-										resp = prevResponseOnOverwrite;
+										resp = repeatFolders;
 									}
 									else
 									{
@@ -1970,9 +1970,9 @@ namespace BririLor
 								fileExists = File.Exists(target);
 								if(fileExists)
 								{
-									if(prevResponseOnExists != ResponseAction.None)
+									if(repeatFiles != ResponseAction.None)
 									{
-										resp = prevResponseOnExists;
+										resp = repeatFiles;
 									}
 									else
 									{
@@ -2651,7 +2651,7 @@ namespace BririLor
 				// Remember the answer for the remaining files
 				if(e.RepeatAll)
 				{
-					prevResponseOnExists = e.Action;
+					repeatFiles = e.Action;
 				}
 				rsp = e.Action;
 			}
@@ -2689,7 +2689,7 @@ namespace BririLor
 				// Remember the answer for the remaining folders
 				if(e.RepeatAll)
 				{
-					prevResponseOnOverwrite = e.Action;
+					repeatFolders = e.Action;
 				}
 				rsp = e.Action;
 			}
