@@ -1244,7 +1244,7 @@ namespace BririLor
 				}
 
 				int itemCount = 0;
-				bool showProgress = true;
+				bool firstFile = true;
 
 				DirHelper.DirectoryItem diri = new DirHelper.DirectoryItem();
 				// Recursive call to folders
@@ -1403,7 +1403,7 @@ namespace BririLor
 				}
 
 				// Now show the files that in the current folder
-				showProgress = true;
+				firstFile = true;
 				currentSource = sourcePath;
 				currentTarget = string.Empty;
 
@@ -1425,7 +1425,7 @@ namespace BririLor
 								if((cTreeListOptions & TreeListOptions.Indent) == TreeListOptions.Indent)
 								{
 									// Write the relative path
-									if(showProgress)
+									if(firstFile)
 									{
 										for(n = 0; n < this.indentLevel; n++)
 										{
@@ -1441,7 +1441,7 @@ namespace BririLor
 											outSW.WriteLine(sourcePath);
 										}
 										outSW.WriteLine();
-										showProgress = false;
+										firstFile = false;
 									}
 
 									for(n = 0; n < this.indentLevel; n++)
