@@ -2247,7 +2247,7 @@ namespace BririLor
 			currentTarget = string.Empty;
 
 			// Allow user notification of folder delete action
-			ResponseAction resp = ProcessFolderDelete(sourcePath, false);
+			ResponseAction resp = ProcessDelete(sourcePath, false);
 
 			// Perform skip if indicated
 			if(resp == ResponseAction.Skip)
@@ -2340,7 +2340,7 @@ namespace BririLor
 						{
 							// A handler can veto each file by setting Delete to false, which
 							// becomes Skip.
-							resp = ProcessFolderDelete(Path.Combine(sourcePath, diri.Name), true);
+							resp = ProcessDelete(Path.Combine(sourcePath, diri.Name), true);
 							cProcessedFiles++;
 							cProcessedBytes += diri.Size;
 							ResponseAction rsp = ProcessDone();
@@ -2558,7 +2558,7 @@ namespace BririLor
 		/// Used for both folders and files. isFile selects which name field and event type are
 		/// filled in.
 		/// </summary>
-		private ResponseAction ProcessFolderDelete(string name, bool isFile)
+		private ResponseAction ProcessDelete(string name, bool isFile)
 		{
 			ResponseAction rsp = ResponseAction.None;
 			if(treeHelperEventDelegate != null)
