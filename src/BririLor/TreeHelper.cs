@@ -973,7 +973,7 @@ namespace BririLor
 					bytesRead += bytesToRead;
 
 					// report copy progress
-					ResponseAction rspAct = ProcessFileProgress(target, bytesRead);
+					ProcessFileProgress(target, bytesRead);
 				}
 
 				fsSrc.Close();
@@ -1030,7 +1030,7 @@ namespace BririLor
 			if(cErrorMessage.Length > 0)
 			{
 				// Make sure we delete the target on the way out
-				bool sts = Common.SafeDelete(target);
+				Common.SafeDelete(target);
 				return false;
 			}
 
@@ -1613,7 +1613,7 @@ namespace BririLor
 						cProcessedFiles += 1;
 					}
 				}
-				ResponseAction rsp = ProcessDone();
+				ProcessDone();
 
 				if(cListing)
 				{
@@ -1774,14 +1774,14 @@ namespace BririLor
 					// Is this entry a file entry
 					if(diri.Folder == false)
 					{
-						ResponseAction res1 = ProcessFile(Path.Combine(sourcePath, diri.Name), diri.Size);
+						ProcessFile(Path.Combine(sourcePath, diri.Name), diri.Size);
 						cTotalBytes += diri.Size;
 						cProcessedBytes += diri.Size;
 						cTotalFiles += 1;
 						cProcessedFiles += 1;
 					}
 				}
-				ResponseAction rsp = ProcessDone();
+				ProcessDone();
 			}
 			catch(System.Exception e)
 			{
@@ -1839,7 +1839,7 @@ namespace BririLor
 				{
 					if(Directory.Exists(destinationPath) == false)
 					{
-						DirectoryInfo di = Directory.CreateDirectory(destinationPath);
+						Directory.CreateDirectory(destinationPath);
 					}
 				}
 
@@ -2214,7 +2214,7 @@ namespace BririLor
 								}
 								else
 								{
-									FileSystemItem di = file.CopyTo(zipItem, true);
+									file.CopyTo(zipItem, true);
 								}
 							}
 							cProcessedBytes += diri.Size;
@@ -2343,7 +2343,7 @@ namespace BririLor
 							resp = ProcessDelete(Path.Combine(sourcePath, diri.Name), true);
 							cProcessedFiles++;
 							cProcessedBytes += diri.Size;
-							ResponseAction rsp = ProcessDone();
+							ProcessDone();
 							if(OperationCancelled)
 							{
 								break;
