@@ -1741,7 +1741,7 @@ namespace EzStamp
 
 		private bool SubFolderCopy(string source, string target, int level)
 		{
-            string subDir, subDir2;
+            string sourceItem, targetItem;
             this.currentSource = source;
             this.currentTarget = target;
 			// Copying a folder onto itself is refused.
@@ -1796,14 +1796,14 @@ namespace EzStamp
                     if (this.subFolders && item.Folder)
                     {
                         // copy the sub paths
-                        subDir = System.IO.Path.Combine(source, item.Name);
-                        subDir2 = System.IO.Path.Combine(target, item.Name);
+                        sourceItem = System.IO.Path.Combine(source, item.Name);
+                        targetItem = System.IO.Path.Combine(target, item.Name);
                         // The comparison ignores case, matching how Windows compares paths.
-                        if (string.Compare(subDir, subDir2, true) != 0)
+                        if (string.Compare(sourceItem, targetItem, true) != 0)
                         {
                             // by default - it doesn't exist and we can just copy it.
                             action = ResponseAction.Overwrite;
-                            if (System.IO.Directory.Exists(subDir2))
+                            if (System.IO.Directory.Exists(targetItem))
                             {
                                 if (this.repeatFolders != ResponseAction.None)
                                 {   // we know what to do with this one
@@ -1814,24 +1814,24 @@ namespace EzStamp
                                     // Whatever answer comes back (with Overwrite as the default)
                                     // decides whether the merge goes ahead. A RepeatAll answer is
                                     // stored in repeatFolders and reused for later folders.
-                                    action = this.DispatchFolderExistsEvent(subDir2);
+                                    action = this.DispatchFolderExistsEvent(targetItem);
                                 }
                             }
                             if (action == ResponseAction.Overwrite)
                             {
-                                if (this.SubFolderCopy(subDir, subDir2, level + 1))
+                                if (this.SubFolderCopy(sourceItem, targetItem, level + 1))
                                 {
                                     // all done - see if it's a move...
                                     if (this.moveMode == true
                                         && this.noFileFilter == true
                                         && this.noFolderFilter == true
-                                        && Common.PathsEqual(subDir, this.rootSource) == false
-                                        && Common.PathsEqual(subDir, this.rootTarget) == false)
+                                        && Common.PathsEqual(sourceItem, this.rootSource) == false
+                                        && Common.PathsEqual(sourceItem, this.rootTarget) == false)
                                     {
                                         // remove the source subfolder
-                                        if (!RemoveFolder(subDir, item.Attributes))
+                                        if (!RemoveFolder(sourceItem, item.Attributes))
                                         {
-                                            this.errorPaths.Add(subDir + ": Can't remove folder.");
+                                            this.errorPaths.Add(sourceItem + ": Can't remove folder.");
                                         }
                                     }
                                 }
@@ -1856,18 +1856,18 @@ namespace EzStamp
                         d.GetDirectoryItem(i, ref item);
                         if (!item.Folder)
                         {
-                            subDir = System.IO.Path.Combine(source, item.Name);
-                            subDir2 = System.IO.Path.Combine(target, item.Name);
+                            sourceItem = System.IO.Path.Combine(source, item.Name);
+                            targetItem = System.IO.Path.Combine(target, item.Name);
                             // set the start copy here
                             bool copyIt		= true;
                             // A Skip answer from the start event skips the file without checking
                             // whether it exists; Cancel here has already set stopProcess.
-                            action			= this.DispatchFileStartEvent(subDir, item.Size);
+                            action			= this.DispatchFileStartEvent(sourceItem, item.Size);
                             if (action != ResponseAction.Skip)
                             {
                                 // by default - it doesn't exist and we can just copy it.
                                 action = ResponseAction.Overwrite;
-                                bool fileExists = System.IO.File.Exists(subDir2);
+                                bool fileExists = System.IO.File.Exists(targetItem);
                                 if (fileExists)
                                 {
                                     if (this.repeatFiles != ResponseAction.None)
@@ -1876,7 +1876,7 @@ namespace EzStamp
                                     }
                                     else
                                     {	// ask about this one
-                                        action = this.DispatchFileExistsEvent(subDir2);
+                                        action = this.DispatchFileExistsEvent(targetItem);
                                     }
                                 }
                                 switch (action)
@@ -1898,19 +1898,19 @@ namespace EzStamp
                                     // With DontStopErrors, a failed removal is ignored and
                                     // FileCopy then tries its own delete, where any failure is
                                     // counted.
-                                    if (fileExists && (!RemoveFile(subDir2))
+                                    if (fileExists && (!RemoveFile(targetItem))
                                         && (dontStopErrors == false))
 									{
 										this.errorObject = target;
-										throw new Exception("Target file " + subDir2 + " could not be overwritten.");
+										throw new Exception("Target file " + targetItem + " could not be overwritten.");
                                     }
                                     // The directory item is passed so the dates and attributes
                                     // from the listing are used without reading the file again.
-                                    if (!this.FileCopy(subDir, subDir2, true, this.keepDates, this.keepAttributes, item))
+                                    if (!this.FileCopy(sourceItem, targetItem, true, this.keepDates, this.keepAttributes, item))
                                     {
                                         if (this.dontStopErrors)
                                         {
-                                            this.errorFiles.Add(subDir + ": Unable to copy.");
+                                            this.errorFiles.Add(sourceItem + ": Unable to copy.");
                                             // The failure is kept in the list, not in the message
                                             // that the next FileCopy would clear anyway.
                                             this.errorMessage = string.Empty;
@@ -1921,7 +1921,7 @@ namespace EzStamp
                                         }
                                         else
                                         {
-                                            this.errorObject = subDir;
+                                            this.errorObject = sourceItem;
                                             // FileCopy has already set errorMessage. Stopping
                                             // without throwing keeps that message.
                                             this.stopProcess = true;
@@ -1929,9 +1929,9 @@ namespace EzStamp
                                             break;
                                         }
                                     }
-                                    else if (this.moveMode && !RemoveFile(subDir, item.Attributes))
+                                    else if (this.moveMode && !RemoveFile(sourceItem, item.Attributes))
                                     {
-                                        this.errorFiles.Add(subDir + ": Can't remove file.");
+                                        this.errorFiles.Add(sourceItem + ": Can't remove file.");
                                     }
                                 }
                             }
@@ -1977,7 +1977,7 @@ namespace EzStamp
             if (this.stopProcess)
                 return;
             
-            string subDir, subDir2;
+            string sourceItem, targetItem;
             this.currentSource = source;
             this.currentTarget = target;
             ResponseAction action = this.DispatchFolderStartEvent(source);
@@ -2019,18 +2019,18 @@ namespace EzStamp
                     if (this.subFolders && item.Folder)
                     {
                         // copy the sub paths
-                        subDir = System.IO.Path.Combine(source, item.Name);
+                        sourceItem = System.IO.Path.Combine(source, item.Name);
                         // Archive paths are built with the platform separator, and an empty target
                         // puts entries at the archive root.
                         if (target.Length == 0)
                         {
-                            subDir2 = item.Name;
+                            targetItem = item.Name;
                         }
                         else
                         {
-                            subDir2 = target + System.IO.Path.DirectorySeparatorChar + item.Name;
+                            targetItem = target + System.IO.Path.DirectorySeparatorChar + item.Name;
                         }
-                        this.ZipFolderCopy(subDir, subDir2, level + 1, zip, zipFile);
+                        this.ZipFolderCopy(sourceItem, targetItem, level + 1, zip, zipFile);
                         this.processedFolders++;
                         this.DispatchProgressEvent();
                         if (this.stopProcess)
@@ -2051,15 +2051,15 @@ namespace EzStamp
                         d.GetDirectoryItem(i, ref item);
                         if (!item.Folder)
                         {
-                            subDir = System.IO.Path.Combine(source, item.Name);
+                            sourceItem = System.IO.Path.Combine(source, item.Name);
                             // Files are counted before the event, so skipped files count too.
                             // CopyTo's second argument replaces existing entries.
                             this.processedFiles++;
                             // set the start copy here
-                            action = this.DispatchFileStartEvent(subDir, item.Size);
+                            action = this.DispatchFileStartEvent(sourceItem, item.Size);
                             if (action != ResponseAction.Skip)
                             {
-                                DiskFile df = new DiskFile(subDir);
+                                DiskFile df = new DiskFile(sourceItem);
                                 if (target.Length > 0)
                                 {
                                     df.CopyTo(zf, true);
