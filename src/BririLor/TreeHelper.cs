@@ -815,7 +815,7 @@ namespace BririLor
 		/// Scan variant that raises a NewFile event for every file and writes no listing. CRCs are
 		/// never computed here.
 		/// </summary>
-		public bool TreeScan2(string source, Structures.FilterList filter, bool subFolders)
+		public bool TreeScanDetailed(string source, Structures.FilterList filter, bool subFolders)
 		{
 			Scanning = true;
 			cSubFolders = subFolders;
@@ -839,7 +839,7 @@ namespace BririLor
 
 			// This ScanPath throws all the folder and file info into
 			// a super detailed event. It uses alot of time and some memory.
-			ScanPath2(source, 0, string.Empty);
+			ScanPathDetailed(source, 0, string.Empty);
 
 			if(userCancelled)
 			{
@@ -1683,7 +1683,7 @@ namespace BririLor
 		/// Same walk as ScanPath, but it writes no listing and raises a NewFile event for every
 		/// file that passes the filters.
 		/// </summary>
-		private void ScanPath2(string sourcePath, int indentLevel, string sourceFolder)
+		private void ScanPathDetailed(string sourcePath, int indentLevel, string sourceFolder)
 		{
 			// set data evt props here
 			currentSource = sourcePath;
@@ -1754,7 +1754,7 @@ namespace BririLor
 					{
 						if(cSubFolders)
 						{
-							ScanPath2(Path.Combine(sourcePath, diri.Name), indentLevel + 1, diri.Name);
+							ScanPathDetailed(Path.Combine(sourcePath, diri.Name), indentLevel + 1, diri.Name);
 						}
 						cTotalFolders += 1;
 						cProcessedFolders += 1;

@@ -796,7 +796,7 @@ namespace EzStamp
         /// <param name="filter">This is the filter used to determine which files and folders are included/excluded</param>
         /// <param name="subFolders">This determines whether the scanning will go into subfolders.</param>
 		/// <returns>This will return true if the scan went ok.  If false check the this.errorMessage string to get the error.</returns>
-        public bool TreeScan2(string source, FilterList filter, bool subFolders)
+        public bool TreeScanDetailed(string source, FilterList filter, bool subFolders)
 		{
             this.scanning = true;
             this.subFolders = subFolders;
@@ -814,7 +814,7 @@ namespace EzStamp
 			this.totalBytes = 0;
             this.totalFiles = 0;
             this.totalFolders = 0;
-			this.SubFolderScan2(source, 0, string.Empty);
+			this.SubFolderScanDetailed(source, 0, string.Empty);
 
 			if (this.userCancel)
 				this.errorMessage = "Action stopped by the user.";
@@ -1531,7 +1531,7 @@ namespace EzStamp
         /// Counts the same way as SubFolderScan but writes no listing. It raises a NewFile event
         /// for each file, which SubFolderScan does not.
         /// </summary>
-        private void SubFolderScan2(string path, int level, string parent)
+        private void SubFolderScanDetailed(string path, int level, string parent)
         {
             this.currentSource = path;
             this.currentTarget = string.Empty;
@@ -1581,7 +1581,7 @@ namespace EzStamp
                     {
                         if (this.subFolders)
                         {
-                            SubFolderScan2(System.IO.Path.Combine(path, item.Name), level + 1, item.Name);
+                            SubFolderScanDetailed(System.IO.Path.Combine(path, item.Name), level + 1, item.Name);
                         }
                         this.totalFolders++;
                         this.processedFolders++;
