@@ -32,16 +32,16 @@ namespace BririLor
 		// Private members
 		private bool Scanning;
 		private bool cListing;
-		private bool topCall;
+		private bool depthScan;
 		private int indentLevel;
-		private string statusDestination;
-		private string statusSource;
-		private bool haveFilterFiles;
-		private bool haveFilterFolders;
+		private string currentSource;
+		private string currentTarget;
+		private bool noFileFilter;
+		private bool noFolderFilter;
 		private bool setOverWriteFiles;
 		private bool setOverWriteFolders;
-		private ResponseAction prevResponseOnExists;
-		private ResponseAction prevResponseOnOverwrite;
+		private ResponseAction repeatFiles;
+		private ResponseAction repeatFolders;
 		private int cAutoCounter;
 		private bool cPreSequence;
 		private long cMinSize;
@@ -63,7 +63,7 @@ namespace BririLor
 		private StreamWriter outSW;
 		private string cDateFormat;
 		private string cTimeFormat;
-		private string cValidateFolder;
+		private string treeFileName;
 		private DateTime cMinDate;
 		private DateTime cMaxDate;
 		private Constants.DateFilter cDateFilter;
@@ -73,8 +73,8 @@ namespace BririLor
 		private long cProcessedBytes;
 		private int cProcessedFiles;
 		private int cProcessedFolders;
-		private bool DeleteTopSource;
-		private bool cStopOnFirstError;
+		private bool moveMode;
+		private bool dontStopErrors;
 		private string cErrorMessage;
 		private string errorObject;
 		private int cBufferSize;
@@ -127,10 +127,10 @@ namespace BririLor
 				args.Name = eventArgs.FileName;
 				args.Action = ResponseAction.None;
 				args.Size = eventArgs.ByteCount;
-				// statusDestination holds the folder being read, and it is passed on as
-				// SourcePath. The two status fields are used the same way in every event below.
-				args.SourcePath = statusDestination;
-				args.TargetPath = statusSource;
+				// currentSource holds the folder being read, and it is passed on as
+				// SourcePath. The two fields are used the same way in every event below.
+				args.SourcePath = currentSource;
+				args.TargetPath = currentTarget;
 				treeHelperEventDelegate(args);
 
 				if(args.Action == ResponseAction.Cancel)
@@ -151,8 +151,8 @@ namespace BririLor
 		/// </summary>
 		public TreeHelper(int autoSequence, bool preSequence)
 		{
-			cValidateFolder = string.Empty;
-			topCall = false;
+			treeFileName = string.Empty;
+			depthScan = false;
 			cListing = false;
 			setOverWriteFiles = false;
 			setOverWriteFolders = false;
@@ -163,7 +163,7 @@ namespace BririLor
 			// 65536 bytes is the buffer FileCopy uses for both streams and for each read.
 			cBufferSize = cBufferSizeDefault;
 			cDateFilter = Constants.DateFilter.None;
-			cStopOnFirstError = false;
+			dontStopErrors = false;
 
 			// allocate memory on object creation
 			cFileErrors = new List<string>();
@@ -180,18 +180,18 @@ namespace BririLor
 			cMinDate = Common.NoDate();
 			cMinSize = 0;
 			cMaxErrors = 0;
-			DeleteTopSource = false;
+			moveMode = false;
 			// These flags are true when no filter text is set. FilterSet recomputes them on every
 			// operation.
-			haveFilterFiles = true;
-			haveFilterFolders = true;
+			noFileFilter = true;
+			noFolderFilter = true;
 			this.cPreSequence = preSequence;
 			cProcessedBytes = 0;
 			cProcessedFiles = 0;
 			cProcessedFolders = 0;
 			setReadOnlyFile = true;
-			prevResponseOnExists = ResponseAction.None;
-			prevResponseOnOverwrite = ResponseAction.None;
+			repeatFiles = ResponseAction.None;
+			repeatFolders = ResponseAction.None;
 			cTarget = string.Empty;
 			cSource = string.Empty;
 			OperationCancelled = false;
@@ -230,8 +230,8 @@ namespace BririLor
 		/// </summary>
 		public bool DontStopErrors
 		{
-			get { return cStopOnFirstError; }
-			set { cStopOnFirstError = value; }
+			get { return dontStopErrors; }
+			set { dontStopErrors = value; }
 		}
 
 		public int CopyBufferSize
@@ -392,7 +392,7 @@ namespace BririLor
 		/// </summary>
 		public bool ToFile(string fileName, string source, Structures.FilterList filters, TreeListOptions options, List<TreeListColumn> columns, string dateFormat, string timeFormat)
 		{
-			cValidateFolder = fileName;
+			treeFileName = fileName;
 			cTreeListOptions = options;
 			if(cColumns == null)
 			{
@@ -432,10 +432,10 @@ namespace BririLor
 				{
 					// This needs to be done so that the folder levels are
 					// calculated correctly before the actual list begins.
-					topCall = true;
+					depthScan = true;
 					indentLevel = 0;
 					ok = TreeScan(source, filters, (options & TreeListOptions.SubFolders) == TreeListOptions.SubFolders);
-					topCall = false;
+					depthScan = false;
 				}
 
 				if(ok)
@@ -454,12 +454,12 @@ namespace BririLor
 				outSW.Close();
 				outSW.Dispose();
 				outSW = null;
-				cValidateFolder = string.Empty;
+				treeFileName = string.Empty;
 				return ok;
 			}
 			catch(Exception e)
 			{
-				cValidateFolder = string.Empty;
+				treeFileName = string.Empty;
 				cListing = false;
 				if(outSW != null)
 				{
@@ -480,20 +480,20 @@ namespace BririLor
 		public bool TreeCopy(string source, string target, Structures.FilterList filters, bool subFolders)
 		{
 			// Options to influence overwrite handling
-			prevResponseOnOverwrite = ResponseAction.None;
-			prevResponseOnExists = ResponseAction.None;
+			repeatFolders = ResponseAction.None;
+			repeatFiles = ResponseAction.None;
 
 			if(this.setOverWriteFiles)
 			{
-				prevResponseOnExists = ResponseAction.Overwrite;
+				repeatFiles = ResponseAction.Overwrite;
 			}
 
 			if(this.setOverWriteFolders)
 			{
-				prevResponseOnOverwrite = ResponseAction.Overwrite;
+				repeatFolders = ResponseAction.Overwrite;
 			}
 
-			DeleteTopSource = false;
+			moveMode = false;
 
 			cSubFolders = subFolders;
 
@@ -533,7 +533,7 @@ namespace BririLor
 		/// </summary>
 		public bool TreeZip(string source, string target, Structures.FilterList filters, bool subFolders, Xceed.Zip.ZipArchive zip, Xceed.FileSystem.DiskFile zipFile)
 		{
-			DeleteTopSource = false;
+			moveMode = false;
 			cSource = source;
 			FilterSet(filters);
 
@@ -565,26 +565,26 @@ namespace BririLor
 		}
 
 		/// <summary>
-		/// Same as TreeCopy, except that DeleteTopSource lets CopyPath delete each copied source
+		/// Same as TreeCopy, except that moveMode lets CopyPath delete each copied source
 		/// file, and remove copied source sub-folders under the conditions it checks.
 		/// </summary>
 		public bool TreeMove(string source, string target, Structures.FilterList filter, bool subFolders)
 		{
 			// Options to influence overwrite handling
-			prevResponseOnOverwrite = ResponseAction.None;
-			prevResponseOnExists = ResponseAction.None;
+			repeatFolders = ResponseAction.None;
+			repeatFiles = ResponseAction.None;
 
 			if(this.setOverWriteFiles)
 			{
-				prevResponseOnExists = ResponseAction.Overwrite;
+				repeatFiles = ResponseAction.Overwrite;
 			}
 
 			if(this.setOverWriteFolders)
 			{
-				prevResponseOnOverwrite = ResponseAction.Overwrite;
+				repeatFolders = ResponseAction.Overwrite;
 			}
 
-			DeleteTopSource = true;
+			moveMode = true;
 
 			cSubFolders = subFolders;
 
@@ -683,8 +683,8 @@ namespace BririLor
 			cTotalFiles = 0;
 			cTotalFolders = 0;
 
-			// topCall is true during the sizing pass, so nothing may be written then.
-			if(topCall == false)
+			// depthScan is true during the sizing pass, so nothing may be written then.
+			if(depthScan == false)
 			{
 				if(outSW != null)
 				{
@@ -696,7 +696,7 @@ namespace BririLor
 				}
 			}
 
-			if(topCall == false)
+			if(depthScan == false)
 			{
 				if(outSW != null)
 				{
@@ -815,7 +815,7 @@ namespace BririLor
 		/// Scan variant that raises a NewFile event for every file and writes no listing. CRCs are
 		/// never computed here.
 		/// </summary>
-		public bool TreeScan2(string source, Structures.FilterList filter, bool subFolders)
+		public bool TreeScanDetailed(string source, Structures.FilterList filter, bool subFolders)
 		{
 			Scanning = true;
 			cSubFolders = subFolders;
@@ -839,7 +839,7 @@ namespace BririLor
 
 			// This ScanPath throws all the folder and file info into
 			// a super detailed event. It uses alot of time and some memory.
-			ScanPath2(source, 0, string.Empty);
+			ScanPathDetailed(source, 0, string.Empty);
 
 			if(userCancelled)
 			{
@@ -973,7 +973,7 @@ namespace BririLor
 					bytesRead += bytesToRead;
 
 					// report copy progress
-					ResponseAction rspAct = ProcessFileProgress(target, bytesRead);
+					ProcessFileProgress(target, bytesRead);
 				}
 
 				fsSrc.Close();
@@ -1030,7 +1030,7 @@ namespace BririLor
 			if(cErrorMessage.Length > 0)
 			{
 				// Make sure we delete the target on the way out
-				bool sts = Common.SafeDelete(target);
+				Common.SafeDelete(target);
 				return false;
 			}
 
@@ -1172,15 +1172,15 @@ namespace BririLor
 		/// </summary>
 		private void ScanPath(string sourcePath, int indentLevel, string sourceFolder)
 		{
-			// During the sizing pass in ToFile (topCall true) this only records the deepest level
+			// During the sizing pass in ToFile (depthScan true) this only records the deepest level
 			// reached, so that file rows in the second pass can be indented by that depth.
-			if(topCall && indentLevel > this.indentLevel)
+			if(depthScan && indentLevel > this.indentLevel)
 			{
 				this.indentLevel = indentLevel;
 			}
 			// set data evt props here
-			statusDestination = sourcePath;
-			statusSource = string.Empty;
+			currentSource = sourcePath;
+			currentTarget = string.Empty;
 
 			// Allow user notification of creation of folder
 			ResponseAction resp = ProcessFolder(sourcePath);
@@ -1218,11 +1218,11 @@ namespace BririLor
 				d.SetFilter(cFilters);
 
 				// Get info on this folder
-				if(d.LoadDirectory(writeCrc, cValidateFolder) == false)
+				if(d.LoadDirectory(writeCrc, treeFileName) == false)
 				{
-					// cStopOnFirstError true means "don't stop": record the error and carry on
+					// dontStopErrors true means "don't stop": record the error and carry on
 					// with what was loaded.
-					if(cStopOnFirstError)
+					if(dontStopErrors)
 					{
 						// If this option specified by user record the error and continue
 						// on with the copy
@@ -1244,7 +1244,7 @@ namespace BririLor
 				}
 
 				int itemCount = 0;
-				bool showProgress = true;
+				bool firstFile = true;
 
 				DirHelper.DirectoryItem diri = new DirHelper.DirectoryItem();
 				// Recursive call to folders
@@ -1258,7 +1258,7 @@ namespace BririLor
 					// Is this entry a folder entry
 					if(diri.Folder)
 					{
-						if(cListing && topCall == false)
+						if(cListing && depthScan == false)
 						{
 							if(cColumns.IndexOf(TreeListColumn.Folder) >= 0 && (cTreeListOptions & TreeListOptions.NoFolderNames) == 0)
 							{
@@ -1403,9 +1403,9 @@ namespace BririLor
 				}
 
 				// Now show the files that in the current folder
-				showProgress = true;
-				statusDestination = sourcePath;
-				statusSource = string.Empty;
+				firstFile = true;
+				currentSource = sourcePath;
+				currentTarget = string.Empty;
 
 				for(int i = 0; i < d.TotalEntries; i++)
 				{
@@ -1415,7 +1415,7 @@ namespace BririLor
 					d.GetDirectoryItem(i, ref diri);
 
 					// Is this entry a file entry
-					if(diri.Folder == false && topCall == false)
+					if(diri.Folder == false && depthScan == false)
 					{
 						if(cListing)
 						{
@@ -1425,7 +1425,7 @@ namespace BririLor
 								if((cTreeListOptions & TreeListOptions.Indent) == TreeListOptions.Indent)
 								{
 									// Write the relative path
-									if(showProgress)
+									if(firstFile)
 									{
 										for(n = 0; n < this.indentLevel; n++)
 										{
@@ -1441,7 +1441,7 @@ namespace BririLor
 											outSW.WriteLine(sourcePath);
 										}
 										outSW.WriteLine();
-										showProgress = false;
+										firstFile = false;
 									}
 
 									for(n = 0; n < this.indentLevel; n++)
@@ -1613,11 +1613,11 @@ namespace BririLor
 						cProcessedFiles += 1;
 					}
 				}
-				ResponseAction rsp = ProcessDone();
+				ProcessDone();
 
 				if(cListing)
 				{
-					if(topCall == false)
+					if(depthScan == false)
 					{
 						outSW.WriteLine();
 						if((cTreeListOptions & TreeListOptions.ShowSubTotals) == TreeListOptions.ShowSubTotals)
@@ -1683,11 +1683,11 @@ namespace BririLor
 		/// Same walk as ScanPath, but it writes no listing and raises a NewFile event for every
 		/// file that passes the filters.
 		/// </summary>
-		private void ScanPath2(string sourcePath, int indentLevel, string sourceFolder)
+		private void ScanPathDetailed(string sourcePath, int indentLevel, string sourceFolder)
 		{
 			// set data evt props here
-			statusDestination = sourcePath;
-			statusSource = string.Empty;
+			currentSource = sourcePath;
+			currentTarget = string.Empty;
 
 			// Allow user notification of creation of folder
 			ResponseAction resp = ProcessFolder(sourcePath);
@@ -1716,9 +1716,9 @@ namespace BririLor
 				d.SetFilter(cFilters);
 
 				// Get info on this folder
-				if(d.LoadDirectory(false, cValidateFolder) == false)
+				if(d.LoadDirectory(false, treeFileName) == false)
 				{
-					if(cStopOnFirstError)
+					if(dontStopErrors)
 					{
 						// If this option specified by user record the error and continue
 						// on with the copy
@@ -1754,7 +1754,7 @@ namespace BririLor
 					{
 						if(cSubFolders)
 						{
-							ScanPath2(Path.Combine(sourcePath, diri.Name), indentLevel + 1, diri.Name);
+							ScanPathDetailed(Path.Combine(sourcePath, diri.Name), indentLevel + 1, diri.Name);
 						}
 						cTotalFolders += 1;
 						cProcessedFolders += 1;
@@ -1762,8 +1762,8 @@ namespace BririLor
 				}
 
 				// Now show the files that in the current folder
-				statusDestination = sourcePath;
-				statusSource = string.Empty;
+				currentSource = sourcePath;
+				currentTarget = string.Empty;
 
 				for(n = 0; n < d.TotalEntries; n++)
 				{
@@ -1774,14 +1774,14 @@ namespace BririLor
 					// Is this entry a file entry
 					if(diri.Folder == false)
 					{
-						ResponseAction res1 = ProcessFile(Path.Combine(sourcePath, diri.Name), diri.Size);
+						ProcessFile(Path.Combine(sourcePath, diri.Name), diri.Size);
 						cTotalBytes += diri.Size;
 						cProcessedBytes += diri.Size;
 						cTotalFiles += 1;
 						cProcessedFiles += 1;
 					}
 				}
-				ResponseAction rsp = ProcessDone();
+				ProcessDone();
 			}
 			catch(System.Exception e)
 			{
@@ -1800,8 +1800,8 @@ namespace BririLor
 		private bool CopyPath(string sourcePath, string destinationPath, int indentLevel)
 		{
 			// set data evt props here
-			statusDestination = sourcePath;
-			statusSource = destinationPath;
+			currentSource = sourcePath;
+			currentTarget = destinationPath;
 
 			// Never copy a folder onto itself, nor copy the target into itself
 			if(Common.PathsEqual(sourcePath, destinationPath))
@@ -1839,7 +1839,7 @@ namespace BririLor
 				{
 					if(Directory.Exists(destinationPath) == false)
 					{
-						DirectoryInfo di = Directory.CreateDirectory(destinationPath);
+						Directory.CreateDirectory(destinationPath);
 					}
 				}
 
@@ -1852,7 +1852,7 @@ namespace BririLor
 
 				if(d.LoadDirectory() == false)
 				{
-					if(cStopOnFirstError)
+					if(dontStopErrors)
 					{
 						// If this option specified by user record the error and continue
 						// on with the copy
@@ -1893,9 +1893,9 @@ namespace BririLor
 								{
 									// A remembered RepeatAll answer, or the OverwriteFolders
 									// setting, skips the question.
-									if(prevResponseOnOverwrite != ResponseAction.None)
+									if(repeatFolders != ResponseAction.None)
 									{
-										resp = prevResponseOnOverwrite;
+										resp = repeatFolders;
 									}
 									else
 									{
@@ -1907,9 +1907,9 @@ namespace BririLor
 								{
 									// When moving, remove the copied source folder
 									if(CopyPath(source, target, indentLevel + 1) &&
-									   DeleteTopSource &&
-									   haveFilterFiles &&
-									   haveFilterFolders)
+									   moveMode &&
+									   noFileFilter &&
+									   noFolderFilter)
 									{
 										if(Common.PathsEqual(source, cSource) == false && Common.PathsEqual(source, cTarget) == false)
 										{
@@ -1970,9 +1970,9 @@ namespace BririLor
 								fileExists = File.Exists(target);
 								if(fileExists)
 								{
-									if(prevResponseOnExists != ResponseAction.None)
+									if(repeatFiles != ResponseAction.None)
 									{
-										resp = prevResponseOnExists;
+										resp = repeatFiles;
 									}
 									else
 									{
@@ -2003,7 +2003,7 @@ namespace BririLor
 								if(doFile)
 								{
 									// If the file already exists, be sure we can delete it
-									if(fileExists && SafeDeleteFile(target) == false && cStopOnFirstError == false)
+									if(fileExists && SafeDeleteFile(target) == false && dontStopErrors == false)
 									{
 										errorObject = destinationPath;
 										throw new Exception("File exists, and is read-only [" + target + "].");
@@ -2013,7 +2013,7 @@ namespace BririLor
 									if(FileCopy(source, target, true, cKeepDates, cKeepAttrs, diri) == false)
 									{
 										// Record this failure if user requested, otherwise fail
-										if(cStopOnFirstError)
+										if(dontStopErrors)
 										{
 											cFileErrors.Add(source + ".\tCopy failure.");
 											// The failure is kept in the list, not in the message
@@ -2034,7 +2034,7 @@ namespace BririLor
 										}
 									}
 									// When moving, remove the copied source file
-									else if(DeleteTopSource && SafeDeleteFile(source, diri.Attributes) == false)
+									else if(moveMode && SafeDeleteFile(source, diri.Attributes) == false)
 									{
 										cFileErrors.Add(source + ".\tSource File delete failed.");
 									}
@@ -2100,8 +2100,8 @@ namespace BririLor
 			}
 
 			// set data evt props here
-			statusDestination = sourcePath;
-			statusSource = destinationPath;
+			currentSource = sourcePath;
+			currentTarget = destinationPath;
 			string source, target;
 			// Allow user notification of creation of folder
 			ResponseAction resp = ProcessFolder(sourcePath);
@@ -2130,7 +2130,7 @@ namespace BririLor
 
 				if(d.LoadDirectory() == false)
 				{
-					if(cStopOnFirstError)
+					if(dontStopErrors)
 					{
 						// If this option specified by user record the error and continue
 						// on with the copy
@@ -2214,7 +2214,7 @@ namespace BririLor
 								}
 								else
 								{
-									FileSystemItem di = file.CopyTo(zipItem, true);
+									file.CopyTo(zipItem, true);
 								}
 							}
 							cProcessedBytes += diri.Size;
@@ -2243,11 +2243,11 @@ namespace BririLor
 		private void DeletePath(string sourcePath, int indentLevel)
 		{
 			// set data evt props here
-			statusDestination = sourcePath;
-			statusSource = string.Empty;
+			currentSource = sourcePath;
+			currentTarget = string.Empty;
 
 			// Allow user notification of folder delete action
-			ResponseAction resp = ProcessFolderDelete(sourcePath, false);
+			ResponseAction resp = ProcessDelete(sourcePath, false);
 
 			// Perform skip if indicated
 			if(resp == ResponseAction.Skip)
@@ -2273,7 +2273,7 @@ namespace BririLor
 
 				if(d.LoadDirectory() == false)
 				{
-					if(cStopOnFirstError)
+					if(dontStopErrors)
 					{
 						// If this option specified by user record the error and continue
 						// on with the delete
@@ -2310,7 +2310,7 @@ namespace BririLor
 								DeletePath(source, indentLevel + 1);
 
 								// Remove the emptied folder when no filters are active
-								if(haveFilterFiles && haveFilterFolders)
+								if(noFileFilter && noFolderFilter)
 								{
 									if(SafeDelete(source, diri.Attributes) == false)
 									{
@@ -2340,10 +2340,10 @@ namespace BririLor
 						{
 							// A handler can veto each file by setting Delete to false, which
 							// becomes Skip.
-							resp = ProcessFolderDelete(Path.Combine(sourcePath, diri.Name), true);
+							resp = ProcessDelete(Path.Combine(sourcePath, diri.Name), true);
 							cProcessedFiles++;
 							cProcessedBytes += diri.Size;
-							ResponseAction rsp = ProcessDone();
+							ProcessDone();
 							if(OperationCancelled)
 							{
 								break;
@@ -2355,7 +2355,7 @@ namespace BririLor
 								if(SafeDeleteFile(source, diri.Attributes) == false)
 								{
 									// Record this failure if user requested, otherwise fail
-									if(cStopOnFirstError)
+									if(dontStopErrors)
 									{
 										cFileErrors.Add(source + ".\tDelete failed.");
 										if(cMaxErrors != 0)
@@ -2397,8 +2397,8 @@ namespace BririLor
 			cFilters.ExcludeFolders = filter.ExcludeFolders;
 			cFilters.IncludeFiles = filter.IncludeFiles;
 			cFilters.IncludeFolders = filter.IncludeFolders;
-			this.haveFilterFiles = (String.IsNullOrEmpty(cFilters.ExcludeFiles)) && (String.IsNullOrEmpty(cFilters.IncludeFiles));
-			haveFilterFolders = (String.IsNullOrEmpty(cFilters.ExcludeFolders)) && (string.IsNullOrEmpty(cFilters.IncludeFolders));
+			this.noFileFilter = (String.IsNullOrEmpty(cFilters.ExcludeFiles)) && (String.IsNullOrEmpty(cFilters.IncludeFiles));
+			noFolderFilter = (String.IsNullOrEmpty(cFilters.ExcludeFolders)) && (string.IsNullOrEmpty(cFilters.IncludeFolders));
 		}
 
 		/// <summary>
@@ -2451,8 +2451,8 @@ namespace BririLor
 					e.Name = folderName;
 				}
 				e.Action = ResponseAction.None;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 
 				treeHelperEventDelegate(e);
 
@@ -2481,8 +2481,8 @@ namespace BririLor
 					e.Name = folderName;
 				}
 				e.Action = ResponseAction.None;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 
 				treeHelperEventDelegate(e);
 
@@ -2508,8 +2508,8 @@ namespace BririLor
 				e.Name = Path.GetFileName(fileName);
 				e.Action = ResponseAction.None;
 				e.Size = fileSize;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 				e.Scanning = Scanning;
 
 				treeHelperEventDelegate(e);
@@ -2539,8 +2539,8 @@ namespace BririLor
 				e.ProcessedFiles = cProcessedFiles;
 				e.ProcessedFolders = cProcessedFolders;
 				e.ProcessedFileBytes = fileBytes;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 
 				treeHelperEventDelegate(e);
 
@@ -2558,7 +2558,7 @@ namespace BririLor
 		/// Used for both folders and files. isFile selects which name field and event type are
 		/// filled in.
 		/// </summary>
-		private ResponseAction ProcessFolderDelete(string name, bool isFile)
+		private ResponseAction ProcessDelete(string name, bool isFile)
 		{
 			ResponseAction rsp = ResponseAction.None;
 			if(treeHelperEventDelegate != null)
@@ -2576,8 +2576,8 @@ namespace BririLor
 				}
 				e.Scanning = Scanning;
 				e.Delete = true;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 				e.Action = ResponseAction.None;
 				treeHelperEventDelegate(e);
 
@@ -2610,8 +2610,8 @@ namespace BririLor
 				e.ProcessedBytes = cProcessedBytes;
 				e.ProcessedFiles = cProcessedFiles;
 				e.ProcessedFolders = cProcessedFolders;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 				treeHelperEventDelegate(e);
 
 				if(e.Action == ResponseAction.Cancel)
@@ -2639,8 +2639,8 @@ namespace BririLor
 				e.Scanning = Scanning;
 				e.Name = Path.GetFileName(target);
 				e.Action = ResponseAction.Overwrite;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 				treeHelperEventDelegate(e);
 
 				if(e.Action == ResponseAction.Cancel)
@@ -2651,7 +2651,7 @@ namespace BririLor
 				// Remember the answer for the remaining files
 				if(e.RepeatAll)
 				{
-					prevResponseOnExists = e.Action;
+					repeatFiles = e.Action;
 				}
 				rsp = e.Action;
 			}
@@ -2677,8 +2677,8 @@ namespace BririLor
 					e.Name = target;
 				}
 				e.Action = ResponseAction.Overwrite;
-				e.SourcePath = statusDestination;
-				e.TargetPath = statusSource;
+				e.SourcePath = currentSource;
+				e.TargetPath = currentTarget;
 				treeHelperEventDelegate(e);
 
 				if(e.Action == ResponseAction.Cancel)
@@ -2689,7 +2689,7 @@ namespace BririLor
 				// Remember the answer for the remaining folders
 				if(e.RepeatAll)
 				{
-					prevResponseOnOverwrite = e.Action;
+					repeatFolders = e.Action;
 				}
 				rsp = e.Action;
 			}
