@@ -28,8 +28,8 @@ namespace EzStamp
 		/// <summary>
 		/// Thrown as exception messages to abort a job, then shown by Execute's error box.
 		/// </summary>
-		private const string	EzC1 = "EzStamp installation has been cancelled.";
-		private const string	EzC2 = "EzStamp removal has been stopped.";
+		private const string	INSTALLCANCELLED = "EzStamp installation has been cancelled.";
+		private const string	REMOVALSTOPPED = "EzStamp removal has been stopped.";
 		/// <summary>
 		/// Appended to C:\ for the default path. The registry key and the drive scan use the same
 		/// folder names.
@@ -1755,10 +1755,10 @@ namespace EzStamp
 						//	Clear installation path
 						//
 						PurgeExisting();
-						// stopJob is checked between phases. The thrown EzC1 or EzC2 text is shown
-						// by the catch below as the error.
+						// stopJob is checked between phases. The thrown INSTALLCANCELLED or REMOVALSTOPPED
+						// text is shown by the catch below as the error.
 						if (stopJob)
-							throw new Exception(EzC1);
+							throw new Exception(INSTALLCANCELLED);
 						//
 						//	Validate distribution package components
 						//
@@ -1766,7 +1766,7 @@ namespace EzStamp
 						Application.DoEvents();
 						ValidatePackage();
 						if (stopJob)
-							throw new Exception(EzC1);
+							throw new Exception(INSTALLCANCELLED);
 						//
 						//	Install new files
 						//
@@ -1779,7 +1779,7 @@ namespace EzStamp
 						//
 						PurgeExisting();
 						if (stopJob)
-							throw new Exception(EzC1);
+							throw new Exception(INSTALLCANCELLED);
 						//
 						//	Validate distribution package components
 						//
@@ -1787,7 +1787,7 @@ namespace EzStamp
 						Application.DoEvents();
 						ValidatePackage();
 						if (stopJob)
-							throw new Exception(EzC1);
+							throw new Exception(INSTALLCANCELLED);
 						//
 						//	Install new files
 						//
@@ -1802,7 +1802,7 @@ namespace EzStamp
 						//
 						PurgeExisting();
 						if (stopJob)
-							throw new Exception(EzC2);
+							throw new Exception(REMOVALSTOPPED);
 						//
 						//	Try to cleanup...
 						//
@@ -1828,7 +1828,7 @@ namespace EzStamp
 						Application.DoEvents();
 						ValidatePackage();
 						if (stopJob)
-							throw new Exception(EzC1);
+							throw new Exception(INSTALLCANCELLED);
 						//
 						//	Install new files against current
 						//
@@ -1969,7 +1969,7 @@ namespace EzStamp
 				for (i=0; i<patch.BlobNames.Count; i++)
 				{
 					if (stopJob)
-						throw new Exception(EzC1);
+						throw new Exception(INSTALLCANCELLED);
 					fName = patch.BlobNames[i];
 					extension = Path.GetExtension(fName).ToUpper();
 					type = Path.GetFileNameWithoutExtension(fName);
@@ -2026,7 +2026,7 @@ namespace EzStamp
 						for (int j=0; j<blob.Files; j++)
 						{
 							if (stopJob)
-								throw new Exception(EzC1);
+								throw new Exception(INSTALLCANCELLED);
 							installed += blob.GetSize(j);
 							UpdateProgress();
 							// With the replace flag set, each file is weighed on its own, whatever
@@ -2132,7 +2132,7 @@ namespace EzStamp
 				for (i=0; i<availCountries.Count; i++)
 				{
 					if (stopJob)
-						throw new Exception(EzC1);
+						throw new Exception(INSTALLCANCELLED);
 					Application.DoEvents();
 					if (!trial)
 						patchFile = Path.Combine(app.GetAppSubfolder("DB"), availCountries[i] + ".sdf");
@@ -2584,7 +2584,7 @@ namespace EzStamp
 				for (i=0; i<curDir.TotalEntries; i++)
 				{
 					if (stopJob)
-						throw new Exception(EzC1);
+						throw new Exception(INSTALLCANCELLED);
 					curDir.GetDirectoryItem(i, ref dItem);
 					lblBottom.Text = "Unpacking file " + dItem.Name + "...";
 					Application.DoEvents();
@@ -2612,7 +2612,7 @@ namespace EzStamp
 				//	Validate the patch configuration and list of files...
 				//
 				if (stopJob)
-					throw new Exception(EzC1);
+					throw new Exception(INSTALLCANCELLED);
 				lblBottom.Text = "Checking installation configuration...";
 				Application.DoEvents();
 				// This local shadows the patch field, which is reached as this.patch below.
@@ -2635,7 +2635,7 @@ namespace EzStamp
 						throw new Exception("The installation file is not valid for the EzSetup application (E103).");
 				}
 				if (stopJob)
-					throw new Exception(EzC1);
+					throw new Exception(INSTALLCANCELLED);
 				lblBottom.Text = "Validating installation files...";
 				Application.DoEvents();
 				// Every blob named in Patch.dat must have been extracted and must match both its
@@ -2643,7 +2643,7 @@ namespace EzStamp
 				for (i=0; i<this.patch.BlobNames.Count; i++)
 				{
 					if (stopJob)
-						throw new Exception(EzC1);
+						throw new Exception(INSTALLCANCELLED);
 					lblBottom.Text = "Validating " + this.patch.BlobNames[i] + "...";
 					Application.DoEvents();
 					patch = Path.Combine(tempPath, this.patch.BlobNames[i]);
