@@ -119,7 +119,7 @@ namespace EzStamp
 		private long				installed;
 
 		private int					curPerc;
-		private string				lDat;
+		private string				licText;
 		private bool				trial;
 		/// <summary>
 		/// Filled by ValidatePackage. availCountries is filled in Form1_Load, and selCountries at
@@ -769,18 +769,18 @@ namespace EzStamp
 				appCount = setupData.ReadInteger();
 				for (int i=0; i<appCount; i++)
 					appFolders.Add(setupData.ReadEString());
-				lDat = setupData.ReadEString();
+				licText = setupData.ReadEString();
 				if (trial)
 					lblHeading.Text = "EzStamp v8.0 Demo Setup";
 				setupData.Close();
 				setupData = null;
-				// LoadLC fills the Xceed licence keys, so it must run before they are set below.
+				// LoadLicKeys fills the Xceed licence keys, so it must run before they are set below.
 				// They in turn must be set before GetPackageStats opens the zip.
-				rtbLic.Text = lDat;
+				rtbLic.Text = licText;
 				//
 				//	Load the license data
 				//
-				LoadLC();
+				LoadLicKeys();
 				//
 				//	Set V5 and above licensing keys
 				//
@@ -1510,7 +1510,7 @@ namespace EzStamp
 		/// less ends the list. Unknown keys are skipped. The store is closed on both paths, and the
 		/// error goes back to Form1_Load.
 		/// </summary>
-		private void LoadLC()
+		private void LoadLicKeys()
 		{
 			string	lPath = Path.Combine(app.DirApplication, "EzStamp.lic");
 			DataStore	lic = new DataStore(lPath, DataStore.StorageType.LicKeys);
