@@ -1038,10 +1038,10 @@ namespace EzStamp
 							//	Do version check on existing release
 							//
 							Structures.EXEBuildInfo	eInfo = buildInfo[buildInfo.Count-1];
-							string					iVer = Common.GetVerString(eInfo.MajorPart, eInfo.MinorPart, eInfo.BuildPart, eInfo.PrivatePart), ePath = string.Empty;
+							string					iVer = Common.GetVerString(eInfo.MajorPart, eInfo.MinorPart, eInfo.BuildPart, eInfo.PrivatePart), eVer = string.Empty;
 							haveEz = false;
 							majorVersion = 0;
-							int	pFrame = 0;
+							int	verCompare = 0;
 							string	eFile = Path.Combine(installPath, "EzStamp.exe");
 							if (File.Exists(eFile))
 							{
@@ -1055,7 +1055,7 @@ namespace EzStamp
 									// minorVersion then come from that entry.
 									if (bInfo.MajorPart == fv.FileMajorPart && fv.FileMinorPart > 0 && fv.FileBuildPart > 0 && fv.FilePrivatePart > 0)
 									{
-										ePath = Common.GetVerString(fv.FileMajorPart, fv.FileMinorPart, fv.FileBuildPart, fv.FilePrivatePart);
+										eVer = Common.GetVerString(fv.FileMajorPart, fv.FileMinorPart, fv.FileBuildPart, fv.FilePrivatePart);
 										minorVersion = bInfo.MinorApp;
 										majorVersion = bInfo.MajorApp;
 										haveEz = true;
@@ -1063,16 +1063,16 @@ namespace EzStamp
 									}
 								}
 								if (haveEz)
-									pFrame = Common.CompareVersion(eInfo.MajorPart, fv.FileMajorPart, eInfo.MinorPart, fv.FileMinorPart, eInfo.BuildPart, fv.FileBuildPart, eInfo.PrivatePart, fv.FilePrivatePart);
+									verCompare = Common.CompareVersion(eInfo.MajorPart, fv.FileMajorPart, eInfo.MinorPart, fv.FileMinorPart, eInfo.BuildPart, fv.FileBuildPart, eInfo.PrivatePart, fv.FilePrivatePart);
 							}
 							if (haveEz)
 							{
 								// A positive CompareVersion result means the installed copy is
 								// older than the package.
-								if (pFrame > 0)
-									app.ShowInfo("NOTE: Older Release of EzStamp Detected", "The installation path contains version " + ePath + " of EzStamp. The installation version is " + iVer + ".");
-								else if (pFrame < 0)
-									app.ShowInfo("NOTE: Newer Release of EzStamp Detected", "The installation path contains version " + ePath + " of EzStamp. The installation version is " + iVer + ".");
+								if (verCompare > 0)
+									app.ShowInfo("NOTE: Older Release of EzStamp Detected", "The installation path contains version " + eVer + " of EzStamp. The installation version is " + iVer + ".");
+								else if (verCompare < 0)
+									app.ShowInfo("NOTE: Newer Release of EzStamp Detected", "The installation path contains version " + eVer + " of EzStamp. The installation version is " + iVer + ".");
 							}
 							else
 							{
