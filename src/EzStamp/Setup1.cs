@@ -2615,9 +2615,8 @@ namespace EzStamp
 					throw new Exception(INSTALLCANCELLED);
 				lblBottom.Text = "Checking installation configuration...";
 				Application.DoEvents();
-				// This local shadows the patch field, which is reached as this.patch below.
-				string	patch = Path.Combine(tempPath, "Patch.dat");
-				if (!Common.ReadPatchFile(ref this.patch, patch, app.PNBK, app.PNCK))
+				string	patchFile = Path.Combine(tempPath, "Patch.dat");
+				if (!Common.ReadPatchFile(ref this.patch, patchFile, app.PNBK, app.PNCK))
 					throw new Exception("Unable to read the installation configuration file.");
 				// Free packages are refused, and the package's trial flag must equal the setup's.
 				// A trial package on full setup gives E102; a full package on trial setup gives
@@ -2646,13 +2645,13 @@ namespace EzStamp
 						throw new Exception(INSTALLCANCELLED);
 					lblBottom.Text = "Validating " + this.patch.BlobNames[i] + "...";
 					Application.DoEvents();
-					patch = Path.Combine(tempPath, this.patch.BlobNames[i]);
-					if (!File.Exists(patch))
+					patchFile = Path.Combine(tempPath, this.patch.BlobNames[i]);
+					if (!File.Exists(patchFile))
 						throw new Exception("Expected file " + this.patch.BlobNames[i] + " not found.");
 					uint	crcValue;
-					if (!curDir.CalcCRC(patch, out crcValue))
+					if (!curDir.CalcCRC(patchFile, out crcValue))
 						throw new Exception(curDir.ErrorMessage);
-					long	pSize = Common.GetFileSize64(patch);
+					long	pSize = Common.GetFileSize64(patchFile);
 					if (pSize != this.patch.BlobSizes[i])
 						throw new Exception("Installation file " + this.patch.BlobNames[i] + " has an invalid file size.");
 					if (crcValue != this.patch.BlobCRC[i])
