@@ -1371,7 +1371,7 @@ namespace EzStamp
 							else
 							{
 								DriveInfo	di = new DriveInfo(root);
-								freeSpace = (long) di.AvailableFreeSpace;
+								freeSpace = di.AvailableFreeSpace;
 								lastRoot = root;
 								lblSpace2.Text = SizeOfUpdate(di.AvailableFreeSpace);
 							}
@@ -1558,27 +1558,22 @@ namespace EzStamp
 		private string SizeOfUpdate(long size)
 		{
 			double	val = (double) size;
-			string	nSize;
 			if (size < 1024)
 			{
-				nSize = size.ToString("#,###,###,###,##0") + " bytes";
-				return nSize;
+				return size.ToString("#,###,###,###,##0") + " bytes";
 			}
 			if (size < 1048576)
 			{
 				val /= (double) 1024;
-				nSize = val.ToString("###,##0.0") + " KB";
-				return nSize;
+				return val.ToString("###,##0.0") + " KB";
 			}
 			if (size < 1073741824)
 			{
 				val /= (double) 1024 * 1024;
-				nSize = val.ToString("###,###,##0.0") + " MB";
-				return nSize;
+				return val.ToString("###,###,##0.0") + " MB";
 			}
 			val /= (double) 1024 * 1024 * 1024;
-			nSize = val.ToString("###,###,###,##0.0") + " GB";
-			return nSize;
+			return val.ToString("###,###,###,##0.0") + " GB";
 		}
 
 		private void txtPath_TextChanged(object sender, System.EventArgs e)
@@ -1598,7 +1593,7 @@ namespace EzStamp
 					try
 					{
 						DriveInfo	di = new DriveInfo(root);
-						freeSpace = (long) di.AvailableFreeSpace;
+						freeSpace = di.AvailableFreeSpace;
 						lastRoot = root;
 						lblSpace2.Text = SizeOfUpdate(di.AvailableFreeSpace);
 					}
