@@ -1905,11 +1905,11 @@ namespace EzStamp
 			DataStore			target = null;
 			DataStore			source = null;
 			string				fName, extension;
-			int					recCount;
+			int					recIndex;
 			int					sVersion, dVersion;
 			DataStore.StorageType	fType, sType;
 			DateTime			dFileDate, sFileDate;
-			bool				tInfo;
+			bool				keepTarget;
 			string				type;
 			bool				takeAction;
 			//
@@ -1990,11 +1990,11 @@ namespace EzStamp
 						// Every blob name other than .UPC must map to an UpdateType, or
 						// GetUpdateType throws and the install stops.
 						ttype = GetUpdateType(type);
-						recCount = curTypes.IndexOf(ttype);
+						recIndex = curTypes.IndexOf(ttype);
 						newClean = false;
 						// curTypes is empty unless GetCurrentInfo read a history file, so in every
 						// mode except FinalUpdate each component is installed.
-						if (recCount < 0)
+						if (recIndex < 0)
 						{
 							//	Doesn't already exist on the system - don't care about existing version
 							takeAction = true;
@@ -2002,14 +2002,14 @@ namespace EzStamp
 						else
 						{
 							//	Already exists on the system - see if newer date on new file
-							newUpdate = curDates[recCount];
-							newClean = curReplace[recCount];
-							recCount = patch.UpdateTypes.IndexOf(ttype);
-							if (recCount < 0)
+							newUpdate = curDates[recIndex];
+							newClean = curReplace[recIndex];
+							recIndex = patch.UpdateTypes.IndexOf(ttype);
+							if (recIndex < 0)
 								throw new Exception("Unknown patch type " + ttype.ToString());
 							// The dates are compared as strings, so the packaged and recorded
 							// dates must share one sortable format. An equal date means no action.
-							takeAction = string.Compare(patch.UpdateDates[recCount], newUpdate) > 0;
+							takeAction = string.Compare(patch.UpdateDates[recIndex], newUpdate) > 0;
 						}
 						//	Install all the tmp files for this release
 						blob = new BlobMaker(Path.Combine(tempPath, fName), type, app.PNBK, app.PNCK);
@@ -2033,7 +2033,7 @@ namespace EzStamp
 								eFile = blob.GetFullName(j, installPath);
 								if (File.Exists(eFile))
 								{
-									tInfo = false;
+									keepTarget = false;
 									if (!blob.ReadFile(j, tmpPath, true))
 										throw new Exception(blob.ErrorMessage);
 									patchFile = blob.GetFullName(j, tmpPath);
@@ -2045,7 +2045,7 @@ namespace EzStamp
 									target = new DataStore(eFile, DataStore.StorageType.Generic);
 									target.SetVec(app.PNBK, app.PNCK, false);
 									if (!target.Open(out fType, out dVersion, out dFileDate, true))
-										tInfo = true;
+										keepTarget = true;
 									else
 									{
 										target.Close();
@@ -2057,11 +2057,11 @@ namespace EzStamp
 										// 2 over version 3 always keeps it. A target that can't be
 										// opened is kept, and the extracted copy is deleted.
 										if (sVersion < dVersion)
-											tInfo = true;
+											keepTarget = true;
 										else if (string.Compare(ySourceVersion, yVersion) <= 0)
-											tInfo = true;
+											keepTarget = true;
 									}
-									if (!tInfo)
+									if (!keepTarget)
 									{
 										//	We need to update the file
 										if (!Common.SafeMove(patchFile, eFile))
