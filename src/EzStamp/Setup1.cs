@@ -2049,8 +2049,8 @@ namespace EzStamp
 									else
 									{
 										target.Close();
-										string	yVersion = dFileDate.ToString("yyyyMMdd");
-										string	ySourceVersion = sFileDate.ToString("yyyyMMdd");
+										string	yDate = dFileDate.ToString("yyyyMMdd");
+										string	ySourceDate = sFileDate.ToString("yyyyMMdd");
 										// A file is replaced only when the packaged version is not
 										// lower and its day is later. Same version, one day newer,
 										// replaces the target. Same day keeps the target. Version
@@ -2058,7 +2058,7 @@ namespace EzStamp
 										// opened is kept, and the extracted copy is deleted.
 										if (sVersion < dVersion)
 											keepTarget = true;
-										else if (string.Compare(ySourceVersion, yVersion) <= 0)
+										else if (string.Compare(ySourceDate, yDate) <= 0)
 											keepTarget = true;
 									}
 									if (!keepTarget)
