@@ -28,8 +28,8 @@ namespace EzStamp
 		/// <summary>
 		/// Thrown as exception messages to abort a job, then shown by Execute's error box.
 		/// </summary>
-		private const string	EzC1 = "EzStamp installation has been cancelled.";
-		private const string	EzC2 = "EzStamp removal has been stopped.";
+		private const string	INSTALLCANCELLED = "EzStamp installation has been cancelled.";
+		private const string	REMOVALSTOPPED = "EzStamp removal has been stopped.";
 		/// <summary>
 		/// Appended to C:\ for the default path. The registry key and the drive scan use the same
 		/// folder names.
@@ -119,7 +119,7 @@ namespace EzStamp
 		private long				installed;
 
 		private int					curPerc;
-		private string				lDat;
+		private string				licText;
 		private bool				trial;
 		/// <summary>
 		/// Filled by ValidatePackage. availCountries is filled in Form1_Load, and selCountries at
@@ -769,18 +769,18 @@ namespace EzStamp
 				appCount = setupData.ReadInteger();
 				for (int i=0; i<appCount; i++)
 					appFolders.Add(setupData.ReadEString());
-				lDat = setupData.ReadEString();
+				licText = setupData.ReadEString();
 				if (trial)
 					lblHeading.Text = "EzStamp v8.0 Demo Setup";
 				setupData.Close();
 				setupData = null;
-				// LoadLC fills the Xceed licence keys, so it must run before they are set below.
+				// LoadLicKeys fills the Xceed licence keys, so it must run before they are set below.
 				// They in turn must be set before GetPackageStats opens the zip.
-				rtbLic.Text = lDat;
+				rtbLic.Text = licText;
 				//
 				//	Load the license data
 				//
-				LoadLC();
+				LoadLicKeys();
 				//
 				//	Set V5 and above licensing keys
 				//
@@ -1038,10 +1038,10 @@ namespace EzStamp
 							//	Do version check on existing release
 							//
 							Structures.EXEBuildInfo	eInfo = buildInfo[buildInfo.Count-1];
-							string					iVer = Common.GetVerString(eInfo.MajorPart, eInfo.MinorPart, eInfo.BuildPart, eInfo.PrivatePart), ePath = string.Empty;
+							string					iVer = Common.GetVerString(eInfo.MajorPart, eInfo.MinorPart, eInfo.BuildPart, eInfo.PrivatePart), eVer = string.Empty;
 							haveEz = false;
 							majorVersion = 0;
-							int	pFrame = 0;
+							int	verCompare = 0;
 							string	eFile = Path.Combine(installPath, "EzStamp.exe");
 							if (File.Exists(eFile))
 							{
@@ -1055,7 +1055,7 @@ namespace EzStamp
 									// minorVersion then come from that entry.
 									if (bInfo.MajorPart == fv.FileMajorPart && fv.FileMinorPart > 0 && fv.FileBuildPart > 0 && fv.FilePrivatePart > 0)
 									{
-										ePath = Common.GetVerString(fv.FileMajorPart, fv.FileMinorPart, fv.FileBuildPart, fv.FilePrivatePart);
+										eVer = Common.GetVerString(fv.FileMajorPart, fv.FileMinorPart, fv.FileBuildPart, fv.FilePrivatePart);
 										minorVersion = bInfo.MinorApp;
 										majorVersion = bInfo.MajorApp;
 										haveEz = true;
@@ -1063,16 +1063,16 @@ namespace EzStamp
 									}
 								}
 								if (haveEz)
-									pFrame = Common.CompareVersion(eInfo.MajorPart, fv.FileMajorPart, eInfo.MinorPart, fv.FileMinorPart, eInfo.BuildPart, fv.FileBuildPart, eInfo.PrivatePart, fv.FilePrivatePart);
+									verCompare = Common.CompareVersion(eInfo.MajorPart, fv.FileMajorPart, eInfo.MinorPart, fv.FileMinorPart, eInfo.BuildPart, fv.FileBuildPart, eInfo.PrivatePart, fv.FilePrivatePart);
 							}
 							if (haveEz)
 							{
 								// A positive CompareVersion result means the installed copy is
 								// older than the package.
-								if (pFrame > 0)
-									app.ShowInfo("NOTE: Older Release of EzStamp Detected", "The installation path contains version " + ePath + " of EzStamp. The installation version is " + iVer + ".");
-								else if (pFrame < 0)
-									app.ShowInfo("NOTE: Newer Release of EzStamp Detected", "The installation path contains version " + ePath + " of EzStamp. The installation version is " + iVer + ".");
+								if (verCompare > 0)
+									app.ShowInfo("NOTE: Older Release of EzStamp Detected", "The installation path contains version " + eVer + " of EzStamp. The installation version is " + iVer + ".");
+								else if (verCompare < 0)
+									app.ShowInfo("NOTE: Newer Release of EzStamp Detected", "The installation path contains version " + eVer + " of EzStamp. The installation version is " + iVer + ".");
 							}
 							else
 							{
@@ -1371,7 +1371,7 @@ namespace EzStamp
 							else
 							{
 								DriveInfo	di = new DriveInfo(root);
-								freeSpace = (long) di.AvailableFreeSpace;
+								freeSpace = di.AvailableFreeSpace;
 								lastRoot = root;
 								lblSpace2.Text = SizeOfUpdate(di.AvailableFreeSpace);
 							}
@@ -1510,7 +1510,7 @@ namespace EzStamp
 		/// less ends the list. Unknown keys are skipped. The store is closed on both paths, and the
 		/// error goes back to Form1_Load.
 		/// </summary>
-		private void LoadLC()
+		private void LoadLicKeys()
 		{
 			string	lPath = Path.Combine(app.DirApplication, "EzStamp.lic");
 			DataStore	lic = new DataStore(lPath, DataStore.StorageType.LicKeys);
@@ -1558,27 +1558,22 @@ namespace EzStamp
 		private string SizeOfUpdate(long size)
 		{
 			double	val = (double) size;
-			string	nSize;
 			if (size < 1024)
 			{
-				nSize = size.ToString("#,###,###,###,##0") + " bytes";
-				return nSize;
+				return size.ToString("#,###,###,###,##0") + " bytes";
 			}
 			if (size < 1048576)
 			{
 				val /= (double) 1024;
-				nSize = val.ToString("###,##0.0") + " KB";
-				return nSize;
+				return val.ToString("###,##0.0") + " KB";
 			}
 			if (size < 1073741824)
 			{
 				val /= (double) 1024 * 1024;
-				nSize = val.ToString("###,###,##0.0") + " MB";
-				return nSize;
+				return val.ToString("###,###,##0.0") + " MB";
 			}
 			val /= (double) 1024 * 1024 * 1024;
-			nSize = val.ToString("###,###,###,##0.0") + " GB";
-			return nSize;
+			return val.ToString("###,###,###,##0.0") + " GB";
 		}
 
 		private void txtPath_TextChanged(object sender, System.EventArgs e)
@@ -1598,7 +1593,7 @@ namespace EzStamp
 					try
 					{
 						DriveInfo	di = new DriveInfo(root);
-						freeSpace = (long) di.AvailableFreeSpace;
+						freeSpace = di.AvailableFreeSpace;
 						lastRoot = root;
 						lblSpace2.Text = SizeOfUpdate(di.AvailableFreeSpace);
 					}
@@ -1755,10 +1750,10 @@ namespace EzStamp
 						//	Clear installation path
 						//
 						PurgeExisting();
-						// stopJob is checked between phases. The thrown EzC1 or EzC2 text is shown
-						// by the catch below as the error.
+						// stopJob is checked between phases. The thrown INSTALLCANCELLED or REMOVALSTOPPED
+						// text is shown by the catch below as the error.
 						if (stopJob)
-							throw new Exception(EzC1);
+							throw new Exception(INSTALLCANCELLED);
 						//
 						//	Validate distribution package components
 						//
@@ -1766,7 +1761,7 @@ namespace EzStamp
 						Application.DoEvents();
 						ValidatePackage();
 						if (stopJob)
-							throw new Exception(EzC1);
+							throw new Exception(INSTALLCANCELLED);
 						//
 						//	Install new files
 						//
@@ -1779,7 +1774,7 @@ namespace EzStamp
 						//
 						PurgeExisting();
 						if (stopJob)
-							throw new Exception(EzC1);
+							throw new Exception(INSTALLCANCELLED);
 						//
 						//	Validate distribution package components
 						//
@@ -1787,7 +1782,7 @@ namespace EzStamp
 						Application.DoEvents();
 						ValidatePackage();
 						if (stopJob)
-							throw new Exception(EzC1);
+							throw new Exception(INSTALLCANCELLED);
 						//
 						//	Install new files
 						//
@@ -1802,7 +1797,7 @@ namespace EzStamp
 						//
 						PurgeExisting();
 						if (stopJob)
-							throw new Exception(EzC2);
+							throw new Exception(REMOVALSTOPPED);
 						//
 						//	Try to cleanup...
 						//
@@ -1828,7 +1823,7 @@ namespace EzStamp
 						Application.DoEvents();
 						ValidatePackage();
 						if (stopJob)
-							throw new Exception(EzC1);
+							throw new Exception(INSTALLCANCELLED);
 						//
 						//	Install new files against current
 						//
@@ -1910,11 +1905,11 @@ namespace EzStamp
 			DataStore			target = null;
 			DataStore			source = null;
 			string				fName, extension;
-			int					recCount;
+			int					recIndex;
 			int					sVersion, dVersion;
 			DataStore.StorageType	fType, sType;
 			DateTime			dFileDate, sFileDate;
-			bool				tInfo;
+			bool				keepTarget;
 			string				type;
 			bool				takeAction;
 			//
@@ -1969,7 +1964,7 @@ namespace EzStamp
 				for (i=0; i<patch.BlobNames.Count; i++)
 				{
 					if (stopJob)
-						throw new Exception(EzC1);
+						throw new Exception(INSTALLCANCELLED);
 					fName = patch.BlobNames[i];
 					extension = Path.GetExtension(fName).ToUpper();
 					type = Path.GetFileNameWithoutExtension(fName);
@@ -1995,11 +1990,11 @@ namespace EzStamp
 						// Every blob name other than .UPC must map to an UpdateType, or
 						// GetUpdateType throws and the install stops.
 						ttype = GetUpdateType(type);
-						recCount = curTypes.IndexOf(ttype);
+						recIndex = curTypes.IndexOf(ttype);
 						newClean = false;
 						// curTypes is empty unless GetCurrentInfo read a history file, so in every
 						// mode except FinalUpdate each component is installed.
-						if (recCount < 0)
+						if (recIndex < 0)
 						{
 							//	Doesn't already exist on the system - don't care about existing version
 							takeAction = true;
@@ -2007,14 +2002,14 @@ namespace EzStamp
 						else
 						{
 							//	Already exists on the system - see if newer date on new file
-							newUpdate = curDates[recCount];
-							newClean = curReplace[recCount];
-							recCount = patch.UpdateTypes.IndexOf(ttype);
-							if (recCount < 0)
+							newUpdate = curDates[recIndex];
+							newClean = curReplace[recIndex];
+							recIndex = patch.UpdateTypes.IndexOf(ttype);
+							if (recIndex < 0)
 								throw new Exception("Unknown patch type " + ttype.ToString());
 							// The dates are compared as strings, so the packaged and recorded
 							// dates must share one sortable format. An equal date means no action.
-							takeAction = string.Compare(patch.UpdateDates[recCount], newUpdate) > 0;
+							takeAction = string.Compare(patch.UpdateDates[recIndex], newUpdate) > 0;
 						}
 						//	Install all the tmp files for this release
 						blob = new BlobMaker(Path.Combine(tempPath, fName), type, app.PNBK, app.PNCK);
@@ -2026,7 +2021,7 @@ namespace EzStamp
 						for (int j=0; j<blob.Files; j++)
 						{
 							if (stopJob)
-								throw new Exception(EzC1);
+								throw new Exception(INSTALLCANCELLED);
 							installed += blob.GetSize(j);
 							UpdateProgress();
 							// With the replace flag set, each file is weighed on its own, whatever
@@ -2038,7 +2033,7 @@ namespace EzStamp
 								eFile = blob.GetFullName(j, installPath);
 								if (File.Exists(eFile))
 								{
-									tInfo = false;
+									keepTarget = false;
 									if (!blob.ReadFile(j, tmpPath, true))
 										throw new Exception(blob.ErrorMessage);
 									patchFile = blob.GetFullName(j, tmpPath);
@@ -2050,23 +2045,23 @@ namespace EzStamp
 									target = new DataStore(eFile, DataStore.StorageType.Generic);
 									target.SetVec(app.PNBK, app.PNCK, false);
 									if (!target.Open(out fType, out dVersion, out dFileDate, true))
-										tInfo = true;
+										keepTarget = true;
 									else
 									{
 										target.Close();
-										string	yVersion = dFileDate.ToString("yyyyMMdd");
-										string	ySourceVersion = sFileDate.ToString("yyyyMMdd");
+										string	yDate = dFileDate.ToString("yyyyMMdd");
+										string	ySourceDate = sFileDate.ToString("yyyyMMdd");
 										// A file is replaced only when the packaged version is not
 										// lower and its day is later. Same version, one day newer,
 										// replaces the target. Same day keeps the target. Version
 										// 2 over version 3 always keeps it. A target that can't be
 										// opened is kept, and the extracted copy is deleted.
 										if (sVersion < dVersion)
-											tInfo = true;
-										else if (string.Compare(ySourceVersion, yVersion) <= 0)
-											tInfo = true;
+											keepTarget = true;
+										else if (string.Compare(ySourceDate, yDate) <= 0)
+											keepTarget = true;
 									}
-									if (!tInfo)
+									if (!keepTarget)
 									{
 										//	We need to update the file
 										if (!Common.SafeMove(patchFile, eFile))
@@ -2132,7 +2127,7 @@ namespace EzStamp
 				for (i=0; i<availCountries.Count; i++)
 				{
 					if (stopJob)
-						throw new Exception(EzC1);
+						throw new Exception(INSTALLCANCELLED);
 					Application.DoEvents();
 					if (!trial)
 						patchFile = Path.Combine(app.GetAppSubfolder("DB"), availCountries[i] + ".sdf");
@@ -2584,7 +2579,7 @@ namespace EzStamp
 				for (i=0; i<curDir.TotalEntries; i++)
 				{
 					if (stopJob)
-						throw new Exception(EzC1);
+						throw new Exception(INSTALLCANCELLED);
 					curDir.GetDirectoryItem(i, ref dItem);
 					lblBottom.Text = "Unpacking file " + dItem.Name + "...";
 					Application.DoEvents();
@@ -2612,12 +2607,11 @@ namespace EzStamp
 				//	Validate the patch configuration and list of files...
 				//
 				if (stopJob)
-					throw new Exception(EzC1);
+					throw new Exception(INSTALLCANCELLED);
 				lblBottom.Text = "Checking installation configuration...";
 				Application.DoEvents();
-				// This local shadows the patch field, which is reached as this.patch below.
-				string	patch = Path.Combine(tempPath, "Patch.dat");
-				if (!Common.ReadPatchFile(ref this.patch, patch, app.PNBK, app.PNCK))
+				string	patchFile = Path.Combine(tempPath, "Patch.dat");
+				if (!Common.ReadPatchFile(ref this.patch, patchFile, app.PNBK, app.PNCK))
 					throw new Exception("Unable to read the installation configuration file.");
 				// Free packages are refused, and the package's trial flag must equal the setup's.
 				// A trial package on full setup gives E102; a full package on trial setup gives
@@ -2635,7 +2629,7 @@ namespace EzStamp
 						throw new Exception("The installation file is not valid for the EzSetup application (E103).");
 				}
 				if (stopJob)
-					throw new Exception(EzC1);
+					throw new Exception(INSTALLCANCELLED);
 				lblBottom.Text = "Validating installation files...";
 				Application.DoEvents();
 				// Every blob named in Patch.dat must have been extracted and must match both its
@@ -2643,16 +2637,16 @@ namespace EzStamp
 				for (i=0; i<this.patch.BlobNames.Count; i++)
 				{
 					if (stopJob)
-						throw new Exception(EzC1);
+						throw new Exception(INSTALLCANCELLED);
 					lblBottom.Text = "Validating " + this.patch.BlobNames[i] + "...";
 					Application.DoEvents();
-					patch = Path.Combine(tempPath, this.patch.BlobNames[i]);
-					if (!File.Exists(patch))
+					patchFile = Path.Combine(tempPath, this.patch.BlobNames[i]);
+					if (!File.Exists(patchFile))
 						throw new Exception("Expected file " + this.patch.BlobNames[i] + " not found.");
 					uint	crcValue;
-					if (!curDir.CalcCRC(patch, out crcValue))
+					if (!curDir.CalcCRC(patchFile, out crcValue))
 						throw new Exception(curDir.ErrorMessage);
-					long	pSize = Common.GetFileSize64(patch);
+					long	pSize = Common.GetFileSize64(patchFile);
 					if (pSize != this.patch.BlobSizes[i])
 						throw new Exception("Installation file " + this.patch.BlobNames[i] + " has an invalid file size.");
 					if (crcValue != this.patch.BlobCRC[i])
