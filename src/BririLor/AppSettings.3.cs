@@ -16,7 +16,7 @@ namespace BririLor
             {
             // Cleared first so a stale message from an earlier failed call never outlives a
             // successful one.
-            this.c62e725b8cc0139e3e129dbd0cd072bdc = string.Empty;
+            this._errorMessage = string.Empty;
             // An empty string counts as valid and yields the no-date value; a null string throws
             // here instead.
             if (dateString.Length == 0)
@@ -50,7 +50,7 @@ namespace BririLor
             value = Common.NoDate();
             // Only a failed parse leaves this message set, alongside the no-date value and a false
             // result.
-            this.c62e725b8cc0139e3e129dbd0cd072bdc = Strings.rstrBadData;
+            this._errorMessage = Strings.rstrBadData;
             return false;
             }
 
@@ -62,7 +62,7 @@ namespace BririLor
         public void ShowError(string caption, string errorMessage, Form owner)
             {
             // The trailing true selects the error style of the dialog.
-            EzMessage ezM = new EzMessage(this.c1f4d86496d6f7878b7b2817d11738813, caption, errorMessage, true);
+            EzMessage ezM = new EzMessage(this._smartmouse, caption, errorMessage, true);
             DialogResult dlgResult = ezM.ShowDialog(owner);
 
             // The dialog is closed and disposed on return so each message gets a fresh form.
@@ -73,7 +73,7 @@ namespace BririLor
 
         public void ShowInfo(string caption, string infoMessage, Form owner)
             {
-            EzMessage ezM = new EzMessage(this.c1f4d86496d6f7878b7b2817d11738813, caption, infoMessage);
+            EzMessage ezM = new EzMessage(this._smartmouse, caption, infoMessage);
             DialogResult dlgResult = ezM.ShowDialog(owner);
 
             ezM.Close();
@@ -84,7 +84,7 @@ namespace BririLor
         public bool ShowConfirm(string caption, string confirmMessage, bool defYes, Form owner)
             {
             EzMessage ezM =
-                new EzMessage(this.c1f4d86496d6f7878b7b2817d11738813, caption, confirmMessage,
+                new EzMessage(this._smartmouse, caption, confirmMessage,
                     EzMessage.ButtonType.YesNo, EzMessage.MessageType.Confirmation, defYes);
 
             // Only an OK result counts as yes; any other result, including closing the window, is
@@ -101,7 +101,7 @@ namespace BririLor
         public bool ShowOkCancel(string caption, string confirmMessage, bool defYes, Form owner)
             {
             EzMessage ezM =
-                new EzMessage(this.c1f4d86496d6f7878b7b2817d11738813, caption, confirmMessage,
+                new EzMessage(this._smartmouse, caption, confirmMessage,
                     EzMessage.ButtonType.OkCancel, EzMessage.MessageType.Confirmation, defYes);
 
             // Same rule as ShowConfirm: only OK returns true.
@@ -149,13 +149,13 @@ namespace BririLor
         public string SuppliedImagePath()
             {
             // The first non-empty path wins; empty is returned only when both are empty.
-            if (this.c9c1cbd73ea4ee2f6d47eb6c7ffa1bcbf.Length > 0)
+            if (this._dirHighResImages.Length > 0)
                 {
-                return this.c9c1cbd73ea4ee2f6d47eb6c7ffa1bcbf;
+                return this._dirHighResImages;
                 }
-            if (this.c0aa99d8c32a2ad94229c505241b2313d.Length > 0)
+            if (this._dirCurrent.Length > 0)
                 {
-                return this.c0aa99d8c32a2ad94229c505241b2313d;
+                return this._dirCurrent;
                 }
             return string.Empty;
             }
@@ -168,7 +168,7 @@ namespace BririLor
             // The first name is joined with Path.Combine and the rest appended with the separator,
             // so "Images,Coins" gives base\Images\Coins. An empty list still yields base plus one
             // empty segment.
-            sb.Append(Path.Combine(this.cc46db85e486ff527770b0b4731a56af6, s[0]));
+            sb.Append(Path.Combine(this._dirApp, s[0]));
             for (int i = 1; i < s.Length; i++)
                 {
                 sb.Append(Path.DirectorySeparatorChar); sb.Append(s[i]);
@@ -248,7 +248,7 @@ namespace BririLor
 
         public bool SaveSettings()
             {
-            return this.SaveSettings(Path.Combine(this.c8e3607ffda0d98d826337518471f4699, Strings.diStarter));
+            return this.SaveSettings(Path.Combine(this._dirDataForced, Strings.diStarter));
             }
 
         } // end of class AppSettings
