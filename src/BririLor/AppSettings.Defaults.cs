@@ -13,7 +13,7 @@ namespace BririLor
 	/// Holds the user-adjustable settings. ResetDefaults restores every persistent value, and its
 	/// init flag decides whether remembered query and connection values are also cleared.
 	/// </summary>
-	public class AppSettings
+	public partial class AppSettings
 	{
 		#region SessionState
 
