@@ -7,7 +7,7 @@ namespace BririLor {
 		/// Reads tagged entries until the "SettingsTag" end marker; each tag decides how many
 		/// values follow, so every case must consume exactly what was written for it or every later
 		/// tag is read out of step. Returns true on success or when the file is absent, false with
-		/// lastError set on any failure; settings already read before a failure stay applied.
+		/// _errorMessage set on any failure; settings already read before a failure stay applied.
 		/// </summary>
 		public bool LoadSettings(string fileName) {
 			DataStore store = new DataStore(fileName, DataStore.StorageType.Configuration);
@@ -17,7 +17,7 @@ namespace BririLor {
 			string text;
 			bool result = true;
 			// Cleared up front so a successful load never leaves an earlier message behind.
-			lastError = string.Empty;
+			_errorMessage = string.Empty;
 			try {
 				// A missing file is not an error: every setting keeps its current value and the
 				// method reports success.
@@ -26,7 +26,7 @@ namespace BririLor {
 				}
 
 				// Open failures go through the same catch as read failures, so the caller sees a
-				// single false result with the store's message in lastError.
+				// single false result with the store's message in _errorMessage.
 				if(!store.Open()) {
 					throw new System.Exception(store.ErrorMessage);
 				}
@@ -713,15 +713,15 @@ namespace BririLor {
 							break;
 						// An unknown tag fails the whole load, because its data length is unknown
 						// and the following bytes can no longer be read as tags. The tag text is
-						// appended to the message so lastError shows which entry was unrecognized.
+						// appended to the message so _errorMessage shows which entry was unrecognized.
 						default:
 							throw new System.Exception(SettingNames.GetString(4426) + tag);
 					}
 				}
 			} catch(System.Exception ex) {
 				// Both open and read failures end up here; the method never rethrows, so callers
-				// have only the returned bool and lastError to go on.
-				lastError = ex.Message;
+				// have only the returned bool and _errorMessage to go on.
+				_errorMessage = ex.Message;
 				result = false;
 			}
 

@@ -8,7 +8,7 @@ namespace BririLor
         /// <summary>
         /// Writes every setting to fileName as a run of tagged records, each a label string from
         /// global.Sz followed by its value. Returns true on success; on failure it returns false
-        /// and leaves the exception message in errorText. Records are positional, so a reader must
+        /// and leaves the exception message in _errorMessage. Records are positional, so a reader must
         /// consume them in exactly this order and with the same value types.
         /// </summary>
         public bool SaveSettings(string fileName)
@@ -19,13 +19,13 @@ namespace BririLor
             DS.SetVec(configKey, configVector, true);
 
             bool bRet = true;
-            // errorText is cleared on every call, so a successful save never carries over the
+            // _errorMessage is cleared on every call, so a successful save never carries over the
             // message from an earlier failure.
-            errorText = string.Empty;
+            _errorMessage = string.Empty;
 
             try {
                 // A failed Create is turned into an exception so that it takes the same error path
-                // as a failed write and its message ends up in errorText.
+                // as a failed write and its message ends up in _errorMessage.
                 if (DS.Create(true) == false) {
                     throw new Exception(DS.ErrorMessage);
                 }
@@ -230,7 +230,7 @@ namespace BririLor
             catch (Exception Ex) {
                 // Any failure in Create or in a write lands here. The records already written stay
                 // in the file, so a failed save can leave it partly written.
-                errorText = Ex.Message;
+                _errorMessage = Ex.Message;
                 bRet = false;
             }
 
