@@ -13,7 +13,7 @@ namespace BririLor {
 			DataStore store = new DataStore(fileName, DataStore.StorageType.Configuration);
 			// The key and vector are set on the store before opening so that the reads use them;
 			// this is done even when the file turns out to be missing.
-			store.SetVec(settingsKey, settingsVec, false);
+			store.SetVec(configKey, configVector, false);
 			string text;
 			bool result = true;
 			// Cleared up front so a successful load never leaves an earlier message behind.
