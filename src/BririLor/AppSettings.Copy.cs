@@ -19,7 +19,7 @@ namespace BririLor
         /// <summary>
         /// Copies every setting of this object into target, which must not be null. Lists, arrays,
         /// the paper format and the layout structure are filled in place on target's own objects,
-        /// so those must already exist on target. Passing this object as target empties lAttrCopies
+        /// so those must already exist on target. Passing this object as target empties _attrcopies
         /// and lFilesList, because each is cleared before it is read.
         /// </summary>
         public void Copy(AppSettings target)
@@ -250,10 +250,10 @@ namespace BririLor
 
             // The target list object is kept and only its contents are replaced. Entries are added
             // as they are, not cloned, so both lists hold the same AttrCopy items.
-            target.lAttrCopies.Clear();
-            foreach (AttrCopy attr in lAttrCopies)
+            target._attrcopies.Clear();
+            foreach (AttrCopy attr in _attrcopies)
             {
-                target.lAttrCopies.Add(attr);
+                target._attrcopies.Add(attr);
             }
 
             // The count is fixed at 4, so aLayoutValues and aLayoutFlags must have at least four

@@ -47,16 +47,16 @@ namespace BririLor {
 							done = true;
 							break;
 						case "SettingGold":
-							metalPrices.Gold = store.ReadDecimal();
+							_metalprices.Gold = store.ReadDecimal();
 							break;
 						case "SettingPalladium":
-							metalPrices.Palladium = store.ReadDecimal();
+							_metalprices.Palladium = store.ReadDecimal();
 							break;
 						case "SettingPlatinum":
-							metalPrices.Platinum = store.ReadDecimal();
+							_metalprices.Platinum = store.ReadDecimal();
 							break;
 						case "SettingSilver":
-							metalPrices.Silver = store.ReadDecimal();
+							_metalprices.Silver = store.ReadDecimal();
 							break;
 						// The value is read only to keep the stream in step; nothing is stored
 						// from it.
@@ -346,38 +346,38 @@ namespace BririLor {
 							defaultGradeImage = store.ReadBool();
 							break;
 						// Compared by enum name; text that matches none of the ten names leaves
-						// stepMethod unchanged.
+						// _stepmethod unchanged.
 						case "SettingStepMethod":
 							text = store.ReadPString();
 							if(text.Equals(Constants.StepMethod.AltCat1.ToString())) {
-								stepMethod = Constants.StepMethod.AltCat1;
+								_stepmethod = Constants.StepMethod.AltCat1;
 							}
 							if(text.Equals(Constants.StepMethod.AltCat2.ToString())) {
-								stepMethod = Constants.StepMethod.AltCat2;
+								_stepmethod = Constants.StepMethod.AltCat2;
 							}
 							if(text.Equals(Constants.StepMethod.AltCat3.ToString())) {
-								stepMethod = Constants.StepMethod.AltCat3;
+								_stepmethod = Constants.StepMethod.AltCat3;
 							}
 							if(text.Equals(Constants.StepMethod.AltCat4.ToString())) {
-								stepMethod = Constants.StepMethod.AltCat4;
+								_stepmethod = Constants.StepMethod.AltCat4;
 							}
 							if(text.Equals(Constants.StepMethod.Denomination.ToString())) {
-								stepMethod = Constants.StepMethod.Denomination;
+								_stepmethod = Constants.StepMethod.Denomination;
 							}
 							if(text.Equals(Constants.StepMethod.Year.ToString())) {
-								stepMethod = Constants.StepMethod.Year;
+								_stepmethod = Constants.StepMethod.Year;
 							}
 							if(text.Equals(Constants.StepMethod.UserCat1.ToString())) {
-								stepMethod = Constants.StepMethod.UserCat1;
+								_stepmethod = Constants.StepMethod.UserCat1;
 							}
 							if(text.Equals(Constants.StepMethod.UserCat2.ToString())) {
-								stepMethod = Constants.StepMethod.UserCat2;
+								_stepmethod = Constants.StepMethod.UserCat2;
 							}
 							if(text.Equals(Constants.StepMethod.UserCat3.ToString())) {
-								stepMethod = Constants.StepMethod.UserCat3;
+								_stepmethod = Constants.StepMethod.UserCat3;
 							}
 							if(text.Equals(Constants.StepMethod.UserCat4.ToString())) {
-								stepMethod = Constants.StepMethod.UserCat4;
+								_stepmethod = Constants.StepMethod.UserCat4;
 							}
 							break;
 						// Same name matching as the step method; unmatched text keeps thumbMode.
@@ -507,9 +507,9 @@ namespace BririLor {
 						// Because the loop runs until count reaches exactly zero, a negative count
 						// never meets that test and keeps reading until a read throws.
 						case "SettingWriteDataAttrs":
-							writeDataAttrs.Clear();
+							_attrcopies.Clear();
 							for(count = store.ReadInteger(); count != 0; count--) {
-								writeDataAttrs.Add((AttrCopy)(int)store.ReadByte());
+								_attrcopies.Add((AttrCopy)(int)store.ReadByte());
 							}
 
 							break;
@@ -604,30 +604,30 @@ namespace BririLor {
 						// From here the tags come from SettingNames constants, so their text must
 						// stay identical to what was written when the file was saved.
 						case SettingNames.PaperName:
-							paperSize.Name = store.ReadEString();
+							_printerpagesize.Name = store.ReadEString();
 							break;
 						case SettingNames.PaperWidth:
-							paperSize.Width = store.ReadInteger();
+							_printerpagesize.Width = store.ReadInteger();
 							break;
 						case SettingNames.PaperHeight:
-							paperSize.Height = store.ReadInteger();
+							_printerpagesize.Height = store.ReadInteger();
 							break;
 						// The integer is cast to PaperKind without a check, so a value outside the
 						// enum is kept as is.
 						case SettingNames.PaperKind:
-							paperSize.Kind = (PaperKind)store.ReadInteger();
+							_printerpagesize.Kind = (PaperKind)store.ReadInteger();
 							break;
 						case SettingNames.PrintLeftMargin:
-							printLeftMargin = store.ReadDouble();
+							_printer_leftmargin = store.ReadDouble();
 							break;
 						case SettingNames.PrintTopMargin:
-							printTopMargin = store.ReadDouble();
+							_printer_topmargin = store.ReadDouble();
 							break;
 						case SettingNames.PrintRightMargin:
-							printRightMargin = store.ReadDouble();
+							_printer_rightmargin = store.ReadDouble();
 							break;
 						case SettingNames.PrintBottomMargin:
-							printBottomMargin = store.ReadDouble();
+							_printer_bottommargin = store.ReadDouble();
 							break;
 						case SettingNames.PrintHorizontalGap:
 							printHorizontalGap = store.ReadDouble();
@@ -659,7 +659,7 @@ namespace BririLor {
 							tertiaryCommand = (Constants.EzCommand)store.ReadInteger();
 							break;
 						case SettingNames.GradeSort:
-							gradeSort = (Constants.GradeSort)store.ReadInteger();
+							_gradesortType = (Constants.GradeSort)store.ReadInteger();
 							break;
 						case SettingNames.GradeOption1:
 							gradeOption1 = store.ReadBool();
@@ -705,9 +705,9 @@ namespace BririLor {
 						// check.
 						case SettingNames.FloatingWindows:
 							count = store.ReadInteger();
-							floatingWindows.Clear();
+							_floatwindows.Clear();
 							for(index = 0; index < count; index++) {
-								floatingWindows.Add((Constants.FloatWindows)(int)store.ReadByte());
+								_floatwindows.Add((Constants.FloatWindows)(int)store.ReadByte());
 							}
 
 							break;

@@ -294,8 +294,8 @@ namespace BririLor {
             set { _savedInputDatePattern = value;}
         }
         public Constants.StepMethod StepMethod {
-            get { return _stepMethod; }
-            set { _stepMethod = value; }
+            get { return _stepmethod; }
+            set { _stepmethod = value; }
         }
         public Constants.ThumbMode ThumbMode {
             get { return _thumbMode; }
@@ -464,11 +464,11 @@ namespace BririLor {
         /// variable.
         /// </summary>
         public void SetPmPrices(ref Structures.PreciousMetalPrices src) {
-            Structures.Copy(src, _PmPrices);
+            Structures.Copy(src, _metalprices);
         }
 
         public void GetPmPrices(ref Structures.PreciousMetalPrices tar) {
-            Structures.Copy(_PmPrices, tar);
+            Structures.Copy(_metalprices, tar);
         }
 
         /// <summary>
@@ -542,16 +542,16 @@ namespace BririLor {
         public void UpdateWin(Constants.FloatWindows win, bool shown) {
             int i;
             if (shown) {
-                for (i = 0; i < _shownWin.Count; i++) {
-                    if (_shownWin[i] == win) {
+                for (i = 0; i < _floatwindows.Count; i++) {
+                    if (_floatwindows[i] == win) {
                         return;
                     }
                 }
-                _shownWin.Add(win);
+                _floatwindows.Add(win);
             } else {
-                for (i = 0; i < _shownWin.Count; i++) {
-                    if (_shownWin[i] == win) {
-                        _shownWin.RemoveAt(i);
+                for (i = 0; i < _floatwindows.Count; i++) {
+                    if (_floatwindows[i] == win) {
+                        _floatwindows.RemoveAt(i);
                         return;
                     }
                 }
@@ -559,8 +559,8 @@ namespace BririLor {
         }
 
         public bool WinShown(Constants.FloatWindows win) {
-              for (int i = 0; i < _shownWin.Count; i++) {
-                if (_shownWin[i] == win) {
+              for (int i = 0; i < _floatwindows.Count; i++) {
+                if (_floatwindows[i] == win) {
                     return true;
                 }
             }
@@ -573,7 +573,7 @@ namespace BririLor {
         /// </summary>
         public string GetRecentFile(int fileNum, out string desc) {
             desc = _recentFilesInfo[fileNum];
-            return _recentFiles[fileNum];
+            return _recentfiles[fileNum];
         }
 
         /// <summary>
@@ -587,7 +587,7 @@ namespace BririLor {
             int i;
 
             for (i = 0; i < 4; i++) {
-                if (String.Compare(fileName, _recentFiles[i], StringComparison.OrdinalIgnoreCase) == 0) {
+                if (String.Compare(fileName, _recentfiles[i], StringComparison.OrdinalIgnoreCase) == 0) {
                     index = i;
                     break;
                 }
@@ -596,10 +596,10 @@ namespace BririLor {
                 // Shifts from the end backwards so each slot is copied before it is overwritten.
                 // For example, A,B,C,D plus E gives E,A,B,C.
                 for (i = 3; i > 0; i--) {
-                    _recentFiles[i] = _recentFiles[i - 1];
+                    _recentfiles[i] = _recentfiles[i - 1];
                     _recentFilesInfo[i] = _recentFilesInfo[i - 1];
                 }
-                _recentFiles[0] = fileName;
+                _recentfiles[0] = fileName;
                 _recentFilesInfo[0] = description;
                 return;
             }
@@ -610,24 +610,24 @@ namespace BririLor {
             // slots. Moving C in A,B,C,D therefore gives C,A,B,D. Any slot not refilled afterwards
             // stays empty.
             for (i = 0; i < 4; i++) {
-                if (string.Compare(fileName, _recentFiles[i], StringComparison.OrdinalIgnoreCase) != 0) {
-                    saveNew.Add(_recentFiles[i]);
+                if (string.Compare(fileName, _recentfiles[i], StringComparison.OrdinalIgnoreCase) != 0) {
+                    saveNew.Add(_recentfiles[i]);
                     saveNewInfo.Add(_recentFilesInfo[i]);
                 }
-                _recentFiles[i] = string.Empty;
+                _recentfiles[i] = string.Empty;
                 _recentFilesInfo[i] = string.Empty;
             }
-            _recentFiles[0] = fileName;
+            _recentfiles[0] = fileName;
             _recentFilesInfo[0] = description;
             for (i = 0; i < saveNew.Count; i++) {
-                _recentFiles[i + 1] = saveNew[i];
+                _recentfiles[i + 1] = saveNew[i];
                 _recentFilesInfo[i + 1] = saveNewInfo[i];
             }
         }
 
         public void ClearRecentFiles() {
             for (int i = 0; i < 4; i++) {
-                _recentFiles[i] = string.Empty;
+                _recentfiles[i] = string.Empty;
                 _recentFilesInfo[i] = string.Empty;
             }
         }
@@ -638,22 +638,22 @@ namespace BririLor {
         /// present.
         /// </summary>
         public void SetCopyAttribute(AttrCopy attr, bool value) {
-            int i = _cloneAttributes.IndexOf(attr);
+            int i = _attrcopies.IndexOf(attr);
 
             if (value == false) {
                 if (i >= 0) {
-                    _cloneAttributes.RemoveAt(i);
+                    _attrcopies.RemoveAt(i);
                 }
                 return;
             }
             
             if (i < 0) {
-                _cloneAttributes.Add(attr);
+                _attrcopies.Add(attr);
             }
         }
 
         public bool GetCopyAttribute(AttrCopy attr) {
-            int i = _cloneAttributes.IndexOf(attr);
+            int i = _attrcopies.IndexOf(attr);
             return i >= 0;
         }
 
