@@ -586,7 +586,7 @@ namespace BririLor {
             int index = -1;
             int i;
 
-            for (i = 0; i < 4; i++) {
+            for (i = 0; i < MAX_RECENT_FILES; i++) {
                 if (String.Compare(fileName, _recentfiles[i], StringComparison.OrdinalIgnoreCase) == 0) {
                     index = i;
                     break;
@@ -609,7 +609,7 @@ namespace BririLor {
             // Collects every entry except the matching one in its old order, then clears all four
             // slots. Moving C in A,B,C,D therefore gives C,A,B,D. Any slot not refilled afterwards
             // stays empty.
-            for (i = 0; i < 4; i++) {
+            for (i = 0; i < MAX_RECENT_FILES; i++) {
                 if (string.Compare(fileName, _recentfiles[i], StringComparison.OrdinalIgnoreCase) != 0) {
                     saveNew.Add(_recentfiles[i]);
                     saveNewInfo.Add(_recentFilesInfo[i]);
@@ -626,7 +626,7 @@ namespace BririLor {
         }
 
         public void ClearRecentFiles() {
-            for (int i = 0; i < 4; i++) {
+            for (int i = 0; i < MAX_RECENT_FILES; i++) {
                 _recentfiles[i] = string.Empty;
                 _recentFilesInfo[i] = string.Empty;
             }
