@@ -244,10 +244,10 @@ namespace BririLor
 
 			// All four metal prices start at zero. Any value computed from them stays zero until
 			// real prices are entered.
-			c_PreciousMetalPrices.Gold = (0);
-			c_PreciousMetalPrices.Palladium = (0);
-			c_PreciousMetalPrices.Platinum = (0);
-			c_PreciousMetalPrices.Silver = (0);
+			c_PreciousMetalPrices.Gold = 0;
+			c_PreciousMetalPrices.Palladium = 0;
+			c_PreciousMetalPrices.Platinum = 0;
+			c_PreciousMetalPrices.Silver = 0;
 
 			c_NewEpnpDullErrDataColorBkg = Color.FromArgb(0, 0, 0);
 

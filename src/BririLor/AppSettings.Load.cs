@@ -509,7 +509,7 @@ namespace BririLor {
 						case "SettingWriteDataAttrs":
 							_attrcopies.Clear();
 							for(count = store.ReadInteger(); count != 0; count--) {
-								_attrcopies.Add((AttrCopy)(int)store.ReadByte());
+								_attrcopies.Add((AttrCopy)store.ReadByte());
 							}
 
 							break;
@@ -707,7 +707,7 @@ namespace BririLor {
 							count = store.ReadInteger();
 							_floatwindows.Clear();
 							for(index = 0; index < count; index++) {
-								_floatwindows.Add((Constants.FloatWindows)(int)store.ReadByte());
+								_floatwindows.Add((Constants.FloatWindows)store.ReadByte());
 							}
 
 							break;
