@@ -63,7 +63,7 @@ namespace BririLor
             {
             // The trailing true selects the error style of the dialog.
             EzMessage ezM = new EzMessage(this._smartmouse, caption, errorMessage, true);
-            DialogResult dlgResult = ezM.ShowDialog(owner);
+            ezM.ShowDialog(owner);
 
             // The dialog is closed and disposed on return so each message gets a fresh form.
             ezM.Close();
@@ -74,7 +74,7 @@ namespace BririLor
         public void ShowInfo(string caption, string infoMessage, Form owner)
             {
             EzMessage ezM = new EzMessage(this._smartmouse, caption, infoMessage);
-            DialogResult dlgResult = ezM.ShowDialog(owner);
+            ezM.ShowDialog(owner);
 
             ezM.Close();
             ezM.Dispose();
