@@ -31,15 +31,15 @@ namespace BririLor
             DataStore ds = null;
             DataStore ds2 = null;
 
-            string tmpdir = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13348));
+            string tmpdir = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13348));
             string fname = Path.Combine(tmpdir, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11699));
             // The progress counter starts at the size of the package file and grows with every
             // unpacked file, overhead and copied file; UpdateProgress turns it into a percentage.
-            c32fd35ed4e0d1de7ddf5b9f13a238683 = Common.GetFileSize32(fname);
+            installed = Common.GetFileSize32(fname);
             string oldname;
             bool restoreold = false;
-            string backupdir = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13040));
-            string backupmaster = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13361));
+            string backupdir = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13040));
+            string backupmaster = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13361));
 
             try
             {
@@ -47,14 +47,14 @@ namespace BririLor
                 string backuptoold;
                 if (ccbc24409bf827ac3f61e5a631dd01a8f)
                 {
-                    backuptoold = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(6870));
+                    backuptoold = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(6870));
                 }
                 else
                 {
-                    backuptoold = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(6883));
+                    backuptoold = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(6883));
                 }
-                string backupappdataroaming = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13386));
-                string backuplog = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13397)) + Path.DirectorySeparatorChar + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13408);
+                string backupappdataroaming = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13386));
+                string backuplog = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13397)) + Path.DirectorySeparatorChar + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13408);
                 if (!Common.CreateDirectory(backuptoold))
                 {
                     throw new Exception(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13417));
@@ -78,22 +78,22 @@ namespace BririLor
                     restoreold = true;
                 }
 
-                string masterupdpatchold = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13785));
+                string masterupdpatchold = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13785));
                 // Checked once before the loop, so files unpacked during the loop do not change
                 // which branch handles the master data entry.
                 bool exmasterupdpatchold = File.Exists(masterupdpatchold);
 
-                for (i = 0; i < c4dc25b7d3eb7e3404fb1fdab8cac87ef.BlobNames.Count; i++)
+                for (i = 0; i < structPatch.BlobNames.Count; i++)
                 {
                     // The cancel flag is checked before each blob and each file, and the cancel is
                     // raised as an exception, so it goes through the same rollback as any other
                     // failure.
-                    if (c8699434598169da1e08bb16f5baf61bd)
+                    if (m_bCancel)
                     {
                         throw new Exception(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(12569));
                     }
-                    string ext = Path.GetExtension(c4dc25b7d3eb7e3404fb1fdab8cac87ef.BlobNames[i]).ToUpperInvariant();
-                    string blobbasename = Path.GetFileNameWithoutExtension(c4dc25b7d3eb7e3404fb1fdab8cac87ef.BlobNames[i]);
+                    string ext = Path.GetExtension(structPatch.BlobNames[i]).ToUpperInvariant();
+                    string blobbasename = Path.GetFileNameWithoutExtension(structPatch.BlobNames[i]);
                     // Blobs with this extension are not unpacked. Only in one mode, and when the
                     // name is in the list, are they moved to the roaming backup folder; otherwise
                     // they are deleted. Their size still counts toward progress.
@@ -101,16 +101,16 @@ namespace BririLor
                     {
                         if (!ccbc24409bf827ac3f61e5a631dd01a8f && c447ac6ad874aa2effd53c6b5eec371ed.IndexOf(blobbasename.ToUpperInvariant()) >= 0)
                         {
-                            if (!Common.SafeMove(Path.Combine(tmpdir, c4dc25b7d3eb7e3404fb1fdab8cac87ef.BlobNames[i]), Path.Combine(backupappdataroaming, c4dc25b7d3eb7e3404fb1fdab8cac87ef.BlobNames[i])))
+                            if (!Common.SafeMove(Path.Combine(tmpdir, structPatch.BlobNames[i]), Path.Combine(backupappdataroaming, structPatch.BlobNames[i])))
                             {
-                                throw new Exception(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13815) + c4dc25b7d3eb7e3404fb1fdab8cac87ef.BlobNames[i]);
+                                throw new Exception(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13815) + structPatch.BlobNames[i]);
                             }
                         }
                         else
                         {
-                            Common.SafeDelete(Path.Combine(tmpdir, c4dc25b7d3eb7e3404fb1fdab8cac87ef.BlobNames[i]));
+                            Common.SafeDelete(Path.Combine(tmpdir, structPatch.BlobNames[i]));
                         }
-                        c32fd35ed4e0d1de7ddf5b9f13a238683 += c4dc25b7d3eb7e3404fb1fdab8cac87ef.BlobSizes[i];
+                        installed += structPatch.BlobSizes[i];
                         UpdateProgress();
                     }
                     else
@@ -118,8 +118,8 @@ namespace BririLor
                         Constants.UpdateType blobType;
                         bool blobUpdateNeeded = false;
 
-                        blobType = cd06737c486f3092e0ef71887ae79bce2(blobbasename);
-                        int indexOfType = cb17b9e0cf007af05a82588160ed30539.IndexOf(blobType);
+                        blobType = StringToUpdateType(blobbasename);
+                        int indexOfType = _PatchChangeList.IndexOf(blobType);
                         bool typeIsOpt = false;
                         // A type with no recorded date is treated as never installed, and all its
                         // files are unpacked.
@@ -129,12 +129,12 @@ namespace BririLor
                         }
                         else
                         {
-                            string olddate = c50bf9943203973f1e38fbde9acc42241[indexOfType];
-                            typeIsOpt = c6d952a55396ee1ca2ce857acfd5bbadc[indexOfType];
+                            string olddate = _PatchFileLst[indexOfType];
+                            typeIsOpt = _IsInfoEditLst[indexOfType];
                             // The same variable is reused for the index into the package's own
                             // type list; a type that is recorded locally but absent from the
                             // package aborts the setup.
-                            indexOfType = c4dc25b7d3eb7e3404fb1fdab8cac87ef.UpdateTypes.IndexOf(blobType);
+                            indexOfType = structPatch.UpdateTypes.IndexOf(blobType);
                             if (indexOfType < 0)
                             {
                                 throw new Exception(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13862) + blobType.ToString());
@@ -142,30 +142,30 @@ namespace BririLor
                             // Update dates are compared as ordinal strings; the package date must
                             // be strictly greater than the recorded date for the blob to be
                             // applied, so equal dates skip the files.
-                            blobUpdateNeeded = (String.Compare(c4dc25b7d3eb7e3404fb1fdab8cac87ef.UpdateDates[indexOfType], olddate, StringComparison.Ordinal ) > 0);
+                            blobUpdateNeeded = (String.Compare(structPatch.UpdateDates[indexOfType], olddate, StringComparison.Ordinal ) > 0);
                         }
 
-                        oldname = Path.Combine(tmpdir, c4dc25b7d3eb7e3404fb1fdab8cac87ef.BlobNames[i]);
+                        oldname = Path.Combine(tmpdir, structPatch.BlobNames[i]);
 
                         // Blob is kept in a field outside the try block so the catch block can
                         // close it if unpacking fails.
-                        blob = new BlobMaker(oldname, blobbasename, c96e53dbcdd390f7f21b7ce39c3fb29f8.PNBK, c96e53dbcdd390f7f21b7ce39c3fb29f8.PNCK);
+                        blob = new BlobMaker(oldname, blobbasename, setting.PNBK, setting.PNCK);
                         if (!blob.Open())
                         {
                             throw new Exception(blob.ErrorMessage);
                         }
-                        c32fd35ed4e0d1de7ddf5b9f13a238683 += blob.Overhead;
+                        installed += blob.Overhead;
 
-                        cf0058cd9cf16c119ac1ce23c13321d96.Text = A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13901) + blobbasename + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13946);
+                        m_lblStatus.Text = A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13901) + blobbasename + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13946);
                         Application.DoEvents();
 
                         for (int j = 0; j < blob.Files; j++)
                         {
-                            if (c8699434598169da1e08bb16f5baf61bd)
+                            if (m_bCancel)
                             {
                                 throw new Exception(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(12569));
                             }
-                            c32fd35ed4e0d1de7ddf5b9f13a238683 += blob.GetSize(j);
+                            installed += blob.GetSize(j);
                             UpdateProgress();
 
                             // Files of optional types are written only when no file of that name
@@ -178,7 +178,7 @@ namespace BririLor
                                 // If it does, we do not overwrite it unless it is newer.
                                 //
                                 // If it doesn't, just unpack as before.
-                                string existingFile = blob.GetFullName(j, cfd96701266f1b560ad67e7c33bfebda5);
+                                string existingFile = blob.GetFullName(j, m_sExePath);
                                 if (File.Exists(existingFile))
                                 {
                                     bool killNewFile = false;
@@ -193,7 +193,7 @@ namespace BririLor
                                     oldname = blob.GetFullName(j, backuplog);
 
                                     ds = new DataStore(oldname, DataStore.StorageType.Generic);
-                                    ds.SetVec(c96e53dbcdd390f7f21b7ce39c3fb29f8.PNBK, c96e53dbcdd390f7f21b7ce39c3fb29f8.PNCK, false);
+                                    ds.SetVec(setting.PNBK, setting.PNCK, false);
                                     if (!ds.Open(out DataStore.StorageType dt, out int newver, out DateTime oldLMD, true))
                                     {
                                         throw new Exception(ds.ErrorMessage);
@@ -201,7 +201,7 @@ namespace BririLor
                                     ds.Close();
 
                                     ds2 = new DataStore(existingFile, DataStore.StorageType.Generic);
-                                    ds2.SetVec(c96e53dbcdd390f7f21b7ce39c3fb29f8.PNBK, c96e53dbcdd390f7f21b7ce39c3fb29f8.PNCK, false);
+                                    ds2.SetVec(setting.PNBK, setting.PNCK, false);
                                     // When the installed file cannot be opened, the packaged copy
                                     // is discarded and the installed file is left untouched.
                                     if (!ds2.Open(out DataStore.StorageType dt2, out int origver, out DateTime origLMD, true))
@@ -243,7 +243,7 @@ namespace BririLor
                                 else
                                 {
                                     // File didn't exist, just copy it over.
-                                    if (!blob.ReadFile(j, cfd96701266f1b560ad67e7c33bfebda5, true))
+                                    if (!blob.ReadFile(j, m_sExePath, true))
                                     {
                                         throw new Exception(blob.ErrorMessage);
                                     }
@@ -261,7 +261,7 @@ namespace BririLor
                                     {
                                         if (exmasterupdpatchold)
                                         {
-                                            if (!blob.ReadFile(j, cfd96701266f1b560ad67e7c33bfebda5, true))
+                                            if (!blob.ReadFile(j, m_sExePath, true))
                                             {
                                                 throw new Exception(blob.ErrorMessage);
                                             }
@@ -270,18 +270,18 @@ namespace BririLor
                                         {
                                             if (ccbc24409bf827ac3f61e5a631dd01a8f)
                                             {
-                                                oldname = Path.Combine(c96e53dbcdd390f7f21b7ce39c3fb29f8.DirApplication, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(6870)) + Path.DirectorySeparatorChar + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13785);
+                                                oldname = Path.Combine(setting.DirApplication, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(6870)) + Path.DirectorySeparatorChar + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13785);
                                             }
                                             else
                                             {
-                                                oldname = Path.Combine(c96e53dbcdd390f7f21b7ce39c3fb29f8.DirApplication, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(6883)) + Path.DirectorySeparatorChar + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13785);
+                                                oldname = Path.Combine(setting.DirApplication, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(6883)) + Path.DirectorySeparatorChar + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13785);
                                             }
-                                            string newname = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13785));
+                                            string newname = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(13785));
                                             if (!Common.SafeCopy(oldname, newname, true, true))
                                             {
                                                 throw new Exception(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14038) + newname);
                                             }
-                                            c32fd35ed4e0d1de7ddf5b9f13a238683 += Common.GetFileSize32(oldname);
+                                            installed += Common.GetFileSize32(oldname);
                                         }
                                         Application.DoEvents();
                                         continue;
@@ -294,7 +294,7 @@ namespace BririLor
                                 {
                                     if (blobUpdateNeeded)
                                     {
-                                        if (!blob.ReadFile(j, cfd96701266f1b560ad67e7c33bfebda5, true, true))
+                                        if (!blob.ReadFile(j, m_sExePath, true, true))
                                         {
                                             throw new Exception(blob.ErrorMessage);
                                         }
@@ -302,7 +302,7 @@ namespace BririLor
                                 }
                                 else if (blobUpdateNeeded || blob.GetFile(j).ToUpperInvariant().Equals(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14079)))
                                 {
-                                    if (!blob.ReadFile(j, cfd96701266f1b560ad67e7c33bfebda5, true))
+                                    if (!blob.ReadFile(j, m_sExePath, true))
                                     {
                                         throw new Exception(blob.ErrorMessage);
                                     }
@@ -314,7 +314,7 @@ namespace BririLor
                     }
                 }
 
-                oldname = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14100));
+                oldname = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14100));
                 if (!Common.CreateDirectory(oldname, out string msg))
                 {
                     throw new Exception(msg);
@@ -322,9 +322,9 @@ namespace BririLor
 
                 // For each listed item, a copy goes into the backup folder only if none is there
                 // yet, so an earlier backup is never overwritten by a later patch.
-                for (i = 0; i < caa626ae047ef7ae4f05e09ba4e80612a.Count; i++)
+                for (i = 0; i < arrayDirsFound.Count; i++)
                 {
-                    if (c8699434598169da1e08bb16f5baf61bd)
+                    if (m_bCancel)
                     {
                         throw new Exception(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(12569));
                     }
@@ -332,20 +332,20 @@ namespace BririLor
 
                     if (ccbc24409bf827ac3f61e5a631dd01a8f)
                     {
-                        fname = Path.Combine(c96e53dbcdd390f7f21b7ce39c3fb29f8.GetAppSubfolder(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(6870)), caa626ae047ef7ae4f05e09ba4e80612a[i] + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14117));
+                        fname = Path.Combine(setting.GetAppSubfolder(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(6870)), arrayDirsFound[i] + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14117));
                     }
                     else
                     {
-                        fname = Path.Combine(c96e53dbcdd390f7f21b7ce39c3fb29f8.GetAppSubfolder(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(6883)), caa626ae047ef7ae4f05e09ba4e80612a[i] + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14117));
+                        fname = Path.Combine(setting.GetAppSubfolder(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(6883)), arrayDirsFound[i] + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14117));
                     }
-                    string procname = Path.Combine(c96e53dbcdd390f7f21b7ce39c3fb29f8.GetAppSubfolder(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11805)), caa626ae047ef7ae4f05e09ba4e80612a[i] + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14126));
+                    string procname = Path.Combine(setting.GetAppSubfolder(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11805)), arrayDirsFound[i] + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14126));
 
-                    if (cef0d8392978da7ca4d60e04c3a13a803.IndexOf(caa626ae047ef7ae4f05e09ba4e80612a[i]) >= 0)
+                    if (arrayCountryStore.IndexOf(arrayDirsFound[i]) >= 0)
                     {
-                        oldname = Path.Combine(backuptoold, caa626ae047ef7ae4f05e09ba4e80612a[i] + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14117));
+                        oldname = Path.Combine(backuptoold, arrayDirsFound[i] + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14117));
                         if (!File.Exists(oldname))
                         {
-                            cf0058cd9cf16c119ac1ce23c13321d96.Text = A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14135) + caa626ae047ef7ae4f05e09ba4e80612a[i] + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14174);
+                            m_lblStatus.Text = A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14135) + arrayDirsFound[i] + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14174);
                             if (!Common.SafeCopy(fname, oldname, true, true))
                             {
                                 throw new Exception(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14038) + oldname);
@@ -355,7 +355,7 @@ namespace BririLor
                         // when it exists; a missing file is skipped, not treated as an error.
                         if (c19b564e583ced60e2d98d199133ae9e3 || ccbc24409bf827ac3f61e5a631dd01a8f)
                         {
-                            oldname = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14100)) + Path.DirectorySeparatorChar + caa626ae047ef7ae4f05e09ba4e80612a[i] + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14126);
+                            oldname = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14100)) + Path.DirectorySeparatorChar + arrayDirsFound[i] + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14126);
                             if (File.Exists(procname))
                             {
                                 if (!Common.SafeCopy(procname, oldname, true, true))
@@ -365,7 +365,7 @@ namespace BririLor
                             }
                             if (File.Exists(procname))
                             {
-                                c32fd35ed4e0d1de7ddf5b9f13a238683 += Common.GetFileSize32(procname); // Only necessary for actual blobs
+                                installed += Common.GetFileSize32(procname); // Only necessary for actual blobs
                             }
                             UpdateProgress();
                         }
@@ -376,12 +376,12 @@ namespace BririLor
                         {
                             if (File.Exists(procname))
                             {
-                                c32fd35ed4e0d1de7ddf5b9f13a238683 += Common.GetFileSize32(procname); // Only necessary for actual blobs
+                                installed += Common.GetFileSize32(procname); // Only necessary for actual blobs
                             }
                         }
                         UpdateProgress();
                     }
-                    c32fd35ed4e0d1de7ddf5b9f13a238683 += Common.GetFileSize32(fname);
+                    installed += Common.GetFileSize32(fname);
                     UpdateProgress();
                 }
 
@@ -389,7 +389,7 @@ namespace BririLor
                 // here on a failure cannot restore the old master file.
                 bool b1 = Common.SafeDelete(backupmaster);
 
-                cf0058cd9cf16c119ac1ce23c13321d96.Text = A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14181);
+                m_lblStatus.Text = A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14181);
                 Application.DoEvents();
 
                 // The results of cleanup are ignored; a temp folder that cannot be removed does
@@ -433,8 +433,8 @@ namespace BririLor
         {
             A.cb1ff2a6c4e34ebd9023634e5b3f29dea opint = new A.cb1ff2a6c4e34ebd9023634e5b3f29dea(string.Empty, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11391));
             opint.c356ae0bce9bc0649010c5c5b20ef7f2d();
-            opint.ca9ef2c48147173d93191bd09513538e4(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11448), cfd96701266f1b560ad67e7c33bfebda5);
-            opint.ca9ef2c48147173d93191bd09513538e4(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14242), c96e53dbcdd390f7f21b7ce39c3fb29f8.DirApplication);
+            opint.ca9ef2c48147173d93191bd09513538e4(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11448), m_sExePath);
+            opint.ca9ef2c48147173d93191bd09513538e4(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14242), setting.DirApplication);
             opint.cb045c8e7510d00e21166a386785af0a2();
         }
 
@@ -464,24 +464,24 @@ namespace BririLor
             short num = 2;
             string numSuffix = num.ToString();
 
-            string findPath = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(9733));
+            string findPath = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(9733));
             string startPath = A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14296) + Path.DirectorySeparatorChar + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14321) + numSuffix;
-            string allUsers0 = c48bc2a15c03dd55bc158a192e01f3a29(false, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11805));
-            string allUsers1 = c48bc2a15c03dd55bc158a192e01f3a29(false, false, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11805) + numSuffix);
+            string allUsers0 = Make_ShortcutFile(false, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11805));
+            string allUsers1 = Make_ShortcutFile(false, false, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11805) + numSuffix);
 
-            findPath = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(29));
-            string appData0 = c48bc2a15c03dd55bc158a192e01f3a29(false, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14336));
+            findPath = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(29));
+            string appData0 = Make_ShortcutFile(false, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14336));
 
-            findPath = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14357));
-            string appDataRoaming0 = c48bc2a15c03dd55bc158a192e01f3a29(false, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14382));
+            findPath = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14357));
+            string appDataRoaming0 = Make_ShortcutFile(false, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14382));
 
-            findPath = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14399));
-            string app0 = c48bc2a15c03dd55bc158a192e01f3a29(false, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14420));
+            findPath = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14399));
+            string app0 = Make_ShortcutFile(false, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14420));
 
-            findPath = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14439));
-            string startOr0 = c48bc2a15c03dd55bc158a192e01f3a29(false, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14460));
+            findPath = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14439));
+            string startOr0 = Make_ShortcutFile(false, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14460));
 
-            string tmp0dir = c48bc2a15c03dd55bc158a192e01f3a29(false, true, startPath, cfd96701266f1b560ad67e7c33bfebda5, string.Empty);
+            string tmp0dir = Make_ShortcutFile(false, true, startPath, m_sExePath, string.Empty);
         }
 
         /// <summary>
@@ -494,55 +494,55 @@ namespace BririLor
             short num = 2;
             string numSuffix = num.ToString();
 
-            string findPath = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(9733));
+            string findPath = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(9733));
             string startPath = A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14296) + Path.DirectorySeparatorChar + A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14321) + numSuffix;
             string allUsers;
             if (!secondaryOnly)
             {
-                allUsers = c48bc2a15c03dd55bc158a192e01f3a29(true, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11805));
+                allUsers = Make_ShortcutFile(true, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11805));
                 if (allUsers.Length > 0)
                 {
-                    c96e53dbcdd390f7f21b7ce39c3fb29f8.ShowError(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14473), allUsers, this);
+                    setting.ShowError(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14473), allUsers, this);
                     return;
                 }
             }
             if (secondaryOnly)
             {
-                allUsers = c48bc2a15c03dd55bc158a192e01f3a29(true, false, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11805) + numSuffix);
+                allUsers = Make_ShortcutFile(true, false, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(11805) + numSuffix);
                 if (allUsers.Length > 0)
                 {
-                    c96e53dbcdd390f7f21b7ce39c3fb29f8.ShowError(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14473), allUsers, this);
+                    setting.ShowError(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14473), allUsers, this);
                     return;
                 }
             }
             if (!secondaryOnly)
             {
-                findPath = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(29));
-                allUsers = c48bc2a15c03dd55bc158a192e01f3a29(true, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14336));
+                findPath = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(29));
+                allUsers = Make_ShortcutFile(true, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14336));
                 if (allUsers.Length > 0)
                 {
-                    c96e53dbcdd390f7f21b7ce39c3fb29f8.ShowError(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14473), allUsers, this);
+                    setting.ShowError(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14473), allUsers, this);
                     return;
                 }
-                findPath = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14357));
-                allUsers = c48bc2a15c03dd55bc158a192e01f3a29(true, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14382));
+                findPath = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14357));
+                allUsers = Make_ShortcutFile(true, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14382));
                 if (allUsers.Length > 0)
                 {
-                    c96e53dbcdd390f7f21b7ce39c3fb29f8.ShowError(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14473), allUsers, this);
+                    setting.ShowError(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14473), allUsers, this);
                     return;
                 }
-                findPath = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14439));
-                allUsers = c48bc2a15c03dd55bc158a192e01f3a29(true, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14460));
+                findPath = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14439));
+                allUsers = Make_ShortcutFile(true, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14460));
                 if (allUsers.Length > 0)
                 {
-                    c96e53dbcdd390f7f21b7ce39c3fb29f8.ShowError(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14473), allUsers, this);
+                    setting.ShowError(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14473), allUsers, this);
                     return;
                 }
-                findPath = Path.Combine(cfd96701266f1b560ad67e7c33bfebda5, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14399));
-                allUsers = c48bc2a15c03dd55bc158a192e01f3a29(true, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14420));
+                findPath = Path.Combine(m_sExePath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14399));
+                allUsers = Make_ShortcutFile(true, true, startPath, findPath, A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14420));
                 if (allUsers.Length > 0)
                 {
-                    c96e53dbcdd390f7f21b7ce39c3fb29f8.ShowError(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14473), allUsers, this);
+                    setting.ShowError(A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14473), allUsers, this);
                 }
             }
         }
@@ -555,11 +555,11 @@ namespace BririLor
         /// </summary>
         private void UpdateProgress()
         {
-            double pos = c32fd35ed4e0d1de7ddf5b9f13a238683;
-            double end = c48b4da597007bc8ac70c4f8a8c8fadd6;
+            double pos = installed;
+            double end = AppSpaceRequired;
             if (c19b564e583ced60e2d98d199133ae9e3)
             {
-                end += c037c0a33fb64a7c20acf648db4636a79;
+                end += AppSpaceMaster;
             }
             pos *= 100.0;
             pos /= end;
@@ -572,7 +572,7 @@ namespace BririLor
             {
                 iPos = 100;
             }
-            c790e28660ed65088057475e50bc896d3(iPos);
+            UpdateProgress(iPos);
         }
     }
 }

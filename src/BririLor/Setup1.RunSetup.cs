@@ -34,7 +34,7 @@ namespace BririLor
 		// Occurs when the path text box loses focus or enter key is pressed
 		private void InstallPath_Changed(object sender, EventArgs e)
 		{
-			string path = cd06b3b8d22ac262a0dc9dcdf23d169db.Text.Trim();
+			string path = txtPath.Text.Trim();
 			if(path.Length == 0)
 				return;
 			
@@ -43,9 +43,9 @@ namespace BririLor
 				string root = Path.GetPathRoot(path);
 				// The free space of the last queried root is cached, so editing the folder on the
 				// same drive does not query DriveInfo again.
-				if(root.Equals(cda12bc4da36d15ad5bb47176b9766323))
+				if(root.Equals(restoreDrive))
 				{
-					cac94c83ff4e91d4b5bbc45b650ecf072.Text = this.FormatSize(c3801b1bd14ebfa4dbf562cf981bd49fb);
+					lblDiskSpace.Text = this.FormatSize(restoreTotalFree);
 					return;
 				}
 				else
@@ -55,22 +55,22 @@ namespace BririLor
 						DriveInfo drive = new DriveInfo(root);
 						// The cache is updated only after DriveInfo succeeds; on failure the
 						// cached root is cleared so the next attempt queries again.
-						c3801b1bd14ebfa4dbf562cf981bd49fb = drive.AvailableFreeSpace;
-						cda12bc4da36d15ad5bb47176b9766323 = root;
-						cac94c83ff4e91d4b5bbc45b650ecf072.Text = this.FormatSize(drive.AvailableFreeSpace);
+						restoreTotalFree = drive.AvailableFreeSpace;
+						restoreDrive = root;
+						lblDiskSpace.Text = this.FormatSize(drive.AvailableFreeSpace);
 						return;
 					}
 					catch {}
 					// Reached only when DriveInfo throws, such as for a root that is not a ready
 					// drive.
-					cda12bc4da36d15ad5bb47176b9766323 = string.Empty;
-					cac94c83ff4e91d4b5bbc45b650ecf072.Text = "invalid";
+					restoreDrive = string.Empty;
+					lblDiskSpace.Text = "invalid";
 				}
 			}
 			catch
 			{
-				cda12bc4da36d15ad5bb47176b9766323 = string.Empty;
-				cac94c83ff4e91d4b5bbc45b650ecf072.Text = "invalid";
+				restoreDrive = string.Empty;
+				lblDiskSpace.Text = "invalid";
 			}
 		}
 
@@ -79,35 +79,35 @@ namespace BririLor
 		{
 			// Setting the state to Done first marks the wizard as finished before the controls are
 			// switched.
-			c8ee138e79d25c15a4820fa63e1738ab0 = SetupState.Done;
-			c7cbdf2a82a654243000e617b0cf0125f.Visible = true;
-			cc0d8bd73df40d91531a0802e435c9138.Visible = false;
-			c7cbdf2a82a654243000e617b0cf0125f.Text = c597631cede9a225dce9c1fe1bf017a63[11]; // Close
-			c9384105aa17f17a1c1eaffaa281dfd23.Visible = false;
-			cc78271779ddcd1440525883c5f2481d0.Text = c597631cede9a225dce9c1fe1bf017a63[9];
-			cf0058cd9cf16c119ac1ce23c13321d96.Visible = false;
-			cf98692b046d0fc47e4712655b4ed6f59.Visible = false;
-			c34580242b0e830c01bad93cd72f7072e.Visible = false;
-			ce274a5f439ce69c869f283ee3b2dc868.Visible = false;
-			c704401d387d93c1e59e6065c73512274.Visible = false;
-			c8adf9b8ac9206c42b615a65f61050071.Visible = false;
-			c69db9ab5ae50279daaf8ab09793723de.Visible = false;
-			c4425386eea8320904cf4148602dc1d86.Visible = false;
-			cc1d36eb89d1d93bcdfdc8cbef95c8313.Visible = false;
-			cd06b3b8d22ac262a0dc9dcdf23d169db.Visible = false;
-			c06ab40d05204132daed32a1243af3789.Visible = false;
-			cb2370e64b6d8d89608d483b1ce80c415.Visible = false;
+			state = SetupState.Done;
+			btnNext.Visible = true;
+			dbPicBox1.Visible = false;
+			btnNext.Text = formText[11]; // Close
+			btnBack.Visible = false;
+			lblWelcome.Text = formText[9];
+			m_lblStatus.Visible = false;
+			rbExistingClean.Visible = false;
+			rbExistingCleanKeep.Visible = false;
+			rbRemove.Visible = false;
+			rbUpdate.Visible = false;
+			lbExtractFiles.Visible = false;
+			btnSelectAll.Visible = false;
+			cbBootstrapper.Visible = false;
+			btnSelectNone.Visible = false;
+			txtPath.Visible = false;
+			btnBrowse.Visible = false;
+			m_btnCancel.Visible = false;
 			// The title label is moved to line up with the completion panel, which is shown below.
-			cc78271779ddcd1440525883c5f2481d0.Left = c5e4e903b57b24f98b25ddd34770503af.Left;
-			c811e27ffe8519ceb616aab555175b9e8.Left = 0;
-			cbd89485b0c3ae7cf1e39b0f5eb9803b9.Visible = false;
-			c81195e6084bdc34f7673f4afb371b071.Visible = false;
-			c26b9a40105f2618f4d7c91c5c1ba5e8b.Visible = false;
-			cac94c83ff4e91d4b5bbc45b650ecf072.Visible = false;
-			c56d10865fa7d0960023ca4fe2948dec9.Visible = true;
-			c5e4e903b57b24f98b25ddd34770503af.Visible = true;
-			c811e27ffe8519ceb616aab555175b9e8.Visible = true;
-			cdf435ac00233bee71b561976006bfa3f.Text = c597631cede9a225dce9c1fe1bf017a63[15];
+			lblWelcome.Left = checkBoxRunOnStart.Left;
+			pbFinal.Left = 0;
+			lblPathTitle.Visible = false;
+			lblDiskSpaceLabel.Visible = false;
+			lblPathInfo.Visible = false;
+			lblDiskSpace.Visible = false;
+			check_RunStartup.Visible = true;
+			checkBoxRunOnStart.Visible = true;
+			pbFinal.Visible = true;
+			lblHeading.Text = formText[15];
 		}
 
 		// Process the progress bar settings.
@@ -115,25 +115,25 @@ namespace BririLor
 		{
 			// Re-entry guard: Application.DoEvents in RunSetup can pump messages while a redraw is
 			// in progress, so a nested call must not draw over the same bitmap.
-			if(c8641772f5a35500cc14c7e5be7e1dc2a)
+			if(busy)
 				return;
 			
 			// Skipping an unchanged percent avoids a redraw and Refresh per call when progress is
 			// reported faster than it advances.
-			if(percent == c7e1c6e5308586f5d936665b81e5c8ad8)
+			if(percent == lastPercent)
 				return;
 
-			c7e1c6e5308586f5d936665b81e5c8ad8 = percent;
-			c8641772f5a35500cc14c7e5be7e1dc2a = true;
+			lastPercent = percent;
+			busy = true;
 			Font percentFont = new Font("Arial", 14, FontStyle.Bold);		// Percent font
-			var graphics = Graphics.FromImage(this.ceb45e3037407f044f5c8dada797666d6);
+			var graphics = Graphics.FromImage(this.BI);
 			graphics.PageUnit = GraphicsUnit.Pixel;
 			Brush emptyBrush = new SolidBrush(Color.FromKnownColor(KnownColor.RoyalBlue));		// No Progress Brush
 			Brush fillBrush = new SolidBrush(Color.FromKnownColor(KnownColor.MidnightBlue));	// Progress Brush
 			Brush textBrush = new SolidBrush(Color.FromKnownColor(KnownColor.White));			// Percent font brush
 			int left, top;
-			int width = cc0d8bd73df40d91531a0802e435c9138.Width - 2;	// Don't include the border
-			int height = cc0d8bd73df40d91531a0802e435c9138.Height - 2;	// Don't include the border
+			int width = dbPicBox1.Width - 2;	// Don't include the border
+			int height = dbPicBox1.Height - 2;	// Don't include the border
 			double filled = (double)width;
 			// Example: with an inner width of 198 and percent 37, 198 * 37 / 100 = 73.26, which
 			// rounds to a filled width of 73 pixels.
@@ -172,92 +172,92 @@ namespace BririLor
 			format.Dispose();
 			percentFont.Dispose();
 			graphics.Dispose();
-			cc0d8bd73df40d91531a0802e435c9138.Refresh();
-			c8641772f5a35500cc14c7e5be7e1dc2a = false;
+			dbPicBox1.Refresh();
+			busy = false;
 		}
 
 		// Run the setup process for the selected state
 		private void RunSetup()
 		{
-			c7cbdf2a82a654243000e617b0cf0125f.Visible = false;
-			c9384105aa17f17a1c1eaffaa281dfd23.Visible = false;
-			cf98692b046d0fc47e4712655b4ed6f59.Visible = false;
-			c34580242b0e830c01bad93cd72f7072e.Visible = false;
-			ce274a5f439ce69c869f283ee3b2dc868.Visible = false;
-			c704401d387d93c1e59e6065c73512274.Visible = false;
-			c8adf9b8ac9206c42b615a65f61050071.Visible = false;
-			c69db9ab5ae50279daaf8ab09793723de.Visible = false;
-			c4425386eea8320904cf4148602dc1d86.Visible = false;
-			cc1d36eb89d1d93bcdfdc8cbef95c8313.Visible = false;
-			cd06b3b8d22ac262a0dc9dcdf23d169db.Visible = false;
-			c06ab40d05204132daed32a1243af3789.Visible = false;
-			cbd89485b0c3ae7cf1e39b0f5eb9803b9.Visible = false;
-			c81195e6084bdc34f7673f4afb371b071.Visible = false;
-			c26b9a40105f2618f4d7c91c5c1ba5e8b.Visible = false;
-			cac94c83ff4e91d4b5bbc45b650ecf072.Visible = false;
-			cb2370e64b6d8d89608d483b1ce80c415.Left = c7cbdf2a82a654243000e617b0cf0125f.Left;
+			btnNext.Visible = false;
+			btnBack.Visible = false;
+			rbExistingClean.Visible = false;
+			rbExistingCleanKeep.Visible = false;
+			rbRemove.Visible = false;
+			rbUpdate.Visible = false;
+			lbExtractFiles.Visible = false;
+			btnSelectAll.Visible = false;
+			cbBootstrapper.Visible = false;
+			btnSelectNone.Visible = false;
+			txtPath.Visible = false;
+			btnBrowse.Visible = false;
+			lblPathTitle.Visible = false;
+			lblDiskSpaceLabel.Visible = false;
+			lblPathInfo.Visible = false;
+			lblDiskSpace.Visible = false;
+			m_btnCancel.Left = btnNext.Left;
 			this.UpdateProgress(0);
-			cc78271779ddcd1440525883c5f2481d0.Text = c597631cede9a225dce9c1fe1bf017a63[10];	// Progress
-			cc0d8bd73df40d91531a0802e435c9138.Visible = true;
+			lblWelcome.Text = formText[10];	// Progress
+			dbPicBox1.Visible = true;
 			// Only removal shows the uninstalling text; every other state is labelled as
 			// installing.
-			if(c8ee138e79d25c15a4820fa63e1738ab0 == SetupState.FinalRemove)
-				cf0058cd9cf16c119ac1ce23c13321d96.Text = c597631cede9a225dce9c1fe1bf017a63[4]; // Uninstalling...
+			if(state == SetupState.FinalRemove)
+				m_lblStatus.Text = formText[4]; // Uninstalling...
 			else
-				cf0058cd9cf16c119ac1ce23c13321d96.Text = c597631cede9a225dce9c1fe1bf017a63[3]; // Installing...
-			cf0058cd9cf16c119ac1ce23c13321d96.Visible = true;
+				m_lblStatus.Text = formText[3]; // Installing...
+			m_lblStatus.Visible = true;
 			// This flag is cleared on every exit path below, including the removal path and the
 			// error path, before the form closes.
-			this.ceca59bb3e2a4bd68924453db93c2687a = true;
+			this.m_bExiting = true;
 			try
 			{
-				switch(c8ee138e79d25c15a4820fa63e1738ab0)
+				switch(state)
 				{
 					case SetupState.FinalInstall:
 					case SetupState.FinalClean:
-						this.cb4946d044b1f4b85684e0b17c3e836d4();
+						this.OnPrepareRemove();
 						// The step called above signals failure through this field instead of
 						// throwing, so it is checked after each step.
-						if(c8699434598169da1e08bb16f5baf61bd)
-							throw new Exception(c597631cede9a225dce9c1fe1bf017a63[24]);
+						if(m_bCancel)
+							throw new Exception(formText[24]);
 
-						cf0058cd9cf16c119ac1ce23c13321d96.Text = c597631cede9a225dce9c1fe1bf017a63[5];
+						m_lblStatus.Text = formText[5];
 						Application.DoEvents();
 						this.ValidatePackage();
-						if(c8699434598169da1e08bb16f5baf61bd)
-							throw new Exception(c597631cede9a225dce9c1fe1bf017a63[24]);
+						if(m_bCancel)
+							throw new Exception(formText[24]);
 						
-						cf0058cd9cf16c119ac1ce23c13321d96.Text = c597631cede9a225dce9c1fe1bf017a63[6];
-						this.c12de8664a7b58d15ea0793060c26341e();				// Done - show completion
+						m_lblStatus.Text = formText[6];
+						this.ApplyPatch();				// Done - show completion
 						break;
 					
 					case SetupState.FinalKeep:
-						this.cb4946d044b1f4b85684e0b17c3e836d4();
-						if(c8699434598169da1e08bb16f5baf61bd)
-							throw new Exception(c597631cede9a225dce9c1fe1bf017a63[24]);
+						this.OnPrepareRemove();
+						if(m_bCancel)
+							throw new Exception(formText[24]);
 
-						cf0058cd9cf16c119ac1ce23c13321d96.Text = c597631cede9a225dce9c1fe1bf017a63[5];
+						m_lblStatus.Text = formText[5];
 						Application.DoEvents();
 						ValidatePackage();
-						if(c8699434598169da1e08bb16f5baf61bd)
-							throw new Exception(c597631cede9a225dce9c1fe1bf017a63[24]);
+						if(m_bCancel)
+							throw new Exception(formText[24]);
 						
-						cf0058cd9cf16c119ac1ce23c13321d96.Text = c597631cede9a225dce9c1fe1bf017a63[6];
-						c12de8664a7b58d15ea0793060c26341e();			// Done - show completion
+						m_lblStatus.Text = formText[6];
+						ApplyPatch();			// Done - show completion
 						break;
 
 					case SetupState.FinalRemove:
-						this.cb4946d044b1f4b85684e0b17c3e836d4();
-						if(c8699434598169da1e08bb16f5baf61bd)
-							throw new Exception(c597631cede9a225dce9c1fe1bf017a63[25]);
+						this.OnPrepareRemove();
+						if(m_bCancel)
+							throw new Exception(formText[25]);
 						
 						// The result of the folder removal is not checked; the remaining steps and
 						// the information message run either way.
-						bool removed = Common.SafeRmDir(this.cfd96701266f1b560ad67e7c33bfebda5);
-						this.c974061a1350f72f940786cd4d0ff0bd3();
-						this.c5bcf7df964068f53e316d810321bb35f();
-						c96e53dbcdd390f7f21b7ce39c3fb29f8.ShowInfo(c597631cede9a225dce9c1fe1bf017a63[26], c597631cede9a225dce9c1fe1bf017a63[27], this);
-						this.ceca59bb3e2a4bd68924453db93c2687a = false;
+						bool removed = Common.SafeRmDir(this.m_sExePath);
+						this.UpdateApplicationEntry();
+						this.PrepareLinks();
+						setting.ShowInfo(formText[26], formText[27], this);
+						this.m_bExiting = false;
 						// Removal closes the form directly and returns, so ShowCompletion is never
 						// reached for this state.
 						this.Close();
@@ -268,26 +268,26 @@ namespace BririLor
 						// first step before validation.
 						this.LoadUpdateManifest();
 						
-						cf0058cd9cf16c119ac1ce23c13321d96.Text = c597631cede9a225dce9c1fe1bf017a63[5];
+						m_lblStatus.Text = formText[5];
 						Application.DoEvents();
 						ValidatePackage();
-						if(c8699434598169da1e08bb16f5baf61bd)
-							throw new Exception(c597631cede9a225dce9c1fe1bf017a63[24]);
+						if(m_bCancel)
+							throw new Exception(formText[24]);
 						
-						cf0058cd9cf16c119ac1ce23c13321d96.Text = c597631cede9a225dce9c1fe1bf017a63[6];
-						this.c12de8664a7b58d15ea0793060c26341e();			// Done - show completion
+						m_lblStatus.Text = formText[6];
+						this.ApplyPatch();			// Done - show completion
 						break;
 				}
 				
 				// Only the Install, Clean, Keep and Update states reach here; any other state
 				// shows completion without doing any work.
-				this.ceca59bb3e2a4bd68924453db93c2687a = false;
+				this.m_bExiting = false;
 				ShowCompletion();
 			}
 			catch(Exception ex)
 			{
-				this.ceca59bb3e2a4bd68924453db93c2687a = false;
-				c96e53dbcdd390f7f21b7ce39c3fb29f8.ShowError(c597631cede9a225dce9c1fe1bf017a63[30], ex.Message, this);
+				this.m_bExiting = false;
+				setting.ShowError(formText[30], ex.Message, this);
 				this.Close();
 			}
 		}
@@ -299,14 +299,14 @@ namespace BririLor
 			
 			try
 			{
-				string controlFile = Path.Combine(this.cfd96701266f1b560ad67e7c33bfebda5, "controls.dat");
+				string controlFile = Path.Combine(this.m_sExePath, "controls.dat");
 				// With no control file, nothing is added and the update continues with empty
 				// lists.
 				if(File.Exists(controlFile))
 				{
 					store = new DataStore(controlFile, DataStore.StorageType.UpdateControl);
 					// The key values must be set before Open, which reads the file with them.
-					store.SetVec(c96e53dbcdd390f7f21b7ce39c3fb29f8.PNBK, c96e53dbcdd390f7f21b7ce39c3fb29f8.PNCK, false);
+					store.SetVec(setting.PNBK, setting.PNCK, false);
 					if(store.Open() == false)
 						throw new Exception("unable to open data file");
 					
@@ -317,12 +317,12 @@ namespace BririLor
 					{
 						// The three lists are appended in parallel, so index i in each refers to
 						// the same manifest entry.
-						this.cb17b9e0cf007af05a82588160ed30539.Add((Constants.UpdateType)store.ReadInteger());
-						this.c50bf9943203973f1e38fbde9acc42241.Add(store.ReadEString());
+						this._PatchChangeList.Add((Constants.UpdateType)store.ReadInteger());
+						this._PatchFileLst.Add(store.ReadEString());
 						// Size and date are read only to advance past them; they are not kept.
 						int fileSize = store.ReadInteger();	// File size
 						int fileDate = store.ReadInteger();	// File date
-						this.c6d952a55396ee1ca2ce857acfd5bbadc.Add(store.ReadBool());		// A manual file
+						this._IsInfoEditLst.Add(store.ReadBool());		// A manual file
 					}
 					store.Close();
 				}

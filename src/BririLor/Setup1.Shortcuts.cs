@@ -152,9 +152,9 @@ namespace BririLor
 		private void	rbLicense_CheckedChanged(object	sender, EventArgs e)
 		{
 			// The Next button follows the accept choice only while the licence screen is showing.
-			if(c8ee138e79d25c15a4820fa63e1738ab0==BririLor.Setup1.SetupState.License)
+			if(state==BririLor.Setup1.SetupState.License)
 			{
-				c7cbdf2a82a654243000e617b0cf0125f.Enabled	= ceb72ad7491254695a737980150fd82a2.Checked;
+				btnNext.Enabled	= rbLicense.Checked;
 			}
 		}
         
@@ -211,16 +211,16 @@ namespace BririLor
         
 		private void CbBootstrapper_CheckedChanged(object sender, EventArgs e)
 		{
-			c19b564e583ced60e2d98d199133ae9e3 = c4425386eea8320904cf4148602dc1d86.Checked;
+			c19b564e583ced60e2d98d199133ae9e3 = cbBootstrapper.Checked;
 			if (c19b564e583ced60e2d98d199133ae9e3)
 			{
 				// The shown size is twice the base amount, plus the extra amount only while the
 				// checkbox is checked; with 100 and 30 it reads 230 or 200.
-				c81195e6084bdc34f7673f4afb371b071.Text = MB2Str(c48b4da597007bc8ac70c4f8a8c8fadd6 * 2L + c037c0a33fb64a7c20acf648db4636a79);
+				lblDiskSpaceLabel.Text = MB2Str(AppSpaceRequired * 2L + AppSpaceMaster);
 			}
 			else
 			{
-				c81195e6084bdc34f7673f4afb371b071.Text = MB2Str(c48b4da597007bc8ac70c4f8a8c8fadd6 * 2L);
+				lblDiskSpaceLabel.Text = MB2Str(AppSpaceRequired * 2L);
 			}
 		}
 		#endregion
