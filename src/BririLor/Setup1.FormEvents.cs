@@ -11,7 +11,7 @@ namespace BririLor {
 	public partial class Setup1 : System.Windows.Forms.Form {
 		#region Setup1_Load
 		private void Setup1_Load(object sender, System.EventArgs e) {
-			SetupCurrent=SetupState.License;
+			state=SetupState.License;
 			b.Left=this.ClientRectangle.Width-b.Width;
 			b.Top=0;
 			label2.Left=0;
@@ -211,10 +211,10 @@ namespace BririLor {
 
 			// On any final page except removal, a second press during a finished download asks
 			// before cleaning up. Otherwise the form simply closes.
-			if(SetupCurrent==SetupState.FinalClean
-				|| SetupCurrent==SetupState.FinalInstall
-				|| SetupCurrent==SetupState.FinalKeep
-				|| SetupCurrent==SetupState.FinalUpdate
+			if(state==SetupState.FinalClean
+				|| state==SetupState.FinalInstall
+				|| state==SetupState.FinalKeep
+				|| state==SetupState.FinalUpdate
 				) {
 				// ExitCleanup is only set here and the button disabled, so the running install can
 				// see the request and stop. Closing now would leave it unfinished.
@@ -229,7 +229,7 @@ namespace BririLor {
 				Close();
 				return;
 
-			} else if(SetupCurrent==SetupState.FinalRemove && DownloadComplete) {
+			} else if(state==SetupState.FinalRemove && DownloadComplete) {
 
 				if(!AppConfig.ShowConfirm(BaseSettings.ConfirmCancelCaption,"Would you like to cancel this removal?",false,this)) {
 					return;
@@ -248,13 +248,13 @@ namespace BririLor {
 		private void ExitButton_Click(object sender, System.EventArgs e) {
 			// Back from the requirements page returns to Welcome. Every other state is handled
 			// further down as forward movement.
-			if(SetupCurrent==SetupState.Requirements) {
+			if(state==SetupState.Requirements) {
 				labelRequirements.Visible=false;
 				labelLicense.Visible=false;
 				textLicense.Visible=false;
 				textRequirements.Visible=true;
 				checkReadLicense.Visible=true;
-				SetupCurrent=SetupState.Welcome;
+				state=SetupState.Welcome;
 				ActivateButtons();
 				return;
 			}
@@ -262,7 +262,7 @@ namespace BririLor {
 			int i;
 			BririLor.Structures.EXEBuildInfo curBuildInfo;
 
-			if(SetupCurrent==SetupState.Done) {
+			if(state==SetupState.Done) {
 				
 				if(checkBoxRunOnStart.Checked) {
 					RunOnStart(true);
@@ -280,11 +280,11 @@ namespace BririLor {
 				return;
 			}
 
-			if(SetupCurrent==SetupState.FinalClean
-				|| SetupCurrent==SetupState.FinalInstall
-				|| SetupCurrent==SetupState.FinalKeep
-				|| SetupCurrent==SetupState.FinalRemove
-				|| SetupCurrent==SetupState.FinalUpdate
+			if(state==SetupState.FinalClean
+				|| state==SetupState.FinalInstall
+				|| state==SetupState.FinalKeep
+				|| state==SetupState.FinalRemove
+				|| state==SetupState.FinalUpdate
 				) {
 				// The install folder is created, or confirmed, before any final action starts.
 				// Removal goes through this step too.
@@ -296,7 +296,7 @@ namespace BririLor {
 				return;
 			}
 
-			if(SetupCurrent==SetupState.CountrySelect) {
+			if(state==SetupState.CountrySelect) {
 				arrayCountryStore.Clear();
 				// Checked indexes map straight into arrayDirsFound, so that list must stay in the
 				// same order as the checked list.
@@ -309,16 +309,16 @@ namespace BririLor {
 				// The clean, keep, remove or update choice applies only when an existing install
 				// of product build 2 was found. Anything else installs fresh.
 				if(!bExistFound || iProductBuild!=2) {
-					SetupCurrent=SetupState.FinalInstall;
+					state=SetupState.FinalInstall;
 				} else {
 					if(SetupExistsType==ExistType.Clean) {
-						SetupCurrent=SetupState.FinalClean;
+						state=SetupState.FinalClean;
 					} else if(SetupExistsType==ExistType.CleanKeep) {
-						SetupCurrent=SetupState.FinalKeep;
+						state=SetupState.FinalKeep;
 					} else if(SetupExistsType==ExistType.Remove) {
-						SetupCurrent=SetupState.FinalRemove;
+						state=SetupState.FinalRemove;
 					} else {
-						SetupCurrent=SetupState.FinalUpdate;
+						state=SetupState.FinalUpdate;
 					}
 				}
 
@@ -326,14 +326,14 @@ namespace BririLor {
 				return;
 			}
 
-			if(SetupCurrent==SetupState.Welcome) {
+			if(state==SetupState.Welcome) {
 
-				SetupCurrent=SetupState.SelectPath;
+				state=SetupState.SelectPath;
 				ActivateButtons();
 				return;
 			}
 
-			if(SetupCurrent==SetupState.ExistingInstall) {
+			if(state==SetupState.ExistingInstall) {
 
 				// If several radios were checked, the last one checked here wins. If none is
 				// checked, the earlier value is kept.
@@ -380,16 +380,16 @@ namespace BririLor {
 				}
 
 				if(SetupExistsType==ExistType.Remove) {
-					SetupCurrent=SetupState.FinalRemove;
+					state=SetupState.FinalRemove;
 
 				} else {
-					SetupCurrent=SetupState.CountrySelect;
+					state=SetupState.CountrySelect;
 				}
 				ActivateButtons();
 				return;
 			}
 
-			if(SetupCurrent==SetupState.SelectPath) {
+			if(state==SetupState.SelectPath) {
 
 				string strPath=textIntro.Text.Trim();
 				// A path without a drive colon must start with a backslash, as a UNC or rooted
@@ -509,9 +509,9 @@ namespace BririLor {
 				}
 
 				if(bExistFound && iProductBuild==2) {
-					SetupCurrent=SetupState.ExistingInstall;
+					state=SetupState.ExistingInstall;
 				} else {
-					SetupCurrent=SetupState.CountrySelect;
+					state=SetupState.CountrySelect;
 				}
 				ActivateButtons();
 			}

@@ -15,40 +15,40 @@ namespace BririLor
         /// </summary>
         private void BackButtonClick(object sender, System.EventArgs e)
         {
-            if (this.setupState == SetupState.SelectPath)
+            if (this.state == SetupState.SelectPath)
             {
-                this.setupState = SetupState.Welcome;
+                this.state = SetupState.Welcome;
                 this.FormatPage();
                 return;
             }
-            else if (this.setupState == SetupState.CountrySelect)
+            else if (this.state == SetupState.CountrySelect)
             {
                 // CountrySelect returns to ExistingInstall only when an install was found and
                 // pageCountry is 2; in every other case it skips straight back to SelectPath.
                 if (this.existingInstall && this.pageCountry == 2)
                 {
-                    this.setupState = SetupState.ExistingInstall;
+                    this.state = SetupState.ExistingInstall;
                 }
                 else
                 {
-                    this.setupState = SetupState.SelectPath;
+                    this.state = SetupState.SelectPath;
                 }
                 this.FormatPage();
                 return;
             }
-            else if (this.setupState == SetupState.ExistingInstall)
+            else if (this.state == SetupState.ExistingInstall)
             {
-                this.setupState = SetupState.SelectPath;
+                this.state = SetupState.SelectPath;
                 this.FormatPage();
                 return;
             }
             else if (this.existType == ExistType.Remove)
             {
-                this.setupState = SetupState.ExistingInstall;
+                this.state = SetupState.ExistingInstall;
             }
             else
             {
-                this.setupState = SetupState.CountrySelect;
+                this.state = SetupState.CountrySelect;
             }
             this.FormatPage();
         }
@@ -61,7 +61,7 @@ namespace BririLor
             // Each case sets the visibility of every control it uses, so whatever the previous
             // page showed is overwritten. A new control has to be handled in every case, or it can
             // stay visible on the wrong page.
-            switch (this.setupState)
+            switch (this.state)
             {
                 // This case leaves lblWelcome text unchanged and hides it and pnlWelcome; the
                 // Welcome case shows it again.
