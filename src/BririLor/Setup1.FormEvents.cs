@@ -18,7 +18,7 @@ namespace BririLor {
 			label2.Width=this.ClientRectangle.Width;
 			label1.Left=0;
 			label1.Width=label2.Width;
-			ActivateButtons();
+			FormatPage();
 			#region init controls
 
 			DataStore cDataStore=null;
@@ -102,8 +102,8 @@ namespace BririLor {
 							CountryIndex objectCheck=(CountryIndex)arrayCountryIndex[j];
 							if(objectCheck.ZipNames.Equals(strCheckFile)) {
 								arrayDirsFound.Add(strCheckFile);
-								listCountrySelect.Items.Add(objectCheck.Name);
-								listCountrySelect.SetItemChecked(iControlIndex,true);
+								lbExtractFiles.Items.Add(objectCheck.Name);
+								lbExtractFiles.SetItemChecked(iControlIndex,true);
 								iControlIndex++;
 							}
 						}
@@ -157,9 +157,9 @@ namespace BririLor {
 				// size when it is included. The low-space check counts the application size only
 				// once, so the two figures differ.
 				if(bIncludeMaster) {
-					labelSpaceAvailable.Text=GetMemorySize(AppSpaceRequired*2L+AppSpaceMaster);
+					lblDiskSpaceLabel.Text=FormatSize(AppSpaceRequired*2L+AppSpaceMaster);
 				} else {
-					labelSpaceAvailable.Text=GetMemorySize(AppSpaceRequired*2L);
+					lblDiskSpaceLabel.Text=FormatSize(AppSpaceRequired*2L);
 				}
 
 				strInstallDrive=GetInstallDriveHD();
@@ -255,7 +255,7 @@ namespace BririLor {
 				textRequirements.Visible=true;
 				checkReadLicense.Visible=true;
 				state=SetupState.Welcome;
-				ActivateButtons();
+				FormatPage();
 				return;
 			}
 
@@ -300,8 +300,8 @@ namespace BririLor {
 				arrayCountryStore.Clear();
 				// Checked indexes map straight into arrayDirsFound, so that list must stay in the
 				// same order as the checked list.
-				for(i=0;i<listCountrySelect.Items.Count;i++) {
-					if(listCountrySelect.GetItemChecked(i)) {
+				for(i=0;i<lbExtractFiles.Items.Count;i++) {
+					if(lbExtractFiles.GetItemChecked(i)) {
 						arrayCountryStore.Add(arrayDirsFound[i]);
 					}
 				}
@@ -322,14 +322,14 @@ namespace BririLor {
 					}
 				}
 
-				ActivateButtons();
+				FormatPage();
 				return;
 			}
 
 			if(state==SetupState.Welcome) {
 
 				state=SetupState.SelectPath;
-				ActivateButtons();
+				FormatPage();
 				return;
 			}
 
@@ -337,16 +337,16 @@ namespace BririLor {
 
 				// If several radios were checked, the last one checked here wins. If none is
 				// checked, the earlier value is kept.
-				if(radioClean.Checked) {
+				if(rbExistingClean.Checked) {
 					SetupExistsType=ExistType.Clean;
 				}
-				if(radioCleanKeep.Checked) {
+				if(rbExistingCleanKeep.Checked) {
 					SetupExistsType=ExistType.CleanKeep;
 				}
-				if(radioUpdate.Checked) {
+				if(rbUpdate.Checked) {
 					SetupExistsType=ExistType.Update;
 				}
-				if(radioRemove.Checked) {
+				if(rbRemove.Checked) {
 					SetupExistsType=ExistType.Remove;
 				}
 
@@ -385,13 +385,13 @@ namespace BririLor {
 				} else {
 					state=SetupState.CountrySelect;
 				}
-				ActivateButtons();
+				FormatPage();
 				return;
 			}
 
 			if(state==SetupState.SelectPath) {
 
-				string strPath=textIntro.Text.Trim();
+				string strPath=txtPath.Text.Trim();
 				// A path without a drive colon must start with a backslash, as a UNC or rooted
 				// path does. Relative paths are rejected.
 				if(strPath.Length>0 && strPath.IndexOf(':')<0) {
@@ -513,7 +513,7 @@ namespace BririLor {
 				} else {
 					state=SetupState.CountrySelect;
 				}
-				ActivateButtons();
+				FormatPage();
 			}
 		}
 		#endregion ExitButton

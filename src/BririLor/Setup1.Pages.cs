@@ -318,7 +318,7 @@ namespace BririLor
                                 // refreshed on the same drive, so the figure shown can be stale.
                                 if (drive.Equals(restoreDrive))
                                 {
-                                    lblDiskSpace.Text = FormatDiskSpace(restoreTotalFree);
+                                    lblDiskSpace.Text = FormatSize(restoreTotalFree);
                                 }
                                 else
                                 {
@@ -326,7 +326,7 @@ namespace BririLor
                                     restoreTotalFree = drv.AvailableFreeSpace;
                                     restoreDrive = drive;
                                     // get disk total free space
-                                    lblDiskSpace.Text = FormatDiskSpace(drv.AvailableFreeSpace);
+                                    lblDiskSpace.Text = FormatSize(drv.AvailableFreeSpace);
                                 }
                             }
                             catch

@@ -216,11 +216,11 @@ namespace BririLor
 			{
 				// The shown size is twice the base amount, plus the extra amount only while the
 				// checkbox is checked; with 100 and 30 it reads 230 or 200.
-				lblDiskSpaceLabel.Text = MB2Str(AppSpaceRequired * 2L + AppSpaceMaster);
+				lblDiskSpaceLabel.Text = FormatSize(AppSpaceRequired * 2L + AppSpaceMaster);
 			}
 			else
 			{
-				lblDiskSpaceLabel.Text = MB2Str(AppSpaceRequired * 2L);
+				lblDiskSpaceLabel.Text = FormatSize(AppSpaceRequired * 2L);
 			}
 		}
 		#endregion

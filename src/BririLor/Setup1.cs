@@ -37,10 +37,10 @@ namespace BririLor
         private System.Windows.Forms.RadioButton rdoCustomSetup;
         private System.Windows.Forms.RadioButton rdoExpressSetup;
         private System.Windows.Forms.RadioButton rdoRepair;
-        private System.Windows.Forms.CheckedListBox lstSetupStuff;
+        private System.Windows.Forms.CheckedListBox lbExtractFiles;
         private System.Windows.Forms.Button btnSetupPathDefault;
-        private System.Windows.Forms.Button btnSetupBrowse;
-        private System.Windows.Forms.TextBox txtSetupPath;
+        private System.Windows.Forms.Button btnBrowse;
+        private System.Windows.Forms.TextBox txtPath;
         private System.Windows.Forms.Button btnUpdateOption;
         private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1;
         private System.Windows.Forms.Label labelPath;
