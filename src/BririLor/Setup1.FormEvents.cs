@@ -206,36 +206,36 @@ namespace BririLor {
 			linear.Dispose();
 		}
 		#endregion Setup1_Paint
-		#region NextButton
-		private void NextButton_Click(object sender, System.EventArgs e) {
+		#region CancelButton
+		private void CancelButton_Click(object sender, System.EventArgs e) {
 
-			// On any final page except removal, a second press during a finished download asks
-			// before cleaning up. Otherwise the form simply closes.
+			// On any final page except removal, a press while m_bExiting is set asks
+			// before setting m_bCancel. Otherwise the form simply closes.
 			if(state==SetupState.FinalClean
 				|| state==SetupState.FinalInstall
 				|| state==SetupState.FinalKeep
 				|| state==SetupState.FinalUpdate
 				) {
-				// ExitCleanup is only set here and the button disabled, so the running install can
+				// m_bCancel is only set here and the button disabled, so the running install can
 				// see the request and stop. Closing now would leave it unfinished.
-				if(DownloadComplete && !ExitCleanup) {
+				if(m_bExiting && !m_bCancel) {
 					if(!AppConfig.ShowConfirm(BaseSettings.ConfirmCancelCaption,MasterSettings.ConfirmCancelInstall,false,this)) {
 						return;
 					}
-					cButtonNext.Enabled=false;
-					ExitCleanup=true;
+					m_btnCancel.Enabled=false;
+					m_bCancel=true;
 					return;
 				}
 				Close();
 				return;
 
-			} else if(state==SetupState.FinalRemove && DownloadComplete) {
+			} else if(state==SetupState.FinalRemove && m_bExiting) {
 
 				if(!AppConfig.ShowConfirm(BaseSettings.ConfirmCancelCaption,"Would you like to cancel this removal?",false,this)) {
 					return;
 				}
-				cButtonNext.Enabled=false;
-				ExitCleanup=true;
+				m_btnCancel.Enabled=false;
+				m_bCancel=true;
 				return;
 
 			} else {
@@ -243,9 +243,9 @@ namespace BririLor {
 				return;
 			}
 		}
-		#endregion NextButton
-		#region ExitButton
-		private void ExitButton_Click(object sender, System.EventArgs e) {
+		#endregion CancelButton
+		#region NextButton
+		private void NextButton_Click(object sender, System.EventArgs e) {
 			// Back from the requirements page returns to Welcome. Every other state is handled
 			// further down as forward movement.
 			if(state==SetupState.Requirements) {
@@ -516,7 +516,7 @@ namespace BririLor {
 				FormatPage();
 			}
 		}
-		#endregion ExitButton
+		#endregion NextButton
 	}
 	#endregion class Setup1
 }
