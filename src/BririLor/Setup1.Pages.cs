@@ -68,7 +68,7 @@ namespace BririLor
                 case SetupState.License:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_Text;
-                        btnCancel.Enabled = false;
+                        btnBack.Enabled = false;
                         pnlWelcome.Visible = false;
                         lblWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -90,7 +90,7 @@ namespace BririLor
                 case SetupState.Welcome:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_Text;
-                        btnCancel.Enabled = false;
+                        btnBack.Enabled = false;
                         pnlWelcome.Visible = true;
                         lblWelcome.Visible = true;
                         // The welcomeText indexes map to pages as follows: 0 Welcome, 1
@@ -116,7 +116,7 @@ namespace BririLor
                 case SetupState.ExistingInstall:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_Text;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[1];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = true;
@@ -144,7 +144,7 @@ namespace BririLor
                 case SetupState.CountrySelect:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_Text;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[2];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -166,7 +166,7 @@ namespace BririLor
                 case SetupState.FinalClean:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_FinalText;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[8];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -190,7 +190,7 @@ namespace BririLor
                 case SetupState.FinalInstall:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_FinalText;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[4];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -214,7 +214,7 @@ namespace BririLor
                 case SetupState.FinalKeep:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_FinalText;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[7];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -238,7 +238,7 @@ namespace BririLor
                 case SetupState.FinalRemove:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_RemoveText;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[5];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -262,7 +262,7 @@ namespace BririLor
                 case SetupState.FinalUpdate:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_FinalText;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[6];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -338,7 +338,7 @@ namespace BririLor
                                 lblDiskSpace.Text = Resources._Resources1.Setup1_lblDiskSpace_ErrorText;
                             }
                         }
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[3];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
