@@ -26,7 +26,7 @@ namespace BririLor {
 				// The licence panel image is drawn once here: a royal-blue fill with a one-pixel
 				// white border inset to Width-1/Height-1 so the right and bottom lines stay inside
 				// the bitmap.
-				pictureLicence.Image=(Image)new Bitmap(pictureLicence.Width,pictureLicence.Height,System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+				pictureLicence.Image=new Bitmap(pictureLicence.Width,pictureLicence.Height,System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
 				System.Drawing.Graphics g=Graphics.FromImage(pictureLicence.Image);
 				Brush bsColor=new SolidBrush(Color.FromKnownColor(KnownColor.RoyalBlue));
@@ -44,7 +44,7 @@ namespace BririLor {
 				bsColor.Dispose();
 				g.Dispose();
 				
-				pictureLicence.Image=(Image)pictureLicence.Image;
+				pictureLicence.Image=pictureLicence.Image;
 
 				
 				string strEzFile=Path.Combine(AppConfig.DirApplication,MasterSettings.FileSetupVerify);

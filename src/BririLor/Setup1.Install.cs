@@ -387,15 +387,15 @@ namespace BririLor
 
                 // The master backup is deleted only after every blob and copy has succeeded; from
                 // here on a failure cannot restore the old master file.
-                bool b1 = Common.SafeDelete(backupmaster);
+                Common.SafeDelete(backupmaster);
 
                 m_lblStatus.Text = A.cb17eaf0f6a81d938470bf6a295a23752.c4400af36d850514a406aaca883c94836(14181);
                 Application.DoEvents();
 
                 // The results of cleanup are ignored; a temp folder that cannot be removed does
                 // not fail the setup.
-                bool b2 = Common.ClearDir(tmpdir, true);
-                bool b3 = Common.SafeRmDir(tmpdir);
+                Common.ClearDir(tmpdir, true);
+                Common.SafeRmDir(tmpdir);
 
                 // Links and install paths are written last, so they are only recorded for an
                 // install that finished unpacking.
@@ -418,9 +418,9 @@ namespace BririLor
                 }
                 if (restoreold)
                 {
-                    bool b1 = Common.SafeMove(backupmaster, backupdir);
+                    Common.SafeMove(backupmaster, backupdir);
                 }
-                bool b2 = Common.ClearDir(tmpdir, true);
+                Common.ClearDir(tmpdir, true);
                 throw e;
             }
         }

@@ -499,7 +499,7 @@ namespace BririLor
             {
                 // Delete tmp files
                 Common.ClearDir(Target, true);
-                bool b = Common.SafeRmDir(Target);
+                Common.SafeRmDir(Target);
                 throw SEx;
             }
         }
@@ -512,7 +512,7 @@ namespace BririLor
             DiskFolder dfDest = new DiskFolder(ExtractPath);
             // The second argument allows overwrite, so an entry left in Target by an earlier
             // failed run is replaced rather than rejected.
-            FileSystemItem fsiItem = afFile.CopyTo(dfDest, true);
+            afFile.CopyTo(dfDest, true);
         }
 
         /// <summary>

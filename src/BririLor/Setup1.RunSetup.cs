@@ -253,7 +253,7 @@ namespace BririLor
 						
 						// The result of the folder removal is not checked; the remaining steps and
 						// the information message run either way.
-						bool removed = Common.SafeRmDir(this.m_sExePath);
+						Common.SafeRmDir(this.m_sExePath);
 						this.UpdateApplicationEntry();
 						this.PrepareLinks();
 						setting.ShowInfo(formText[26], formText[27], this);

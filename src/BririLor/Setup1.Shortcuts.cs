@@ -49,7 +49,7 @@ namespace BririLor
 							// delete fails the file still exists and no new shortcut is saved.
 							if(System.IO.File.Exists(startmenuPath))
 							{
-								bool bRes = BririLor.Common.SafeDelete(startmenuPath);
+								BririLor.Common.SafeDelete(startmenuPath);
 							}
                             
 							if(!System.IO.File.Exists(startmenuPath))
@@ -132,7 +132,7 @@ namespace BririLor
 						#region 바로가기 없애기
 						if(System.IO.File.Exists(startmenuPath))
 						{
-							bool	bres = BririLor.Common.SafeDelete(startmenuPath);
+							BririLor.Common.SafeDelete(startmenuPath);
 						}
 						#endregion
 					}
@@ -152,7 +152,7 @@ namespace BririLor
 		private void	rbLicense_CheckedChanged(object	sender, EventArgs e)
 		{
 			// The Next button follows the accept choice only while the licence screen is showing.
-			if(state==BririLor.Setup1.SetupState.License)
+			if(state==SetupState.License)
 			{
 				btnNext.Enabled	= rbLicense.Checked;
 			}
