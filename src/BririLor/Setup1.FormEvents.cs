@@ -270,7 +270,7 @@ namespace BririLor {
 
 				// Startup.exe is launched only if it exists in the install folder. A missing file
 				// is silently skipped before the form closes.
-				string strRunFile=Path.Combine(strInstallPath,"Startup.exe");
+				string strRunFile=Path.Combine(m_sExePath,"Startup.exe");
 				if(check_RunStartup.Checked) {
 					if(File.Exists(strRunFile)) {
 						System.Diagnostics.Process.Start(strRunFile);
@@ -288,7 +288,7 @@ namespace BririLor {
 				) {
 				// The install folder is created, or confirmed, before any final action starts.
 				// Removal goes through this step too.
-				if(!Common.CreateDirectory(strInstallPath)) {
+				if(!Common.CreateDirectory(m_sExePath)) {
 					AppConfig.ShowError(MasterSettings.ErrorMakeDir,MasterSettings.ErrorMakeDirDetail,this);
 					return;
 				}
@@ -311,11 +311,11 @@ namespace BririLor {
 				if(!bExistFound || iProductBuild!=2) {
 					state=SetupState.FinalInstall;
 				} else {
-					if(SetupExistsType==ExistType.Clean) {
+					if(existType==ExistType.Clean) {
 						state=SetupState.FinalClean;
-					} else if(SetupExistsType==ExistType.CleanKeep) {
+					} else if(existType==ExistType.CleanKeep) {
 						state=SetupState.FinalKeep;
-					} else if(SetupExistsType==ExistType.Remove) {
+					} else if(existType==ExistType.Remove) {
 						state=SetupState.FinalRemove;
 					} else {
 						state=SetupState.FinalUpdate;
@@ -338,21 +338,21 @@ namespace BririLor {
 				// If several radios were checked, the last one checked here wins. If none is
 				// checked, the earlier value is kept.
 				if(rbExistingClean.Checked) {
-					SetupExistsType=ExistType.Clean;
+					existType=ExistType.Clean;
 				}
 				if(rbExistingCleanKeep.Checked) {
-					SetupExistsType=ExistType.CleanKeep;
+					existType=ExistType.CleanKeep;
 				}
 				if(rbUpdate.Checked) {
-					SetupExistsType=ExistType.Update;
+					existType=ExistType.Update;
 				}
 				if(rbRemove.Checked) {
-					SetupExistsType=ExistType.Remove;
+					existType=ExistType.Remove;
 				}
 
 				// Destructive choices each need one or two confirmations. Declining any of them
 				// leaves the user on this page.
-				if(SetupExistsType==ExistType.Remove) {
+				if(existType==ExistType.Remove) {
 
 					if(!AppConfig.ShowConfirm(MasterSettings.ConfirmRemove,"Are you sure you wish to completely remove Encore 3.0 from your system?",false,this)) {
 						return;
@@ -362,7 +362,7 @@ namespace BririLor {
 						return;
 					}
 
-				} else if(SetupExistsType==ExistType.Clean) {
+				} else if(existType==ExistType.Clean) {
 
 					if(!AppConfig.ShowConfirm(MasterSettings.ConfirmLossCaption,MasterSettings.TextConfirmUpgradeLoss,false,this)) {
 						return;
@@ -372,14 +372,14 @@ namespace BririLor {
 						return;
 					}
 
-				} else if(SetupExistsType==ExistType.CleanKeep) {
+				} else if(existType==ExistType.CleanKeep) {
 
 					if(!AppConfig.ShowConfirm(MasterSettings.ConfirmLossCaption,MasterSettings.ConfirmUpgradeCleanRetainOption,false,this)) {
 						return;
 					}
 				}
 
-				if(SetupExistsType==ExistType.Remove) {
+				if(existType==ExistType.Remove) {
 					state=SetupState.FinalRemove;
 
 				} else {
@@ -417,7 +417,7 @@ namespace BririLor {
 					AppConfig.ShowError(MasterSettings.ErrorPathRoot,MasterSettings.ErrorPathRootDetail,this);
 					return;
 				}
-				strInstallPath=strPath;
+				m_sExePath=strPath;
 				
 				try {
 					if(Directory.Exists(strPath)) {
@@ -432,7 +432,7 @@ namespace BririLor {
 						iProductBuild=0;
 						int iHowieyCompare=0;
 
-						string strCheckFile=Path.Combine(strInstallPath,MasterSettings.BinaryFileApp);
+						string strCheckFile=Path.Combine(m_sExePath,MasterSettings.BinaryFileApp);
 						if(File.Exists(strCheckFile)) {
 							FileVersionInfo objFileInfo=FileVersionInfo.GetVersionInfo(strCheckFile);
 							
@@ -466,7 +466,7 @@ namespace BririLor {
 								AppConfig.ShowInfo(MasterSettings.ConfirmDowngradeInstall,"Encore "+strConflict+" Pro was detected installed in this directory, you are about to upgrade to version "+strX+".",this);
 							}
 						} else {
-							DirHelper cFileDir=new DirHelper(strInstallPath);
+							DirHelper cFileDir=new DirHelper(m_sExePath);
 							if(!cFileDir.LoadDirectory()) {
 								AppConfig.ShowError(MasterSettings.ErrorDirectoryLoad,cFileDir.ErrorMessage,this);
 								return;

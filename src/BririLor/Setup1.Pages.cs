@@ -181,7 +181,7 @@ namespace BririLor
                         btnBrowse.Visible = false;
                         lblPathTitle.Visible = true;
                         lblPathTitle.Text = Resources._Resources1.Setup1_txtDisk_Text;
-                        lblPathInfo.Text = addressPath;
+                        lblPathInfo.Text = m_sExePath;
                         lblDiskSpaceLabel.Visible = false;
                         lblPathInfo.Visible = true;
                         lblDiskSpace.Visible = false;
@@ -205,7 +205,7 @@ namespace BririLor
                         btnBrowse.Visible = false;
                         lblPathTitle.Visible = true;
                         lblPathTitle.Text = Resources._Resources1.Setup1_txtDisk_Text;
-                        lblPathInfo.Text = addressPath;
+                        lblPathInfo.Text = m_sExePath;
                         lblDiskSpaceLabel.Visible = false;
                         lblPathInfo.Visible = true;
                         lblDiskSpace.Visible = false;
@@ -229,7 +229,7 @@ namespace BririLor
                         btnBrowse.Visible = false;
                         lblPathTitle.Visible = true;
                         lblPathTitle.Text = Resources._Resources1.Setup1_txtDisk_Text;
-                        lblPathInfo.Text = addressPath;
+                        lblPathInfo.Text = m_sExePath;
                         lblDiskSpaceLabel.Visible = false;
                         lblPathInfo.Visible = true;
                         lblDiskSpace.Visible = false;
@@ -253,7 +253,7 @@ namespace BririLor
                         btnBrowse.Visible = false;
                         lblPathTitle.Visible = true;
                         lblPathTitle.Text = Resources._Resources1.Setup1_txtDisk_RemoveText;
-                        lblPathInfo.Text = addressPath;
+                        lblPathInfo.Text = m_sExePath;
                         lblDiskSpaceLabel.Visible = false;
                         lblPathInfo.Visible = true;
                         lblDiskSpace.Visible = false;
@@ -277,7 +277,7 @@ namespace BririLor
                         btnBrowse.Visible = false;
                         lblPathTitle.Visible = true;
                         lblPathTitle.Text = Resources._Resources1.Setup1_txtDisk_Text;
-                        lblPathInfo.Text = addressPath;
+                        lblPathInfo.Text = m_sExePath;
                         lblDiskSpaceLabel.Visible = false;
                         lblPathInfo.Visible = true;
                         lblDiskSpace.Visible = false;
@@ -290,21 +290,21 @@ namespace BririLor
                         // The path is chosen in this order: a path already entered, then the
                         // registry path from an earlier install, then the built-in default. A path
                         // that is already set is never replaced.
-                        if (addressPath.Length == 0)
+                        if (m_sExePath.Length == 0)
                         {
                             if (registryPath.Length > 0)
                             {
-                                addressPath = registryPath;
+                                m_sExePath = registryPath;
                             }
                             else
                             {
-                                addressPath = Resources._Resources1.Setup1_AddressPath_Text;
+                                m_sExePath = Resources._Resources1.Setup1_AddressPath_Text;
                             }
                         }
-                        txtPath.Text = addressPath;
+                        txtPath.Text = m_sExePath;
                         // This check is still needed, because the default resource string could
                         // itself be empty.
-                        if (addressPath.Length == 0)
+                        if (m_sExePath.Length == 0)
                         {
                             lblDiskSpace.Text = Resources._Resources1.Setup1_lblDiskSpace_Text;
                         }
@@ -312,7 +312,7 @@ namespace BririLor
                         {
                             try
                             {
-                                string drive = Path.GetPathRoot(addressPath);
+                                string drive = Path.GetPathRoot(m_sExePath);
                                 // Free space is cached per drive root, so moving between pages on
                                 // the same drive skips a new DriveInfo query. The cache is not
                                 // refreshed on the same drive, so the figure shown can be stale.

@@ -68,11 +68,11 @@ namespace BririLor
         private Bitmap BI;
         private List<string> lstSummary;
         private SetupState state;
-        private ExistType existing;
+        private ExistType existType;
         private AppSettings setting;
         private string _sVstsPath, _sVstsSource;
         private List<RemoveFileInfo> removeFile;
-        private List<Structures.EXEBuildInfo> allBuildInfo;
+        private List<Structures.EXEBuildInfo> arrayBuildInfo;
         private long _lDriveCapacity, _lDriveFree, _lSpaceRequired;
         private string _strNetExe;
         private bool bAlternateText;
@@ -109,7 +109,7 @@ namespace BririLor
             _IsInfoEditLst = new List<Boolean>();
             _fProcList = new List<String>();
             _execludeValidationIDList = new List<String>();
-            allBuildInfo = new List<Structures.EXEBuildInfo>();
+            arrayBuildInfo = new List<Structures.EXEBuildInfo>();
             _strNetExe = string.Empty;
             setting = new AppSettings();
             // Application.StartupPath is the folder the setup executable runs from, not the chosen
@@ -123,7 +123,7 @@ namespace BririLor
             _processList = new List<String>();
             // The wizard starts by assuming an existing installation to update, not a fresh one;
             // code that reads this before detection runs sees Update.
-            existing = ExistType.Update;
+            existType = ExistType.Update;
             // The summary entries are added in a fixed order, and each one holds a single slot in
             // the list.
             lstSummary = new List<string>();
