@@ -23,28 +23,28 @@ namespace BririLor {
 
 			DataStore cDataStore=null;
 			try {
-				// The licence panel image is drawn once here: a royal-blue fill with a one-pixel
+				// The dbPicBox1 image is drawn once here: a royal-blue fill with a one-pixel
 				// white border inset to Width-1/Height-1 so the right and bottom lines stay inside
 				// the bitmap.
-				pictureLicence.Image=new Bitmap(pictureLicence.Width,pictureLicence.Height,System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+				dbPicBox1.Image=new Bitmap(dbPicBox1.Width,dbPicBox1.Height,System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
-				System.Drawing.Graphics g=Graphics.FromImage(pictureLicence.Image);
+				System.Drawing.Graphics g=Graphics.FromImage(dbPicBox1.Image);
 				Brush bsColor=new SolidBrush(Color.FromKnownColor(KnownColor.RoyalBlue));
 				Brush bsWhite=new SolidBrush(Color.FromKnownColor(KnownColor.White));
-				g.FillRectangle(bsColor,new Rectangle(0,0,pictureLicence.Width,pictureLicence.Height));
+				g.FillRectangle(bsColor,new Rectangle(0,0,dbPicBox1.Width,dbPicBox1.Height));
 				Pen pnBorder=new Pen(bsWhite);
 				pnBorder.Width=1;
-				g.DrawLine(pnBorder,new Point(0,0),new Point(pictureLicence.Width-1,0));
-				g.DrawLine(pnBorder,new Point(0,pictureLicence.Height-1),new Point(pictureLicence.Width-1,pictureLicence.Height-1));
-				g.DrawLine(pnBorder,new Point(0,0),new Point(0,pictureLicence.Height-1));
-				g.DrawLine(pnBorder,new Point(pictureLicence.Width-1,0),new Point(pictureLicence.Width-1,pictureLicence.Height-1));
+				g.DrawLine(pnBorder,new Point(0,0),new Point(dbPicBox1.Width-1,0));
+				g.DrawLine(pnBorder,new Point(0,dbPicBox1.Height-1),new Point(dbPicBox1.Width-1,dbPicBox1.Height-1));
+				g.DrawLine(pnBorder,new Point(0,0),new Point(0,dbPicBox1.Height-1));
+				g.DrawLine(pnBorder,new Point(dbPicBox1.Width-1,0),new Point(dbPicBox1.Width-1,dbPicBox1.Height-1));
 
 				pnBorder.Dispose();
 				bsWhite.Dispose();
 				bsColor.Dispose();
 				g.Dispose();
 				
-				pictureLicence.Image=pictureLicence.Image;
+				dbPicBox1.Image=dbPicBox1.Image;
 
 				
 				string strEzFile=Path.Combine(AppConfig.DirApplication,MasterSettings.FileSetupVerify);
