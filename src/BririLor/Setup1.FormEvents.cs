@@ -264,14 +264,14 @@ namespace BririLor {
 
 			if(state==SetupState.Done) {
 				
-				if(checkBoxRunOnStart.Checked) {
-					RunOnStart(true);
+				if(chkBririLorDesk.Checked) {
+					CreateLinks(true);
 				}
 
 				// Startup.exe is launched only if it exists in the install folder. A missing file
 				// is silently skipped before the form closes.
 				string strRunFile=Path.Combine(m_sExePath,"Startup.exe");
-				if(check_RunStartup.Checked) {
+				if(chkBririLorStart.Checked) {
 					if(File.Exists(strRunFile)) {
 						System.Diagnostics.Process.Start(strRunFile);
 					}
@@ -292,7 +292,7 @@ namespace BririLor {
 					AppConfig.ShowError(MasterSettings.ErrorMakeDir,MasterSettings.ErrorMakeDirDetail,this);
 					return;
 				}
-				StartInstall();
+				RunSetup();
 				return;
 			}
 

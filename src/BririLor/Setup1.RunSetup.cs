@@ -98,14 +98,14 @@ namespace BririLor
 			btnBrowse.Visible = false;
 			m_btnCancel.Visible = false;
 			// The title label is moved to line up with the completion panel, which is shown below.
-			lblWelcome.Left = checkBoxRunOnStart.Left;
+			lblWelcome.Left = chkBririLorDesk.Left;
 			pbFinal.Left = 0;
 			lblPathTitle.Visible = false;
 			lblDiskSpaceLabel.Visible = false;
 			lblPathInfo.Visible = false;
 			lblDiskSpace.Visible = false;
-			check_RunStartup.Visible = true;
-			checkBoxRunOnStart.Visible = true;
+			chkBririLorStart.Visible = true;
+			chkBririLorDesk.Visible = true;
 			pbFinal.Visible = true;
 			lblHeading.Text = formText[15];
 		}
