@@ -11,40 +11,40 @@ namespace BririLor {
 	public partial class Setup1 : System.Windows.Forms.Form {
 		#region Setup1_Load
 		private void Setup1_Load(object sender, System.EventArgs e) {
-			SetupCurrent=SetupState.License;
+			state=SetupState.License;
 			b.Left=this.ClientRectangle.Width-b.Width;
 			b.Top=0;
 			label2.Left=0;
 			label2.Width=this.ClientRectangle.Width;
 			label1.Left=0;
 			label1.Width=label2.Width;
-			ActivateButtons();
+			FormatPage();
 			#region init controls
 
 			DataStore cDataStore=null;
 			try {
-				// The licence panel image is drawn once here: a royal-blue fill with a one-pixel
+				// The dbPicBox1 image is drawn once here: a royal-blue fill with a one-pixel
 				// white border inset to Width-1/Height-1 so the right and bottom lines stay inside
 				// the bitmap.
-				pictureLicence.Image=(Image)new Bitmap(pictureLicence.Width,pictureLicence.Height,System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+				dbPicBox1.Image=new Bitmap(dbPicBox1.Width,dbPicBox1.Height,System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
-				System.Drawing.Graphics g=Graphics.FromImage(pictureLicence.Image);
+				System.Drawing.Graphics g=Graphics.FromImage(dbPicBox1.Image);
 				Brush bsColor=new SolidBrush(Color.FromKnownColor(KnownColor.RoyalBlue));
 				Brush bsWhite=new SolidBrush(Color.FromKnownColor(KnownColor.White));
-				g.FillRectangle(bsColor,new Rectangle(0,0,pictureLicence.Width,pictureLicence.Height));
+				g.FillRectangle(bsColor,new Rectangle(0,0,dbPicBox1.Width,dbPicBox1.Height));
 				Pen pnBorder=new Pen(bsWhite);
 				pnBorder.Width=1;
-				g.DrawLine(pnBorder,new Point(0,0),new Point(pictureLicence.Width-1,0));
-				g.DrawLine(pnBorder,new Point(0,pictureLicence.Height-1),new Point(pictureLicence.Width-1,pictureLicence.Height-1));
-				g.DrawLine(pnBorder,new Point(0,0),new Point(0,pictureLicence.Height-1));
-				g.DrawLine(pnBorder,new Point(pictureLicence.Width-1,0),new Point(pictureLicence.Width-1,pictureLicence.Height-1));
+				g.DrawLine(pnBorder,new Point(0,0),new Point(dbPicBox1.Width-1,0));
+				g.DrawLine(pnBorder,new Point(0,dbPicBox1.Height-1),new Point(dbPicBox1.Width-1,dbPicBox1.Height-1));
+				g.DrawLine(pnBorder,new Point(0,0),new Point(0,dbPicBox1.Height-1));
+				g.DrawLine(pnBorder,new Point(dbPicBox1.Width-1,0),new Point(dbPicBox1.Width-1,dbPicBox1.Height-1));
 
 				pnBorder.Dispose();
 				bsWhite.Dispose();
 				bsColor.Dispose();
 				g.Dispose();
 				
-				pictureLicence.Image=(Image)pictureLicence.Image;
+				dbPicBox1.Image=dbPicBox1.Image;
 
 				
 				string strEzFile=Path.Combine(AppConfig.DirApplication,MasterSettings.FileSetupVerify);
@@ -102,8 +102,8 @@ namespace BririLor {
 							CountryIndex objectCheck=(CountryIndex)arrayCountryIndex[j];
 							if(objectCheck.ZipNames.Equals(strCheckFile)) {
 								arrayDirsFound.Add(strCheckFile);
-								listCountrySelect.Items.Add(objectCheck.Name);
-								listCountrySelect.SetItemChecked(iControlIndex,true);
+								lbExtractFiles.Items.Add(objectCheck.Name);
+								lbExtractFiles.SetItemChecked(iControlIndex,true);
 								iControlIndex++;
 							}
 						}
@@ -157,9 +157,9 @@ namespace BririLor {
 				// size when it is included. The low-space check counts the application size only
 				// once, so the two figures differ.
 				if(bIncludeMaster) {
-					labelSpaceAvailable.Text=GetMemorySize(AppSpaceRequired*2L+AppSpaceMaster);
+					lblDiskSpaceLabel.Text=FormatSize(AppSpaceRequired*2L+AppSpaceMaster);
 				} else {
-					labelSpaceAvailable.Text=GetMemorySize(AppSpaceRequired*2L);
+					lblDiskSpaceLabel.Text=FormatSize(AppSpaceRequired*2L);
 				}
 
 				strInstallDrive=GetInstallDriveHD();
@@ -206,36 +206,36 @@ namespace BririLor {
 			linear.Dispose();
 		}
 		#endregion Setup1_Paint
-		#region NextButton
-		private void NextButton_Click(object sender, System.EventArgs e) {
+		#region CancelButton
+		private void CancelButton_Click(object sender, System.EventArgs e) {
 
-			// On any final page except removal, a second press during a finished download asks
-			// before cleaning up. Otherwise the form simply closes.
-			if(SetupCurrent==SetupState.FinalClean
-				|| SetupCurrent==SetupState.FinalInstall
-				|| SetupCurrent==SetupState.FinalKeep
-				|| SetupCurrent==SetupState.FinalUpdate
+			// On any final page except removal, a press while m_bExiting is set asks
+			// before setting m_bCancel. Otherwise the form simply closes.
+			if(state==SetupState.FinalClean
+				|| state==SetupState.FinalInstall
+				|| state==SetupState.FinalKeep
+				|| state==SetupState.FinalUpdate
 				) {
-				// ExitCleanup is only set here and the button disabled, so the running install can
+				// m_bCancel is only set here and the button disabled, so the running install can
 				// see the request and stop. Closing now would leave it unfinished.
-				if(DownloadComplete && !ExitCleanup) {
+				if(m_bExiting && !m_bCancel) {
 					if(!AppConfig.ShowConfirm(BaseSettings.ConfirmCancelCaption,MasterSettings.ConfirmCancelInstall,false,this)) {
 						return;
 					}
-					cButtonNext.Enabled=false;
-					ExitCleanup=true;
+					m_btnCancel.Enabled=false;
+					m_bCancel=true;
 					return;
 				}
 				Close();
 				return;
 
-			} else if(SetupCurrent==SetupState.FinalRemove && DownloadComplete) {
+			} else if(state==SetupState.FinalRemove && m_bExiting) {
 
 				if(!AppConfig.ShowConfirm(BaseSettings.ConfirmCancelCaption,"Would you like to cancel this removal?",false,this)) {
 					return;
 				}
-				cButtonNext.Enabled=false;
-				ExitCleanup=true;
+				m_btnCancel.Enabled=false;
+				m_bCancel=true;
 				return;
 
 			} else {
@@ -243,35 +243,35 @@ namespace BririLor {
 				return;
 			}
 		}
-		#endregion NextButton
-		#region ExitButton
-		private void ExitButton_Click(object sender, System.EventArgs e) {
+		#endregion CancelButton
+		#region NextButton
+		private void NextButton_Click(object sender, System.EventArgs e) {
 			// Back from the requirements page returns to Welcome. Every other state is handled
 			// further down as forward movement.
-			if(SetupCurrent==SetupState.Requirements) {
+			if(state==SetupState.Requirements) {
 				labelRequirements.Visible=false;
 				labelLicense.Visible=false;
 				textLicense.Visible=false;
 				textRequirements.Visible=true;
 				checkReadLicense.Visible=true;
-				SetupCurrent=SetupState.Welcome;
-				ActivateButtons();
+				state=SetupState.Welcome;
+				FormatPage();
 				return;
 			}
 
 			int i;
 			BririLor.Structures.EXEBuildInfo curBuildInfo;
 
-			if(SetupCurrent==SetupState.Done) {
+			if(state==SetupState.Done) {
 				
-				if(checkBoxRunOnStart.Checked) {
-					RunOnStart(true);
+				if(chkBririLorDesk.Checked) {
+					CreateLinks(true);
 				}
 
 				// Startup.exe is launched only if it exists in the install folder. A missing file
 				// is silently skipped before the form closes.
-				string strRunFile=Path.Combine(strInstallPath,"Startup.exe");
-				if(check_RunStartup.Checked) {
+				string strRunFile=Path.Combine(m_sExePath,"Startup.exe");
+				if(chkBririLorStart.Checked) {
 					if(File.Exists(strRunFile)) {
 						System.Diagnostics.Process.Start(strRunFile);
 					}
@@ -280,28 +280,28 @@ namespace BririLor {
 				return;
 			}
 
-			if(SetupCurrent==SetupState.FinalClean
-				|| SetupCurrent==SetupState.FinalInstall
-				|| SetupCurrent==SetupState.FinalKeep
-				|| SetupCurrent==SetupState.FinalRemove
-				|| SetupCurrent==SetupState.FinalUpdate
+			if(state==SetupState.FinalClean
+				|| state==SetupState.FinalInstall
+				|| state==SetupState.FinalKeep
+				|| state==SetupState.FinalRemove
+				|| state==SetupState.FinalUpdate
 				) {
 				// The install folder is created, or confirmed, before any final action starts.
 				// Removal goes through this step too.
-				if(!Common.CreateDirectory(strInstallPath)) {
+				if(!Common.CreateDirectory(m_sExePath)) {
 					AppConfig.ShowError(MasterSettings.ErrorMakeDir,MasterSettings.ErrorMakeDirDetail,this);
 					return;
 				}
-				StartInstall();
+				RunSetup();
 				return;
 			}
 
-			if(SetupCurrent==SetupState.CountrySelect) {
+			if(state==SetupState.CountrySelect) {
 				arrayCountryStore.Clear();
 				// Checked indexes map straight into arrayDirsFound, so that list must stay in the
 				// same order as the checked list.
-				for(i=0;i<listCountrySelect.Items.Count;i++) {
-					if(listCountrySelect.GetItemChecked(i)) {
+				for(i=0;i<lbExtractFiles.Items.Count;i++) {
+					if(lbExtractFiles.GetItemChecked(i)) {
 						arrayCountryStore.Add(arrayDirsFound[i]);
 					}
 				}
@@ -309,50 +309,50 @@ namespace BririLor {
 				// The clean, keep, remove or update choice applies only when an existing install
 				// of product build 2 was found. Anything else installs fresh.
 				if(!bExistFound || iProductBuild!=2) {
-					SetupCurrent=SetupState.FinalInstall;
+					state=SetupState.FinalInstall;
 				} else {
-					if(SetupExistsType==ExistType.Clean) {
-						SetupCurrent=SetupState.FinalClean;
-					} else if(SetupExistsType==ExistType.CleanKeep) {
-						SetupCurrent=SetupState.FinalKeep;
-					} else if(SetupExistsType==ExistType.Remove) {
-						SetupCurrent=SetupState.FinalRemove;
+					if(existType==ExistType.Clean) {
+						state=SetupState.FinalClean;
+					} else if(existType==ExistType.CleanKeep) {
+						state=SetupState.FinalKeep;
+					} else if(existType==ExistType.Remove) {
+						state=SetupState.FinalRemove;
 					} else {
-						SetupCurrent=SetupState.FinalUpdate;
+						state=SetupState.FinalUpdate;
 					}
 				}
 
-				ActivateButtons();
+				FormatPage();
 				return;
 			}
 
-			if(SetupCurrent==SetupState.Welcome) {
+			if(state==SetupState.Welcome) {
 
-				SetupCurrent=SetupState.SelectPath;
-				ActivateButtons();
+				state=SetupState.SelectPath;
+				FormatPage();
 				return;
 			}
 
-			if(SetupCurrent==SetupState.ExistingInstall) {
+			if(state==SetupState.ExistingInstall) {
 
 				// If several radios were checked, the last one checked here wins. If none is
 				// checked, the earlier value is kept.
-				if(radioClean.Checked) {
-					SetupExistsType=ExistType.Clean;
+				if(rbExistingClean.Checked) {
+					existType=ExistType.Clean;
 				}
-				if(radioCleanKeep.Checked) {
-					SetupExistsType=ExistType.CleanKeep;
+				if(rbExistingCleanKeep.Checked) {
+					existType=ExistType.CleanKeep;
 				}
-				if(radioUpdate.Checked) {
-					SetupExistsType=ExistType.Update;
+				if(rbUpdate.Checked) {
+					existType=ExistType.Update;
 				}
-				if(radioRemove.Checked) {
-					SetupExistsType=ExistType.Remove;
+				if(rbRemove.Checked) {
+					existType=ExistType.Remove;
 				}
 
 				// Destructive choices each need one or two confirmations. Declining any of them
 				// leaves the user on this page.
-				if(SetupExistsType==ExistType.Remove) {
+				if(existType==ExistType.Remove) {
 
 					if(!AppConfig.ShowConfirm(MasterSettings.ConfirmRemove,"Are you sure you wish to completely remove Encore 3.0 from your system?",false,this)) {
 						return;
@@ -362,7 +362,7 @@ namespace BririLor {
 						return;
 					}
 
-				} else if(SetupExistsType==ExistType.Clean) {
+				} else if(existType==ExistType.Clean) {
 
 					if(!AppConfig.ShowConfirm(MasterSettings.ConfirmLossCaption,MasterSettings.TextConfirmUpgradeLoss,false,this)) {
 						return;
@@ -372,26 +372,26 @@ namespace BririLor {
 						return;
 					}
 
-				} else if(SetupExistsType==ExistType.CleanKeep) {
+				} else if(existType==ExistType.CleanKeep) {
 
 					if(!AppConfig.ShowConfirm(MasterSettings.ConfirmLossCaption,MasterSettings.ConfirmUpgradeCleanRetainOption,false,this)) {
 						return;
 					}
 				}
 
-				if(SetupExistsType==ExistType.Remove) {
-					SetupCurrent=SetupState.FinalRemove;
+				if(existType==ExistType.Remove) {
+					state=SetupState.FinalRemove;
 
 				} else {
-					SetupCurrent=SetupState.CountrySelect;
+					state=SetupState.CountrySelect;
 				}
-				ActivateButtons();
+				FormatPage();
 				return;
 			}
 
-			if(SetupCurrent==SetupState.SelectPath) {
+			if(state==SetupState.SelectPath) {
 
-				string strPath=textIntro.Text.Trim();
+				string strPath=txtPath.Text.Trim();
 				// A path without a drive colon must start with a backslash, as a UNC or rooted
 				// path does. Relative paths are rejected.
 				if(strPath.Length>0 && strPath.IndexOf(':')<0) {
@@ -417,7 +417,7 @@ namespace BririLor {
 					AppConfig.ShowError(MasterSettings.ErrorPathRoot,MasterSettings.ErrorPathRootDetail,this);
 					return;
 				}
-				strInstallPath=strPath;
+				m_sExePath=strPath;
 				
 				try {
 					if(Directory.Exists(strPath)) {
@@ -432,7 +432,7 @@ namespace BririLor {
 						iProductBuild=0;
 						int iHowieyCompare=0;
 
-						string strCheckFile=Path.Combine(strInstallPath,MasterSettings.BinaryFileApp);
+						string strCheckFile=Path.Combine(m_sExePath,MasterSettings.BinaryFileApp);
 						if(File.Exists(strCheckFile)) {
 							FileVersionInfo objFileInfo=FileVersionInfo.GetVersionInfo(strCheckFile);
 							
@@ -466,7 +466,7 @@ namespace BririLor {
 								AppConfig.ShowInfo(MasterSettings.ConfirmDowngradeInstall,"Encore "+strConflict+" Pro was detected installed in this directory, you are about to upgrade to version "+strX+".",this);
 							}
 						} else {
-							DirHelper cFileDir=new DirHelper(strInstallPath);
+							DirHelper cFileDir=new DirHelper(m_sExePath);
 							if(!cFileDir.LoadDirectory()) {
 								AppConfig.ShowError(MasterSettings.ErrorDirectoryLoad,cFileDir.ErrorMessage,this);
 								return;
@@ -509,14 +509,14 @@ namespace BririLor {
 				}
 
 				if(bExistFound && iProductBuild==2) {
-					SetupCurrent=SetupState.ExistingInstall;
+					state=SetupState.ExistingInstall;
 				} else {
-					SetupCurrent=SetupState.CountrySelect;
+					state=SetupState.CountrySelect;
 				}
-				ActivateButtons();
+				FormatPage();
 			}
 		}
-		#endregion ExitButton
+		#endregion NextButton
 	}
 	#endregion class Setup1
 }

@@ -15,40 +15,40 @@ namespace BririLor
         /// </summary>
         private void BackButtonClick(object sender, System.EventArgs e)
         {
-            if (this.setupState == SetupState.SelectPath)
+            if (this.state == SetupState.SelectPath)
             {
-                this.setupState = SetupState.Welcome;
+                this.state = SetupState.Welcome;
                 this.FormatPage();
                 return;
             }
-            else if (this.setupState == SetupState.CountrySelect)
+            else if (this.state == SetupState.CountrySelect)
             {
                 // CountrySelect returns to ExistingInstall only when an install was found and
                 // pageCountry is 2; in every other case it skips straight back to SelectPath.
                 if (this.existingInstall && this.pageCountry == 2)
                 {
-                    this.setupState = SetupState.ExistingInstall;
+                    this.state = SetupState.ExistingInstall;
                 }
                 else
                 {
-                    this.setupState = SetupState.SelectPath;
+                    this.state = SetupState.SelectPath;
                 }
                 this.FormatPage();
                 return;
             }
-            else if (this.setupState == SetupState.ExistingInstall)
+            else if (this.state == SetupState.ExistingInstall)
             {
-                this.setupState = SetupState.SelectPath;
+                this.state = SetupState.SelectPath;
                 this.FormatPage();
                 return;
             }
             else if (this.existType == ExistType.Remove)
             {
-                this.setupState = SetupState.ExistingInstall;
+                this.state = SetupState.ExistingInstall;
             }
             else
             {
-                this.setupState = SetupState.CountrySelect;
+                this.state = SetupState.CountrySelect;
             }
             this.FormatPage();
         }
@@ -61,14 +61,14 @@ namespace BririLor
             // Each case sets the visibility of every control it uses, so whatever the previous
             // page showed is overwritten. A new control has to be handled in every case, or it can
             // stay visible on the wrong page.
-            switch (this.setupState)
+            switch (this.state)
             {
                 // This case leaves lblWelcome text unchanged and hides it and pnlWelcome; the
                 // Welcome case shows it again.
                 case SetupState.License:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_Text;
-                        btnCancel.Enabled = false;
+                        btnBack.Enabled = false;
                         pnlWelcome.Visible = false;
                         lblWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -90,7 +90,7 @@ namespace BririLor
                 case SetupState.Welcome:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_Text;
-                        btnCancel.Enabled = false;
+                        btnBack.Enabled = false;
                         pnlWelcome.Visible = true;
                         lblWelcome.Visible = true;
                         // The welcomeText indexes map to pages as follows: 0 Welcome, 1
@@ -116,7 +116,7 @@ namespace BririLor
                 case SetupState.ExistingInstall:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_Text;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[1];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = true;
@@ -144,7 +144,7 @@ namespace BririLor
                 case SetupState.CountrySelect:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_Text;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[2];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -166,7 +166,7 @@ namespace BririLor
                 case SetupState.FinalClean:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_FinalText;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[8];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -181,7 +181,7 @@ namespace BririLor
                         btnBrowse.Visible = false;
                         lblPathTitle.Visible = true;
                         lblPathTitle.Text = Resources._Resources1.Setup1_txtDisk_Text;
-                        lblPathInfo.Text = addressPath;
+                        lblPathInfo.Text = m_sExePath;
                         lblDiskSpaceLabel.Visible = false;
                         lblPathInfo.Visible = true;
                         lblDiskSpace.Visible = false;
@@ -190,7 +190,7 @@ namespace BririLor
                 case SetupState.FinalInstall:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_FinalText;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[4];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -205,7 +205,7 @@ namespace BririLor
                         btnBrowse.Visible = false;
                         lblPathTitle.Visible = true;
                         lblPathTitle.Text = Resources._Resources1.Setup1_txtDisk_Text;
-                        lblPathInfo.Text = addressPath;
+                        lblPathInfo.Text = m_sExePath;
                         lblDiskSpaceLabel.Visible = false;
                         lblPathInfo.Visible = true;
                         lblDiskSpace.Visible = false;
@@ -214,7 +214,7 @@ namespace BririLor
                 case SetupState.FinalKeep:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_FinalText;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[7];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -229,7 +229,7 @@ namespace BririLor
                         btnBrowse.Visible = false;
                         lblPathTitle.Visible = true;
                         lblPathTitle.Text = Resources._Resources1.Setup1_txtDisk_Text;
-                        lblPathInfo.Text = addressPath;
+                        lblPathInfo.Text = m_sExePath;
                         lblDiskSpaceLabel.Visible = false;
                         lblPathInfo.Visible = true;
                         lblDiskSpace.Visible = false;
@@ -238,7 +238,7 @@ namespace BririLor
                 case SetupState.FinalRemove:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_RemoveText;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[5];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -253,7 +253,7 @@ namespace BririLor
                         btnBrowse.Visible = false;
                         lblPathTitle.Visible = true;
                         lblPathTitle.Text = Resources._Resources1.Setup1_txtDisk_RemoveText;
-                        lblPathInfo.Text = addressPath;
+                        lblPathInfo.Text = m_sExePath;
                         lblDiskSpaceLabel.Visible = false;
                         lblPathInfo.Visible = true;
                         lblDiskSpace.Visible = false;
@@ -262,7 +262,7 @@ namespace BririLor
                 case SetupState.FinalUpdate:
                     {
                         pbHeader.Text = Resources._Resources1.Setup1_pbHeader_FinalText;
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[6];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
@@ -277,7 +277,7 @@ namespace BririLor
                         btnBrowse.Visible = false;
                         lblPathTitle.Visible = true;
                         lblPathTitle.Text = Resources._Resources1.Setup1_txtDisk_Text;
-                        lblPathInfo.Text = addressPath;
+                        lblPathInfo.Text = m_sExePath;
                         lblDiskSpaceLabel.Visible = false;
                         lblPathInfo.Visible = true;
                         lblDiskSpace.Visible = false;
@@ -290,21 +290,21 @@ namespace BririLor
                         // The path is chosen in this order: a path already entered, then the
                         // registry path from an earlier install, then the built-in default. A path
                         // that is already set is never replaced.
-                        if (addressPath.Length == 0)
+                        if (m_sExePath.Length == 0)
                         {
                             if (registryPath.Length > 0)
                             {
-                                addressPath = registryPath;
+                                m_sExePath = registryPath;
                             }
                             else
                             {
-                                addressPath = Resources._Resources1.Setup1_AddressPath_Text;
+                                m_sExePath = Resources._Resources1.Setup1_AddressPath_Text;
                             }
                         }
-                        txtPath.Text = addressPath;
+                        txtPath.Text = m_sExePath;
                         // This check is still needed, because the default resource string could
                         // itself be empty.
-                        if (addressPath.Length == 0)
+                        if (m_sExePath.Length == 0)
                         {
                             lblDiskSpace.Text = Resources._Resources1.Setup1_lblDiskSpace_Text;
                         }
@@ -312,13 +312,13 @@ namespace BririLor
                         {
                             try
                             {
-                                string drive = Path.GetPathRoot(addressPath);
+                                string drive = Path.GetPathRoot(m_sExePath);
                                 // Free space is cached per drive root, so moving between pages on
                                 // the same drive skips a new DriveInfo query. The cache is not
                                 // refreshed on the same drive, so the figure shown can be stale.
                                 if (drive.Equals(restoreDrive))
                                 {
-                                    lblDiskSpace.Text = FormatDiskSpace(restoreTotalFree);
+                                    lblDiskSpace.Text = FormatSize(restoreTotalFree);
                                 }
                                 else
                                 {
@@ -326,7 +326,7 @@ namespace BririLor
                                     restoreTotalFree = drv.AvailableFreeSpace;
                                     restoreDrive = drive;
                                     // get disk total free space
-                                    lblDiskSpace.Text = FormatDiskSpace(drv.AvailableFreeSpace);
+                                    lblDiskSpace.Text = FormatSize(drv.AvailableFreeSpace);
                                 }
                             }
                             catch
@@ -338,7 +338,7 @@ namespace BririLor
                                 lblDiskSpace.Text = Resources._Resources1.Setup1_lblDiskSpace_ErrorText;
                             }
                         }
-                        btnCancel.Enabled = true;
+                        btnBack.Enabled = true;
                         lblWelcome.Text = welcomeText[3];
                         pnlWelcome.Visible = false;
                         rbExistingClean.Visible = false;
