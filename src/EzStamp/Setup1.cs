@@ -774,13 +774,13 @@ namespace EzStamp
 					lblHeading.Text = "EzStamp v8.0 Demo Setup";
 				setupData.Close();
 				setupData = null;
-				// LoadLicKeys fills the Xceed licence keys, so it must run before they are set below.
+				// LoadLC fills the Xceed licence keys, so it must run before they are set below.
 				// They in turn must be set before GetPackageStats opens the zip.
 				rtbLic.Text = licText;
 				//
 				//	Load the license data
 				//
-				LoadLicKeys();
+				LoadLC();
 				//
 				//	Set V5 and above licensing keys
 				//
@@ -1510,7 +1510,7 @@ namespace EzStamp
 		/// less ends the list. Unknown keys are skipped. The store is closed on both paths, and the
 		/// error goes back to Form1_Load.
 		/// </summary>
-		private void LoadLicKeys()
+		private void LoadLC()
 		{
 			string	lPath = Path.Combine(app.DirApplication, "EzStamp.lic");
 			DataStore	lic = new DataStore(lPath, DataStore.StorageType.LicKeys);
