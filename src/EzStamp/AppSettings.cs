@@ -23,6 +23,10 @@ namespace EzStamp
         /// runs from 0 to MAX_RECENT_FILES - 1.
         /// </summary>
         public const int MAX_RECENT_FILES = 4;
+        /// <summary>
+        /// ResetDefaults also uses this value as the default for maxListSize, so changing it
+        /// changes that default too.
+        /// </summary>
         private const int AppSettingsVersion = 100;
 
 
@@ -3965,7 +3969,8 @@ namespace EzStamp
 			compactLevel = 1;
 			
 			listSort = Constants.ListSortMode.Alpha;
-			maxListSize = 100;	// Random number to initialize list - I can change later
+			// The default list size is taken from AppSettingsVersion, which is 100.
+			maxListSize = AppSettingsVersion;	// Random number to initialize list - I can change later
 			
 			highValueBack = Color.FromArgb(128, 0, 0);
 			highValueFore = Color.FromArgb(255, 255, 255);
